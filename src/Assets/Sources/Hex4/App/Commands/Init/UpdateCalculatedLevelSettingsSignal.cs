@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Sources.Hex4.App.Commands.Init
+{
+    /// <summary>
+    /// An empty class with no members.
+    /// </summary>
+    class UpdateCalculatedLevelSettingsSignal
+    {
+    }
+}
