@@ -1,0 +1,40 @@
+namespace calmefen
+{
+    /// <summary>
+    /// The hot-update check. No update server exists here: a check completes on the next frame
+    /// with nothing to update and raises <see cref="GameDataEventArgs.InitialSyncDataArg"/>.
+    /// </summary>
+    public static class HotUpdateImportInstance
+    {
+        private static readonly HotUpdateChecker checker = new HotUpdateChecker();
+
+        public static HotUpdateChecker GetWWW()
+        {
+            return checker;
+        }
+    }
+
+    public class HotUpdateChecker
+    {
+        private bool completed;
+        private string lastError;
+
+        public void CheckUpdate(string url)
+        {
+            completed = false;
+            lastError = null;
+            Log.Info("HOT UPDATE : checking " + url);
+            Loom.QueueOnMainThread(() => {
+                completed = true;
+                Log.Info("HOT UPDATE : nothing to update");
+                EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.InitialSyncDataArg());
+            });
+        }
+
+        public bool IsCompleted() { return completed; }
+
+        public bool HasError() { return lastError != null; }
+
+        public string GetLastError() { return lastError; }
+    }
+}

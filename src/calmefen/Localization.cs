@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace calmefen
+{
+    /// <summary>
+    /// The language calls made under this name; <see cref="calmefen.Base.Localization"/> holds the texts.
+    /// </summary>
+    public static class Localization
+    {
+        public static void AutoSetCurrentLanuageWithLocalSave()
+        {
+            calmefen.Base.Localization.AutoSetCurrentLanuageWithLocalSave();
+        }
+
+        public static SystemLanguage GetCurrentLanguage()
+        {
+            return calmefen.Base.Localization.GetCurrentLanguage();
+        }
+
+        public static void LoadWithJsonResourcesOrLocalPath(string directory, bool clear)
+        {
+            calmefen.Base.Localization.LoadWithJsonResourcesOrLocalPath(directory, clear);
+        }
+    }
+}

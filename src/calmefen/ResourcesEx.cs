@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace calmefen
+{
+    /// <summary>
+    /// Loads an asset from a downloaded copy under persistentDataPath when the game has one, else from Resources.
+    /// No update server exists, so nothing is ever downloaded and Resources answers.
+    /// </summary>
+    public static class ResourcesEx
+    {
+        public static T LoadResourcesOrLocal<T>(string path) where T : UnityEngine.Object
+        {
+            return Resources.Load<T>(path);
+        }
+
+        public static UnityEngine.Object LoadResourcesOrLocal(string path, Type type)
+        {
+            return Resources.Load(path, type);
+        }
+    }
+}

@@ -1,0 +1,192 @@
+// Stand-in for Unity's prefab assets (UnityEngine): builds the plainest working prefab for a Resources path.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    // The prefab for "a/b/Name" is a template GameObject "Name" (not in the scene: no lifecycle, not found by Find*),
+    // stretched over its parent, holding the Component class named "Name" if one exists in the loaded assemblies.
+    // That component's null serialized fields (public or [SerializeField]) of Unity object types are filled:
+    //  - Component types: a child GameObject named after the field with a new component of that type, whose own fields
+    //    are filled the same way (up to MaxDepth levels); Transform/RectTransform: the child's transform;
+    //  - GameObject: a child GameObject named after the field; other assets (Sprite, Material...): a blank instance;
+    //  - arrays and List<T>: the length that "<path>.prefab.json" gives for the field name (e.g. {"itemSlots": 4}),
+    //    else empty; elements are filled as above, children named "field[i]". A JSON object under a field name
+    //    configures that child component's fields the same way;
+    //  - null strings become "", null [Serializable] classes new instances (as Unity's serializer does).
+    // Engine components (UnityEngine namespaces) only get Transform/RectTransform/GameObject fields, strings and lists.
+    internal static class PrefabBuilder
+    {
+        private const int MaxDepth = 3;
+        private static readonly Dictionary<string, GameObject> s_Templates = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+        internal static GameObject Load(string path)
+        {
+            if (s_Templates.TryGetValue(path, out var t) && t != null) return t;
+            SceneRuntime.templateDepth++;
+            try
+            {
+                t = Build(path);
+            }
+            finally
+            {
+                SceneRuntime.templateDepth--;
+            }
+            s_Templates[path] = t;
+            return t;
+        }
+
+        internal static void Clear()
+        {
+            foreach (var t in s_Templates.Values)
+                if (!ReferenceEquals(t, null)) MarkDestroyed(t);
+            s_Templates.Clear();
+        }
+
+        private static void MarkDestroyed(GameObject go)
+        {
+            foreach (var g in GameObject.Descendants(go, true))
+            {
+                foreach (var c in g.m_Components) c.m_Destroyed = true;
+                g.m_Destroyed = true;
+            }
+        }
+
+        private static GameObject Build(string path)
+        {
+            var name = Resources.LastPart(path);
+            var go = new GameObject(name, false);
+            ((RectTransform)go.m_Transform).Stretch();
+            var type = FindComponentType(name);
+            if (type == null) return go;
+            JsonElement? config = null;
+            var file = Resources.FindFile(path + ".prefab.json");
+            if (file != null)
+            {
+                using var doc = JsonDocument.Parse(File.ReadAllText(file));
+                config = doc.RootElement.Clone();
+            }
+            var component = SceneRuntime.AddComponent(go, type, false);
+            Fill(component, component, config, 0);
+            return go;
+        }
+
+        private static Type FindComponentType(string name)
+        {
+            if (s_Types.TryGetValue(name, out var found)) return found;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var an = asm.GetName().Name ?? "";
+                if (an.StartsWith("System", StringComparison.Ordinal) || an.StartsWith("Microsoft", StringComparison.Ordinal)) continue;
+                Type[] types;
+                try
+                {
+                    types = asm.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = Array.FindAll(e.Types, x => x != null);
+                }
+                foreach (var t in types)
+                    if (t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !typeof(Transform).IsAssignableFrom(t))
+                    {
+                        found = t;
+                        break;
+                    }
+                if (found != null) break;
+            }
+            s_Types[name] = found;
+            return found;
+        }
+
+        // Fills the serialized fields of target (a component, or a [Serializable] object held by owner).
+        private static void Fill(object target, Component owner, JsonElement? config, int depth)
+        {
+            foreach (var f in ObjectCloner.Fields(target.GetType()))
+            {
+                if (!ObjectCloner.IsSerialized(f)) continue;
+                bool engine = ObjectCloner.IsEngineType(f.DeclaringType);
+                JsonElement? sub = null;
+                if (config.HasValue && config.Value.ValueKind == JsonValueKind.Object && config.Value.TryGetProperty(f.Name, out var p)) sub = p;
+                var ft = f.FieldType;
+                var current = f.GetValue(target);
+
+                if (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    if (!ObjectCloner.IsSerializableType(ft)) continue;
+                    var elem = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    int length = sub.HasValue && sub.Value.ValueKind == JsonValueKind.Number ? sub.Value.GetInt32() : 0;
+                    int have = current == null ? 0 : ((ICollection)current).Count;
+                    if (current != null && have >= length) continue;
+                    var items = new List<object>();
+                    if (current != null) foreach (var x in (IEnumerable)current) items.Add(x);
+                    for (int i = have; i < length; i++)
+                        items.Add(engine ? Default(elem) : Make(elem, f.Name + "[" + i + "]", owner, null, depth));
+                    if (ft.IsArray)
+                    {
+                        var array = Array.CreateInstance(elem, items.Count);
+                        for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                        f.SetValue(target, array);
+                    }
+                    else
+                    {
+                        var list = (IList)(current ?? Activator.CreateInstance(ft));
+                        for (int i = have; i < items.Count; i++) list.Add(items[i]);
+                        f.SetValue(target, list);
+                    }
+                    continue;
+                }
+                if (current != null) continue;
+                if (ft == typeof(string))
+                {
+                    f.SetValue(target, "");
+                    continue;
+                }
+                if (engine && !(typeof(Transform).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                if (typeof(Object).IsAssignableFrom(ft) || ObjectCloner.IsSerializableType(ft) && ft.IsClass)
+                    f.SetValue(target, Make(ft, f.Name, owner, sub, depth));
+            }
+        }
+
+        private static object Default(Type t) => t.IsValueType ? Activator.CreateInstance(t) : null;
+
+        private static object Make(Type type, string name, Component owner, JsonElement? config, int depth)
+        {
+            if (type == typeof(GameObject)) return Child(owner, name);
+            if (typeof(Transform).IsAssignableFrom(type)) return Child(owner, name).m_Transform;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract || type.IsInterface) return null;
+                var c = SceneRuntime.AddComponent(Child(owner, name), type, false);
+                if (depth + 1 < MaxDepth) Fill(c, c, config, depth + 1);
+                return c;
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract) return null;
+                var asset = (Object)ObjectCloner.NewInstance(type);
+                asset.m_Name = name;
+                return asset;
+            }
+            if (type == typeof(string)) return "";
+            if (type.IsValueType) return Activator.CreateInstance(type);
+            if (!ObjectCloner.IsSerializableType(type)) return null;
+            var obj = ObjectCloner.NewInstance(type);
+            if (depth + 1 < MaxDepth) Fill(obj, owner, config, depth + 1);
+            return obj;
+        }
+
+        private static GameObject Child(Component owner, string name)
+        {
+            var go = new GameObject(name, false);
+            go.m_Transform.m_Parent = owner.m_GameObject.m_Transform;
+            owner.m_GameObject.m_Transform.m_Children.Add(go.m_Transform);
+            return go;
+        }
+    }
+}
