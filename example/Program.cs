@@ -1,6 +1,10 @@
 using System;
+using Alsanor.Hex4;
+using Pitaya.Services;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Hex4.Example
 {
@@ -18,14 +22,62 @@ namespace Hex4.Example
         public static void Start()
         {
             FrameDriver.Reset();
-            SceneManager.Register("Splash", () => new GameObject("SplashLoading").AddComponent<SplashLoading>());
-            SceneManager.Register("Loading", () => new GameObject("Loading"));
+            strange.extensions.context.impl.Context.ResetAll();
+            calmefen.Base.EventManager.Clear();
+            calmefen.UIManager.Clear();
+            SceneManager.Register("Splash", BuildSplash);
+            SceneManager.Register("Loading", BuildLoading);
+            SceneManager.Register("Main", BuildMain);
             SceneManager.LoadScene("Splash");
         }
 
         public static void Run(int frames)
         {
             FrameDriver.Run(frames, FRAME_TIME);
+        }
+
+        private static void BuildSplash()
+        {
+            new GameObject("SplashLoading").AddComponent<SplashLoading>();
+        }
+
+        /// <summary>
+        /// The loading scene: the loading handler, with its intro animation and skip button.
+        /// </summary>
+        private static void BuildLoading()
+        {
+            var go = new GameObject("LoadingHandler") { tag = "LoadingHandler" };
+            go.SetActive(false);
+            var handler = go.AddComponent<LoadingHandler>();
+            handler.loadingAnimation = Child<SkeletonAnimation>(go, "loadingAnimation");
+        handler.loadingAnimation.AnimationName = "title";
+            handler.buttonSkipAnimation = Child<Button>(go, "buttonSkipAnimation");
+            go.SetActive(true);
+        }
+
+        /// <summary>
+        /// The main scene: the object tagged Services with the service components, and the root of the app's context.
+        /// </summary>
+        private static void BuildMain()
+        {
+            var services = new GameObject("Services") { tag = "Services" };
+            services.AddComponent<PitayaService>();
+            services.AddComponent<TickService>();
+            services.AddComponent<LifeCycleService>();
+            services.AddComponent<ConfigService>();
+            services.AddComponent<UserDataService>();
+            services.AddComponent<LocalizationService>();
+            services.AddComponent<NotificationService>();
+            services.AddComponent<AudioService>();
+            services.AddComponent<AchievementsService>();
+            new GameObject("App").AddComponent<AppContextView>();
+        }
+
+        private static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
         }
 
         public static int Main(string[] args)

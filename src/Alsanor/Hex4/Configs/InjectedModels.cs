@@ -1,0 +1,68 @@
+namespace Alsanor.Hex4
+{
+    /// <summary>
+    /// Mission configs. Injected, but no config fills it and nothing reads it yet.
+    /// </summary>
+    public interface IMissionConfigList
+    {
+    }
+
+    public class MissionConfigList : IMissionConfigList
+    {
+    }
+
+    /// <summary>
+    /// Puzzle mission configs. Injected, but no config fills it and nothing reads it yet.
+    /// </summary>
+    public interface IPuzzleMissionConfigList
+    {
+    }
+
+    public class PuzzleMissionConfigList : IPuzzleMissionConfigList
+    {
+    }
+
+    /// <summary>
+    /// Mini characters. Injected, but no config fills it and nothing reads it yet.
+    /// </summary>
+    public interface IMiniCharDic
+    {
+    }
+
+    public class MiniCharDic : IMiniCharDic
+    {
+    }
+
+    /// <summary>
+    /// Treasure boxes. Injected, but no config fills it and nothing reads it yet.
+    /// </summary>
+    public interface ITreasureBoxList
+    {
+    }
+
+    public class TreasureBoxList : ITreasureBoxList
+    {
+    }
+
+    /// <summary>
+    /// Where treasure boxes spawn. Injected, but no config fills it and nothing reads it yet.
+    /// </summary>
+    public interface ITreasureSpawnList
+    {
+    }
+
+    public class TreasureSpawnList : ITreasureSpawnList
+    {
+    }
+
+    /// <summary>
+    /// What the companion's passive skill gathered this round.
+    /// </summary>
+    public interface IPassiveSkillDataPerRound
+    {
+    }
+
+    public class PassiveSkillDataPerRound : IPassiveSkillDataPerRound
+    {
+    }
+}

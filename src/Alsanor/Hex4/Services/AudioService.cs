@@ -1,0 +1,108 @@
+using calmefen;
+using UnityEngine;
+
+namespace Alsanor.Hex4
+{
+    public enum AudioId
+    {
+        Default,
+        BuyStep,
+        ClickIcon,
+        CreateBulletStar,
+        CreateDoubleBomb,
+        CreateTripleBomb,
+        CreateTripleLine,
+        DefeatLevel,
+        FinishLevel,
+        GetShopProps,
+        NeutralButton,
+        OperationFailed,
+        PageTurning,
+        PositiveButton,
+        PreGame,
+        SelectProp,
+        TaskComplete,
+        ThemeChanging,
+        UseSkill,
+        VictoryStar1,
+        VictoryStar2,
+        VictoryStar3,
+        flyBridBomb
+    }
+
+    public enum MusicStreamId
+    {
+        None,
+        BeforeNotification,
+        Game,
+        Story,
+        WorldMap
+    }
+
+    /// <summary>
+    /// Sounds and music by id, played through the AudioManager, each kind behind the player's switch.
+    /// The paths have two levels, so they are also the AudioManager's keys.
+    /// </summary>
+    public interface IAudioService
+    {
+        MusicStreamId cucurrentBgm { get; }
+        void Play(AudioId id, float volume = 1f, bool isLoop = false);
+        void Crossfade(MusicStreamId music);
+        void StopMusic();
+        void GoonPlayMusic();
+        MusicStreamId GetCurrentMusicStreamID();
+        void SetUserPreferences(bool music, bool sound);
+    }
+
+    public class AudioService : MonoBehaviour, IAudioService
+    {
+        public const string SOUND_PATH = "SE/";
+        public const string MUSIC_PATH = "BGM/";
+
+        public MusicStreamId cucurrentBgm { get; private set; }
+
+        public void Play(AudioId id, float volume = 1f, bool isLoop = false)
+        {
+            AudioManager.PlayAudio(SOUND_PATH + id, isLoop, volume, !isLoop);
+        }
+
+        public void Crossfade(MusicStreamId music)
+        {
+            StopMusic();
+            cucurrentBgm = music;
+            AudioManager.PlayAudio(MUSIC_PATH + music, true);
+        }
+
+        public void StopMusic()
+        {
+            if (cucurrentBgm != MusicStreamId.None) {
+                AudioManager.RemoveAudioSource(MUSIC_PATH + cucurrentBgm);
+            }
+        }
+
+        /// <summary>
+        /// Plays the current music again after it was stopped.
+        /// </summary>
+        public void GoonPlayMusic()
+        {
+            if (cucurrentBgm != MusicStreamId.None && AudioManager.GetPlayingAudio(MUSIC_PATH + cucurrentBgm) == null) {
+                AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
+            }
+        }
+
+        public MusicStreamId GetCurrentMusicStreamID()
+        {
+            return cucurrentBgm;
+        }
+
+        public void SetUserPreferences(bool music, bool sound)
+        {
+            var manager = GameEntry.GetComponentInstance<AudioManager>(false);
+            manager.OpenMusic = music;
+            manager.OpenSoundEffect = sound;
+            if (!music) {
+                StopMusic();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Namespaces that files import whose members this part of the program does not use.
+namespace Alsanor.UnitySDK.Analytics.Serialization { }
+namespace Alsanor.UnityFramework { }
+namespace Alsanor.Core { }
+namespace Alsanor.Unity { }
+namespace Alsanor.Hex4.Game { }
+namespace Alsanor.Hex4.Analytics { }
+namespace Alsanor.Hex4.UISettings { }
+namespace Sumikko.Activity.Sidequest.Config { }
+namespace Level { }

@@ -1,0 +1,62 @@
+// Stand-in for the game's server layer (Pitaya.Services): no server exists here. It keeps what earlier calls
+// stored in this run and answers from that; it never makes data up.
+using System.Collections.Generic;
+using Alsanor.Foundation.Json;
+using Alsanor.Hex4;
+using UnityEngine;
+
+namespace Pitaya.Services
+{
+    public interface IPitayaService
+    {
+        JSONNode activityArray { get; }
+        Dictionary<int, Notice> allNotices { get; }
+        List<int> matchNoticeList { get; }
+        List<int> matchNoticePopUp { get; }
+        void InitUserDataContext(IUser user, SaveUserSignal saveUser);
+        void WriteToBucket();
+        void ReadFromPlayer();
+        void RequestNoticeList();
+    }
+
+    public class PitayaService : MonoBehaviour, IPitayaService
+    {
+        private IUser user;
+        private JSONNode bucket;
+
+        /// <summary>The live activities; only what this run was given.</summary>
+        public JSONNode activityArray { get; set; }
+        public Dictionary<int, Notice> allNotices { get; } = new Dictionary<int, Notice>();
+        public List<int> matchNoticeList { get; } = new List<int>();
+        public List<int> matchNoticePopUp { get; } = new List<int>();
+
+        public void InitUserDataContext(IUser user, SaveUserSignal saveUser)
+        {
+            this.user = user;
+        }
+
+        /// <summary>
+        /// Keeps the user's data as the server's copy.
+        /// </summary>
+        public void WriteToBucket()
+        {
+            bucket = user.ExportLocal();
+        }
+
+        /// <summary>
+        /// Hands the server's copy, when it holds one, to the user data service as newer data.
+        /// </summary>
+        public void ReadFromPlayer()
+        {
+            if (bucket != null) {
+                GetComponent<UserDataService>().data = bucket;
+            }
+        }
+
+        public void RequestNoticeList()
+        {
+            matchNoticeList.Clear();
+            matchNoticePopUp.Clear();
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using calmefen.Base;
+using Hex4.Example;
+using strange.extensions.context.impl;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Hex4.Tests
+{
+    /// <summary>
+    /// Starts the program as the example does, in a data folder of the test's own.
+    /// </summary>
+    public static class Program
+    {
+        public const int START_FRAMES = 400;
+
+        public static string dataPath;
+
+        /// <summary>
+        /// A fresh start in a new data folder; with keepData, the next start of the same player.
+        /// </summary>
+        public static void Start(bool keepData = false, int frames = START_FRAMES)
+        {
+            if (!keepData || dataPath == null) {
+                dataPath = Path.Combine(Path.GetTempPath(), "hex4-test-" + Guid.NewGuid().ToString("N"));
+            }
+            Environment.SetEnvironmentVariable("HEX4_DATA", dataPath);
+            Host.Start();
+            Host.Run(frames);
+        }
+
+        public static T Get<T>()
+        {
+            return ((CrossContext)Context.firstContext).injectionBinder.GetInstance<T>();
+        }
+
+        /// <summary>
+        /// Collects the events of one type raised from now on.
+        /// </summary>
+        public static List<T> Record<T>() where T : BaseEventArg
+        {
+            var list = new List<T>();
+            EventManager.AddEvent<T>(list, (sender, arg) => list.Add((T)arg));
+            return list;
+        }
+
+        public static void NoExceptions()
+        {
+            Assert.Empty(FrameDriver.Exceptions);
+        }
+    }
+}
