@@ -6,7 +6,7 @@ using Alsanor.Environment;
 /// <summary>
 /// Helpers the views and commands share.
 /// </summary>
-public static class GlobalGameFunction
+public static partial class GlobalGameFunction
 {
     /// <summary>
     /// True when the running app version is below the given one; an empty version is never above it.

@@ -1,7 +1,7 @@
 // Stand-in for the billing service (Kikilala): no store exists here; nothing is ever paid.
 namespace Kikilala
 {
-    public class IAPService
+    public partial class IAPService
     {
         public static readonly IAPService Instance = new IAPService();
 

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Pitaya.Services
 {
-    public interface IPitayaService
+    public partial interface IPitayaService
     {
         JSONNode activityArray { get; }
         Dictionary<int, Notice> allNotices { get; }
@@ -19,7 +19,7 @@ namespace Pitaya.Services
         void RequestNoticeList();
     }
 
-    public class PitayaService : MonoBehaviour, IPitayaService
+    public partial class PitayaService : MonoBehaviour, IPitayaService
     {
         private IUser user;
         private JSONNode bucket;

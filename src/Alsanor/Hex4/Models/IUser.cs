@@ -6,7 +6,7 @@ namespace Alsanor.Hex4
     /// <summary>
     /// The player's data: wallet, energy, level progress, mail and switches. Saved whole as JSON.
     /// </summary>
-    public interface IUser
+    public partial interface IUser
     {
         string userName { get; set; }
         int energy { get; set; }

@@ -7,7 +7,7 @@ namespace Alsanor.Hex4
     /// <summary>
     /// Game-wide settings from the "settings" config.
     /// </summary>
-    public interface ISettings
+    public partial interface ISettings
     {
         List<string> newUserLocalMails { get; }
         string updateURL { get; }

@@ -8,7 +8,7 @@ namespace Alsanor.Hex4
     /// The player's data. Every public settable member and list is saved by <see cref="ExportLocal"/>
     /// and read back by <see cref="UpdateLocal"/>.
     /// </summary>
-    public class User : IUser
+    public partial class User : IUser
     {
         private static readonly JsonSerializerSettings SETTINGS = new JsonSerializerSettings {
             ObjectCreationHandling = ObjectCreationHandling.Replace
