@@ -4,17 +4,22 @@ namespace calmefen
 {
     /// <summary>
     /// The log: info, warnings, errors and asserts, written to the console.
+    /// Not static, so the game's Alsanor.Hex4.Log can take its members over.
     /// </summary>
-    public static class Log
+    public class Log
     {
+        protected Log()
+        {
+        }
+
         public static void Info(string message)
         {
             Console.WriteLine("[Info] " + message);
         }
 
-        public static void Warning(string message)
+        public static void Warning(string message, string detail = "")
         {
-            Console.WriteLine("[Warning] " + message);
+            Console.WriteLine("[Warning] " + message + (string.IsNullOrEmpty(detail) ? "" : " " + detail));
         }
 
         public static void Error(string message, string detail = "")

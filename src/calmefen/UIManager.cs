@@ -25,22 +25,6 @@ namespace calmefen
     }
 
     /// <summary>
-    /// The state events raised when a view opens or comes back.
-    /// </summary>
-    public static class UIStateChangedArgs
-    {
-        public class OnUIStateChangedBaseArg : BaseEventArg
-        {
-            public string uiKey;
-            public GameObject uiTarget;
-        }
-
-        public class OnUIOpenArg : OnUIStateChangedBaseArg { }
-
-        public class OnUIResumeArg : OnUIStateChangedBaseArg { }
-    }
-
-    /// <summary>
     /// Opens, hides and closes views: one instance per view class, loaded from its prefab once.
     /// View callbacks (OnUIInit, OnUIOpen, OnUIResume, OnUIHide, OnUIClose, WillUIPopup) are found by name.
     /// </summary>

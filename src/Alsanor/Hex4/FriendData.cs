@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Alsanor.Hex4
 {
     /// <summary>
@@ -5,6 +7,14 @@ namespace Alsanor.Hex4
     /// </summary>
     public class FriendData
     {
+        public string uid;
+        public string name;
+        public Sprite head;
+        public int stars;
+        /// <summary>
+        /// The number of main levels the friend has a record for.
+        /// </summary>
+        public int level;
     }
 }
 

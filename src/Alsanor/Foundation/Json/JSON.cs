@@ -150,6 +150,7 @@ namespace Alsanor.Foundation.Json
         public int AsInt { get { return token.ToObject<int>(); } }
         public bool AsBool { get { return token.ToObject<bool>(); } }
         public float AsFloat { get { return token.ToObject<float>(); } }
+        public string AsString() { return Value; }
 
         public virtual IEnumerator<JSONNode> GetEnumerator()
         {

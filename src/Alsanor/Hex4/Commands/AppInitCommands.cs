@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using Alsanor.Strange.Mediators;
 using strange.extensions.command.impl;
+using strange.extensions.injector.api;
 
 namespace Alsanor.Hex4
 {
@@ -47,8 +49,28 @@ namespace Alsanor.Hex4
     /// </summary>
     public class InjectMediators_UGUI : Command
     {
+        /// <summary>
+        /// The registered mediators of this run; held here so they live on.
+        /// </summary>
+        public static readonly List<IMediator_UGUI> mediators = new List<IMediator_UGUI>();
+
         public override void Execute()
         {
+            mediators.Clear();
+            Register(injectionBinder, new SettingMediator_UGUI());
+            Register(injectionBinder, new UIPreconditionMediator_UGUI());
+            Register(injectionBinder, new FriendMediator_UGUI());
+        }
+
+        /// <summary>
+        /// Fills the mediator's injections from the binder, registers it and keeps it; a context made
+        /// later (the level's) registers its own mediators here with its binder.
+        /// </summary>
+        public static void Register(IInjectionBinder binder, IMediator_UGUI mediator)
+        {
+            binder.injector.Inject(mediator);
+            mediator.OnRegister();
+            mediators.Add(mediator);
         }
     }
 

@@ -32,6 +32,7 @@ namespace Alsanor.Hex4
         float lastHurrahSpawnAnimationDuration { get; }
         float lastHurrahFireworksAnimationDuration { get; }
         int lastHurrahScoreMultiplier { get; }
+        int sendHeartFriendPoint { get; }
         void Update(JSONNode data);
     }
 
@@ -60,6 +61,10 @@ namespace Alsanor.Hex4
         public float lastHurrahSpawnAnimationDuration { get; set; }
         public float lastHurrahFireworksAnimationDuration { get; set; }
         public int lastHurrahScoreMultiplier { get; set; }
+        /// <summary>
+        /// Friend points earned for each heart sent to a friend.
+        /// </summary>
+        public int sendHeartFriendPoint { get; set; }
 
         public void Update(JSONNode data)
         {
