@@ -1,6 +1,7 @@
 using UnityEngine;
 using Alsanor.Hex4;
 using calmefen.Base;
+using calmefen;
 using UnityEngine.UI;
 using Pitaya;
 using Pitaya.Services;

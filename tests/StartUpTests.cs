@@ -22,7 +22,7 @@ namespace Hex4.Tests
             Host.Run(Program.START_FRAMES);
 
             Assert.Single(homes);
-            Assert.Single(starts);
+            Assert.Empty(starts); // a new player first gets the terms (OpeningTests)
             Assert.NotNull(GameObject.FindGameObjectWithTag("LoadingHandler"));
             Assert.True(Program.Get<IConfigService>().isCompleted());
             Assert.Equal(1, Program.Get<IGeneral>().configVersion);

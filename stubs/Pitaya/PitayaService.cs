@@ -10,13 +10,9 @@ namespace Pitaya.Services
     public partial interface IPitayaService
     {
         JSONNode activityArray { get; }
-        Dictionary<int, Notice> allNotices { get; }
-        List<int> matchNoticeList { get; }
-        List<int> matchNoticePopUp { get; }
         void InitUserDataContext(IUser user, SaveUserSignal saveUser);
         void WriteToBucket();
         void ReadFromPlayer();
-        void RequestNoticeList();
     }
 
     public partial class PitayaService : MonoBehaviour, IPitayaService
@@ -26,9 +22,6 @@ namespace Pitaya.Services
 
         /// <summary>The live activities; only what this run was given.</summary>
         public JSONNode activityArray { get; set; }
-        public Dictionary<int, Notice> allNotices { get; } = new Dictionary<int, Notice>();
-        public List<int> matchNoticeList { get; } = new List<int>();
-        public List<int> matchNoticePopUp { get; } = new List<int>();
 
         public void InitUserDataContext(IUser user, SaveUserSignal saveUser)
         {
@@ -51,12 +44,6 @@ namespace Pitaya.Services
             if (bucket != null) {
                 GetComponent<UserDataService>().data = bucket;
             }
-        }
-
-        public void RequestNoticeList()
-        {
-            matchNoticeList.Clear();
-            matchNoticePopUp.Clear();
         }
     }
 }

@@ -14,11 +14,15 @@ namespace UnityEngine
     //  - Component types: a child GameObject named after the field with a new component of that type, whose own fields
     //    are filled the same way (up to MaxDepth levels); Transform/RectTransform: the child's transform;
     //  - GameObject: a child GameObject named after the field; other assets (Sprite, Material...): a blank instance;
+    //  - a GameObject or Transform field's child holds the component class "<path>.prefab.json" names for the field
+    //    (e.g. {"model": "NoticeItem"});
     //  - arrays and List<T>: the length that "<path>.prefab.json" gives for the field name (e.g. {"itemSlots": 4}),
-    //    else empty; elements are filled as above, children named "field[i]". A JSON object under a field name
-    //    configures that child component's fields the same way;
+    //    else empty; elements are filled as above, children named "field[i]", or by the names the file lists for the
+    //    field (e.g. {"toggles": ["on", "off"]}). A JSON object under a field name configures that child component's
+    //    fields the same way;
     //  - null strings become "", null [Serializable] classes new instances (as Unity's serializer does).
-    // Engine components (UnityEngine namespaces) only get Transform/RectTransform/GameObject fields, strings and lists.
+    // Engine components (UnityEngine namespaces) only get Transform/RectTransform/GameObject fields, strings, lists and
+    // the fields the file names (e.g. {"scrollView": {"m_VerticalScrollbar": {}}}).
     internal static class PrefabBuilder
     {
         private const int MaxDepth = 3;
@@ -120,13 +124,14 @@ namespace UnityEngine
                 {
                     if (!ObjectCloner.IsSerializableType(ft)) continue;
                     var elem = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-                    int length = sub.HasValue && sub.Value.ValueKind == JsonValueKind.Number ? sub.Value.GetInt32() : 0;
+                    bool named = sub.HasValue && sub.Value.ValueKind == JsonValueKind.Array;
+                    int length = named ? sub.Value.GetArrayLength() : sub.HasValue && sub.Value.ValueKind == JsonValueKind.Number ? sub.Value.GetInt32() : 0;
                     int have = current == null ? 0 : ((ICollection)current).Count;
                     if (current != null && have >= length) continue;
                     var items = new List<object>();
                     if (current != null) foreach (var x in (IEnumerable)current) items.Add(x);
                     for (int i = have; i < length; i++)
-                        items.Add(engine ? Default(elem) : Make(elem, f.Name + "[" + i + "]", owner, null, depth));
+                        items.Add(engine ? Default(elem) : Make(elem, named ? sub.Value[i].GetString() : f.Name + "[" + i + "]", owner, null, depth));
                     if (ft.IsArray)
                     {
                         var array = Array.CreateInstance(elem, items.Count);
@@ -147,7 +152,7 @@ namespace UnityEngine
                     f.SetValue(target, "");
                     continue;
                 }
-                if (engine && !(typeof(Transform).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                if (engine && !sub.HasValue && !(typeof(Transform).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
                 if (typeof(Object).IsAssignableFrom(ft) || ObjectCloner.IsSerializableType(ft) && ft.IsClass)
                     f.SetValue(target, Make(ft, f.Name, owner, sub, depth));
             }
@@ -157,6 +162,11 @@ namespace UnityEngine
 
         private static object Make(Type type, string name, Component owner, JsonElement? config, int depth)
         {
+            if ((type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type)) && config?.ValueKind == JsonValueKind.String)
+            {
+                var held = (Component)Make(FindComponentType(config.Value.GetString()), name, owner, null, depth);
+                return type == typeof(GameObject) ? held.gameObject : held.transform;
+            }
             if (type == typeof(GameObject)) return Child(owner, name);
             if (typeof(Transform).IsAssignableFrom(type)) return Child(owner, name).m_Transform;
             if (typeof(Component).IsAssignableFrom(type))

@@ -4,14 +4,37 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Video
 {
-    // A placeholder clip: its length is unknown here, so it counts as 0 seconds.
+    // A placeholder clip: its length is the one its mp4 file's movie header gives, else (unknown) 0 seconds.
     public class VideoClip : Object
     {
+        internal double m_Length;
+
         internal VideoClip()
         {
         }
 
-        public double length => 0.0;
+        public double length => m_Length;
+
+        // The movie header ("mvhd") holds the duration in units of its timescale; version 1 has 64-bit times.
+        internal static double Mp4Seconds(byte[] b)
+        {
+            for (int i = 4; i + 36 <= b.Length; i++)
+            {
+                if (b[i] != 'm' || b[i + 1] != 'v' || b[i + 2] != 'h' || b[i + 3] != 'd') continue;
+                bool v1 = b[i + 4] == 1;
+                int at = i + (v1 ? 24 : 16);
+                double scale = BigEndian(b, at, 4), duration = BigEndian(b, at + 4, v1 ? 8 : 4);
+                return scale > 0 ? duration / scale : 0.0;
+            }
+            return 0.0;
+        }
+
+        private static double BigEndian(byte[] b, int at, int count)
+        {
+            ulong v = 0;
+            for (int i = 0; i < count; i++) v = v << 8 | b[at + i];
+            return v;
+        }
     }
 
     // A play runs on unscaled time from the frame after it starts; once the clip's length has passed (length 0: on

@@ -35,8 +35,8 @@ namespace Alsanor.Hex4
 
         bool isBgmOn { get; set; }
         bool isSeOn { get; set; }
-        bool hasMusic { get; }
-        bool hasSound { get; }
+        bool hasMusic { get; set; }
+        bool hasSound { get; set; }
 
         int currentLoginBonus { get; set; }
         string lastLoginBonusStartTime { get; set; }

@@ -45,13 +45,13 @@ namespace Alsanor.Hex4
         /// The music switch is saved as isBgmOn; this is the same value.
         /// </summary>
         [JsonIgnore]
-        public bool hasMusic { get { return isBgmOn; } }
+        public bool hasMusic { get { return isBgmOn; } set { isBgmOn = value; } }
 
         /// <summary>
         /// The sound switch is saved as isSeOn; this is the same value.
         /// </summary>
         [JsonIgnore]
-        public bool hasSound { get { return isSeOn; } }
+        public bool hasSound { get { return isSeOn; } set { isSeOn = value; } }
 
         public int currentLoginBonus { get; set; }
         public string lastLoginBonusStartTime { get; set; }
