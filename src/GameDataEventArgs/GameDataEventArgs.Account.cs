@@ -1,14 +1,6 @@
 namespace GameDataEventArgs
 {
     /// <summary>
-    /// The player chose another language.
-    /// </summary>
-    public class SettingLanguageArg : calmefen.Base.BaseEventArg
-    {
-        public UnityEngine.SystemLanguage language;
-    }
-
-    /// <summary>
     /// The social account signed in with belongs to another player.
     /// </summary>
     public class SocialIDConflictArg : calmefen.Base.BaseEventArg
