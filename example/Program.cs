@@ -56,7 +56,9 @@ namespace Hex4.Example
         }
 
         /// <summary>
-        /// The main scene: the object tagged Services with the service components, and the root of the app's context.
+        /// The main scene: the object tagged Services with the service components, the UI's event system, the feature locker,
+        /// and the root
+        /// of the app's context.
         /// </summary>
         private static void BuildMain()
         {
@@ -70,6 +72,8 @@ namespace Hex4.Example
             services.AddComponent<NotificationService>();
             services.AddComponent<AudioService>();
             services.AddComponent<AchievementsService>();
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            new GameObject("FunctionLocker").AddComponent<FunctionLocker>();
             new GameObject("App").AddComponent<AppContextView>();
         }
 

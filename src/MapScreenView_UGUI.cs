@@ -549,7 +549,7 @@ public class MapScreenView_UGUI : MonoBehaviour
 
 	public void OnClickEventMap_2()
 	{
-		UIManager.OpenUI<JumpView_UGUI>(new UIViewArgs.OpenJumpViewArg { eventMapId = ModelInstance.Instance.acitivtyConfigService.eventMap_1_Id});
+		UIManager.OpenUI<JumpView_UGUI>(new UIViewArgs.OpenJumpViewArg { eventMapId = ModelInstance.Instance.acitivtyConfigService.eventMap_2_Id});
 	}
 		
 	public void OnClickSubject(int themeID)

@@ -58,9 +58,9 @@ public class MissionMapItem : MonoBehaviour
     {
         // The level id is the event id offset from the second event map's first level: with event
         // 1 it is that first level.
-        int levelID = Alsanor.Hex4.ModelInstance.Instance.levelListService.currentEventID + ModelInstance.Instance.acitivtyConfigService.twoEventMap_startLevel - 1;
+        int levelID = Alsanor.Hex4.ModelInstance.Instance.levelListService.currentEventID + ModelInstance.Instance.acitivtyConfigService.eventMap_2_startLevel - 1;
         int levelStar = Alsanor.Hex4.ModelInstance.Instance.user.GetLevelStart(levelID);
-        LevelData lastLevelDt = Alsanor.Hex4.ModelInstance.Instance.user.GetLevelData(ModelInstance.Instance.acitivtyConfigService.twoEventMap_startLevel - 1);
+        LevelData lastLevelDt = Alsanor.Hex4.ModelInstance.Instance.user.GetLevelData(ModelInstance.Instance.acitivtyConfigService.eventMap_2_startLevel - 1);
 
         this.gameObject.SetActive(false);
         this.IsPlayAni = false;; 

@@ -13,7 +13,8 @@ namespace UIViewArgs
             Confirm,
             Lock,
             ConnectionError,
-            BuyGoods
+            BuyGoods,
+            GetRewardDetal
         }
 
         public ViewType viewType = ViewType.Common;

@@ -42,7 +42,7 @@ namespace calmefen
 
     /// <summary>
     /// Opens, hides and closes views: one instance per view class, loaded from its prefab once.
-    /// View callbacks (OnUIInit, OnUIOpen, OnUIResume, OnUIHide, OnUIClose, WillUIPopup) are found by name.
+    /// View callbacks (OnUIPreload, OnUIInit, OnUIOpen, OnUIResume, OnUIHide, OnUIClose, WillUIPopup) are found by name.
     /// </summary>
     public static class UIManager
     {
@@ -75,6 +75,7 @@ namespace calmefen
                 var view = go.GetComponent<T>() ?? go.AddComponent<T>();
                 entry = views[typeof(T)] = new Entry { view = view };
                 order.Add(typeof(T));
+                Call(view, "OnUIPreload", arg);
                 Call(view, "OnUIInit", arg);
             }
             Raise(typeof(T), order);

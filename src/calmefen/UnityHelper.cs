@@ -20,6 +20,11 @@ namespace calmefen
             child.transform.SetParent(parent == null ? null : parent.transform, false);
         }
 
+        public static void RemoveChildren(GameObject parent)
+        {
+            RemoveChildren(parent.transform);
+        }
+
         public static void RemoveChildren(Transform parent)
         {
             for (int i = parent.childCount - 1; i >= 0; i--) {

@@ -12,6 +12,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_ActiveSelf = true;
         [NonSerialized] internal bool m_InScene;
         [NonSerialized] internal bool m_Destroying;
+        [NonSerialized] internal int m_Activating;
         [NonSerialized] internal int m_SceneHandle;
         [NonSerialized] private string m_Tag = "Untagged";
         [NonSerialized] private int m_Layer;
@@ -75,6 +76,12 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
+            // As in Unity, an object's own OnEnable/OnDisable cannot switch it again.
+            if (m_Activating > 0)
+            {
+                Debug.LogError("GameObject is already being activated or deactivated.");
+                return;
+            }
             m_ActiveSelf = value;
             SceneRuntime.SyncTree(this);
         }

@@ -18,6 +18,9 @@ namespace UnityEngine
     //    else empty; elements are filled as above, children named "field[i]". A JSON object under a field name
     //    configures that child component's fields the same way;
     //  - null strings become "", null [Serializable] classes new instances (as Unity's serializer does).
+    // A JSON object for the prefab, a field's child or a list element (a list may be given as an array of such objects)
+    // may also name "components" (class name -> fields, as above) to add and "children" (name -> the same) to build
+    // under it, for prefabs whose code finds their parts by name.
     // Engine components (UnityEngine namespaces) only get Transform/RectTransform/GameObject fields, strings and lists.
     internal static class PrefabBuilder
     {
@@ -63,7 +66,6 @@ namespace UnityEngine
             var go = new GameObject(name, false);
             ((RectTransform)go.m_Transform).Stretch();
             var type = FindComponentType(name);
-            if (type == null) return go;
             JsonElement? config = null;
             var file = Resources.FindFile(path + ".prefab.json");
             if (file != null)
@@ -71,9 +73,34 @@ namespace UnityEngine
                 using var doc = JsonDocument.Parse(File.ReadAllText(file));
                 config = doc.RootElement.Clone();
             }
-            var component = SceneRuntime.AddComponent(go, type, false);
-            Fill(component, component, config, 0);
+            if (type != null)
+            {
+                var component = SceneRuntime.AddComponent(go, type, false);
+                Fill(component, component, config, 0);
+            }
+            AddParts(go, config, 0);
             return go;
+        }
+
+        // The "components" and "children" a JSON object names for the object.
+        private static void AddParts(GameObject go, JsonElement? config, int depth)
+        {
+            if (!config.HasValue || config.Value.ValueKind != JsonValueKind.Object) return;
+            if (config.Value.TryGetProperty("components", out var components))
+                foreach (var p in components.EnumerateObject())
+                {
+                    var type = FindComponentType(p.Name) ?? throw new ArgumentException("No component class " + p.Name);
+                    var c = go.GetComponent(type) ?? SceneRuntime.AddComponent(go, type, false);
+                    Fill(c, c, p.Value, depth);
+                }
+            if (config.Value.TryGetProperty("children", out var children))
+                foreach (var p in children.EnumerateObject())
+                {
+                    var child = new GameObject(p.Name, false);
+                    child.m_Transform.m_Parent = go.m_Transform;
+                    go.m_Transform.m_Children.Add(child.m_Transform);
+                    AddParts(child, p.Value, depth);
+                }
         }
 
         private static Type FindComponentType(string name)
@@ -120,13 +147,14 @@ namespace UnityEngine
                 {
                     if (!ObjectCloner.IsSerializableType(ft)) continue;
                     var elem = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-                    int length = sub.HasValue && sub.Value.ValueKind == JsonValueKind.Number ? sub.Value.GetInt32() : 0;
+                    bool parts = sub.HasValue && sub.Value.ValueKind == JsonValueKind.Array;
+                    int length = parts ? sub.Value.GetArrayLength() : sub.HasValue && sub.Value.ValueKind == JsonValueKind.Number ? sub.Value.GetInt32() : 0;
                     int have = current == null ? 0 : ((ICollection)current).Count;
                     if (current != null && have >= length) continue;
                     var items = new List<object>();
                     if (current != null) foreach (var x in (IEnumerable)current) items.Add(x);
                     for (int i = have; i < length; i++)
-                        items.Add(engine ? Default(elem) : Make(elem, f.Name + "[" + i + "]", owner, null, depth));
+                        items.Add(engine ? Default(elem) : Make(elem, f.Name + "[" + i + "]", owner, parts ? sub.Value[i] : null, depth));
                     if (ft.IsArray)
                     {
                         var array = Array.CreateInstance(elem, items.Count);
@@ -157,13 +185,18 @@ namespace UnityEngine
 
         private static object Make(Type type, string name, Component owner, JsonElement? config, int depth)
         {
-            if (type == typeof(GameObject)) return Child(owner, name);
-            if (typeof(Transform).IsAssignableFrom(type)) return Child(owner, name).m_Transform;
+            if (type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type))
+            {
+                var g = Child(owner, name);
+                AddParts(g, config, depth + 1);
+                return type == typeof(GameObject) ? g : g.m_Transform;
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract || type.IsInterface) return null;
                 var c = SceneRuntime.AddComponent(Child(owner, name), type, false);
                 if (depth + 1 < MaxDepth) Fill(c, c, config, depth + 1);
+                AddParts(c.m_GameObject, config, depth + 1);
                 return c;
             }
             if (typeof(Object).IsAssignableFrom(type))

@@ -126,15 +126,18 @@ namespace UnityEngine
             }
             bool active = go.activeInHierarchy && !mb.m_Destroying && !mb.m_Destroyed;
             bool shouldEnable = active && mb.enabled && mb.m_Awoken;
-            if (shouldEnable && !mb.m_OnEnableCalled)
+            if (shouldEnable != mb.m_OnEnableCalled)
             {
-                mb.m_OnEnableCalled = true;
-                Send(mb, "OnEnable");
-            }
-            else if (!shouldEnable && mb.m_OnEnableCalled)
-            {
-                mb.m_OnEnableCalled = false;
-                Send(mb, "OnDisable");
+                mb.m_OnEnableCalled = shouldEnable;
+                go.m_Activating++;
+                try
+                {
+                    Send(mb, shouldEnable ? "OnEnable" : "OnDisable");
+                }
+                finally
+                {
+                    go.m_Activating--;
+                }
             }
             if (!active) CoroutineScheduler.StopAll(mb);
         }

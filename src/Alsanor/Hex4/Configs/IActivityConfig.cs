@@ -33,7 +33,7 @@ namespace Alsanor.Hex4
     /// <summary>
     /// The enabled activities and the parameters derived from those that are running.
     /// </summary>
-    public interface IActivityConfig
+    public partial interface IActivityConfig
     {
         bool IsOpenedActivity(ActivityType id);
         int discountStartItemNum { get; }

@@ -96,13 +96,14 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// The first theme whose level range holds the level; null when none does.
+        /// The first theme that ends at or after the level, so the first theme for no level yet (0);
+        /// null past the last theme.
         /// </summary>
         public IThemeLevel GetThemeByLevelID(int levelID)
         {
             foreach (var theme in _themeLevels)
             {
-                if (theme.startLevel <= levelID && levelID <= theme.endLevel)
+                if (levelID <= theme.endLevel)
                 {
                     return theme;
                 }

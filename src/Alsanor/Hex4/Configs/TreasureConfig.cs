@@ -31,6 +31,30 @@ namespace Alsanor.Hex4
             return unlockLevelID;
         }
 
+        /// <summary>
+        /// How many of the treasure levels that the level unlocks are cleared.
+        /// </summary>
+        public static int GetClearedProgress(int unlockLevelID)
+        {
+            int cleared = 0;
+            foreach (var treasure in _instance._unlockLevelIDs)
+            {
+                if (treasure.Value == unlockLevelID && ModelInstance.Instance.user.GetLevelData(treasure.Key).score > 0)
+                {
+                    cleared++;
+                }
+            }
+            return cleared;
+        }
+
+        /// <summary>
+        /// The place of the next of those treasure levels: one past the cleared ones.
+        /// </summary>
+        public static int GetCurrentProgress(int unlockLevelID)
+        {
+            return GetClearedProgress(unlockLevelID) + 1;
+        }
+
         public void Update(JSONNode data)
         {
             _unlockLevelIDs.Clear();

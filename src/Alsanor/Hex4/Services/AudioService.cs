@@ -43,7 +43,7 @@ namespace Alsanor.Hex4
     /// Sounds and music by id, played through the AudioManager, each kind behind the player's switch.
     /// The paths have two levels, so they are also the AudioManager's keys.
     /// </summary>
-    public interface IAudioService
+    public partial interface IAudioService
     {
         MusicStreamId cucurrentBgm { get; }
         void Play(AudioId id, float volume = 1f, bool isLoop = false);
@@ -54,7 +54,7 @@ namespace Alsanor.Hex4
         void SetUserPreferences(bool music, bool sound);
     }
 
-    public class AudioService : MonoBehaviour, IAudioService
+    public partial class AudioService : MonoBehaviour, IAudioService
     {
         public const string SOUND_PATH = "SE/";
         public const string MUSIC_PATH = "BGM/";

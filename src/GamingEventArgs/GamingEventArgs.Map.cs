@@ -1,0 +1,9 @@
+namespace GamingEventArgs
+{
+    /// <summary>
+    /// A prop purchase went through.
+    /// </summary>
+    public class RefshPropArg : calmefen.Base.BaseEventArg
+    {
+    }
+}
