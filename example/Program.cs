@@ -56,9 +56,8 @@ namespace Hex4.Example
         }
 
         /// <summary>
-        /// The main scene: the object tagged Services with the service components, the UI's event system, the feature locker,
-        /// and the root
-        /// of the app's context.
+        /// The main scene: the object tagged Services with the service components, the UI's event system, the feature
+        /// locker, and the root of the app's context.
         /// </summary>
         private static void BuildMain()
         {

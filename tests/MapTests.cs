@@ -115,6 +115,12 @@ namespace Hex4.Tests
             Assert.Equal(2, starts.Single().currentLevelIndex);
             Assert.Empty(starts.Single().itemIDs);
             Assert.False(start.anima_heart.activeSelf);
+
+            var refunds = Program.Record<GameDataEventArgs.ReturnProp>();
+            start.CloseBt();
+            Host.Run(20);
+            Assert.Equal(-1, refunds.Single().propID);
+            Assert.False(start.gameObject.activeSelf);
             Program.NoExceptions();
         }
 

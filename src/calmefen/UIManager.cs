@@ -42,7 +42,7 @@ namespace calmefen
 
     /// <summary>
     /// Opens, hides and closes views: one instance per view class, loaded from its prefab once.
-    /// View callbacks (OnUIPreload, OnUIInit, OnUIOpen, OnUIResume, OnUIHide, OnUIClose, WillUIPopup) are found by name.
+    /// View callbacks (OnUIInit, OnUIOpen, OnUIResume, OnUIHide, OnUIClose, WillUIPopup) are found by name.
     /// </summary>
     public static class UIManager
     {
