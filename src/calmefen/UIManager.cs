@@ -59,6 +59,7 @@ namespace calmefen
                 var view = go.GetComponent<T>() ?? go.AddComponent<T>();
                 entry = views[typeof(T)] = new Entry { view = view };
                 order.Add(typeof(T));
+                Call(view, "OnUIPreload", arg);
                 Call(view, "OnUIInit", arg);
             }
             Raise(typeof(T), order);

@@ -1,10 +1,11 @@
 namespace Alsanor.Hex4
 {
     /// <summary>
-    /// A player's record of one level, as the server keeps it.
+    /// The player's record of one level.
     /// </summary>
     public class LevelData
     {
+        public int score;
         public int star;
     }
 }
