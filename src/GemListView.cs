@@ -126,9 +126,7 @@ public class GemListView : MonoBehaviour
     //购买
     private void BuyClick(int index_)
     {
-        // This fetches the config list again rather than the reordered _List, so the row index is
-        // looked up in the config order.
-        List<IshopItem> _List = ModelInstance.Instance.shopConfig.GetShopList(_shopType);
+        // The row index is looked up in the reordered _List the rows were drawn from.
         if (_List.Count > index_)
         {
             IshopItem _Item = _List[index_];

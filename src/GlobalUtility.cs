@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Time and text helpers the views and models share.
 /// </summary>
-public static class GlobalUtility
+public static partial class GlobalUtility
 {
     /// <summary>
     /// The current local time; activity windows are compared with it.

@@ -33,11 +33,17 @@ public class PopupMessageView_UGUI : MonoBehaviour
         return buttonConfirm;
     }
 
+    /// <summary>
+    /// The confirm callback runs while the popup is still open (the shop reads its confirm button); then the popup
+    /// closes, unless the callback showed another message in it.
+    /// </summary>
     public void OnClickConfirm()
     {
-        Action callBack = arg.onClickConfirmOKCallBack;
-        UIManager.CloseUI<PopupMessageView_UGUI>();
-        callBack?.Invoke();
+        var shown = arg;
+        shown.onClickConfirmOKCallBack?.Invoke();
+        if (arg == shown) {
+            UIManager.CloseUI<PopupMessageView_UGUI>();
+        }
     }
 
     public void OnClickClose()

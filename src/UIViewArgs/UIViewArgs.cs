@@ -13,7 +13,8 @@ namespace UIViewArgs
             Confirm,
             Lock,
             ConnectionError,
-            BuyGoods
+            BuyGoods,
+            EnergyFull
         }
 
         public ViewType viewType = ViewType.Common;

@@ -14,6 +14,11 @@ namespace calmefen
             return Resources.Load<T>(path);
         }
 
+        public static UnityEngine.Object LoadResourcesOrLocal(string path)
+        {
+            return Resources.Load(path);
+        }
+
         public static UnityEngine.Object LoadResourcesOrLocal(string path, Type type)
         {
             return Resources.Load(path, type);

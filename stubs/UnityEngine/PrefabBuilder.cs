@@ -14,6 +14,10 @@ namespace UnityEngine
     //  - Component types: a child GameObject named after the field with a new component of that type, whose own fields
     //    are filled the same way (up to MaxDepth levels); Transform/RectTransform: the child's transform;
     //  - GameObject: a child GameObject named after the field; other assets (Sprite, Material...): a blank instance;
+    //  - a GameObject or Transform field that "<path>.prefab.json" gives a class name (e.g. {"model": "CoinItem"}): a
+    //    child holding that component, filled as a prefab of its own (with "<dir>/<Class>.prefab.json");
+    //  - a component field whose class is on the object or a parent: that component (a row's link to its view);
+    //  - a key of the file that names no field: a blank child of that name (one the code finds by name);
     //  - arrays and List<T>: the length that "<path>.prefab.json" gives for the field name (e.g. {"itemSlots": 4}),
     //    else empty; elements are filled as above, children named "field[i]". A JSON object under a field name
     //    configures that child component's fields the same way;
@@ -24,6 +28,7 @@ namespace UnityEngine
         private const int MaxDepth = 3;
         private static readonly Dictionary<string, GameObject> s_Templates = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+        private static string s_Dir = "";
 
         internal static GameObject Load(string path)
         {
@@ -64,16 +69,20 @@ namespace UnityEngine
             ((RectTransform)go.m_Transform).Stretch();
             var type = FindComponentType(name);
             if (type == null) return go;
-            JsonElement? config = null;
-            var file = Resources.FindFile(path + ".prefab.json");
-            if (file != null)
-            {
-                using var doc = JsonDocument.Parse(File.ReadAllText(file));
-                config = doc.RootElement.Clone();
-            }
+            var dir = s_Dir;
+            s_Dir = path.Substring(0, Math.Max(path.LastIndexOf('/'), 0));
             var component = SceneRuntime.AddComponent(go, type, false);
-            Fill(component, component, config, 0);
+            Fill(component, component, Config(path), 0);
+            s_Dir = dir;
             return go;
+        }
+
+        private static JsonElement? Config(string path)
+        {
+            var file = Resources.FindFile(path + ".prefab.json");
+            if (file == null) return null;
+            using var doc = JsonDocument.Parse(File.ReadAllText(file));
+            return doc.RootElement.Clone();
         }
 
         private static Type FindComponentType(string name)
@@ -107,8 +116,10 @@ namespace UnityEngine
         // Fills the serialized fields of target (a component, or a [Serializable] object held by owner).
         private static void Fill(object target, Component owner, JsonElement? config, int depth)
         {
+            var names = new HashSet<string>();
             foreach (var f in ObjectCloner.Fields(target.GetType()))
             {
+                names.Add(f.Name);
                 if (!ObjectCloner.IsSerialized(f)) continue;
                 bool engine = ObjectCloner.IsEngineType(f.DeclaringType);
                 JsonElement? sub = null;
@@ -151,12 +162,26 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(ft) || ObjectCloner.IsSerializableType(ft) && ft.IsClass)
                     f.SetValue(target, Make(ft, f.Name, owner, sub, depth));
             }
+            if (target == owner && config.HasValue && config.Value.ValueKind == JsonValueKind.Object)
+                foreach (var p in config.Value.EnumerateObject())
+                    if (!names.Contains(p.Name)) Child(owner, p.Name);
         }
 
         private static object Default(Type t) => t.IsValueType ? Activator.CreateInstance(t) : null;
 
         private static object Make(Type type, string name, Component owner, JsonElement? config, int depth)
         {
+            if ((type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type)) && config?.ValueKind == JsonValueKind.String)
+            {
+                var held = SceneRuntime.AddComponent(Child(owner, name), FindComponentType(config.Value.GetString()), false);
+                Fill(held, held, Config(s_Dir + "/" + held.GetType().Name), 0);
+                return type == typeof(GameObject) ? held.m_GameObject : held.m_GameObject.m_Transform;
+            }
+            if (typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) && !ObjectCloner.IsEngineType(type))
+            {
+                var up = owner.m_GameObject.GetComponentInParent(type, true);
+                if (up != null) return up;
+            }
             if (type == typeof(GameObject)) return Child(owner, name);
             if (typeof(Transform).IsAssignableFrom(type)) return Child(owner, name).m_Transform;
             if (typeof(Component).IsAssignableFrom(type))

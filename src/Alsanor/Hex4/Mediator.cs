@@ -361,7 +361,7 @@ public class BuyUsePropMediator_UGUI : IMediator_UGUI
 		{
 			string productID = string.Empty;
 			productID = argTemp.shopItemInfo.google_play_product_id;
-            Prineza.IAPService.Instance.PurchaseProduct(productID);
+            Kikilala.IAPService.Instance.PurchaseProduct(productID);
 		}
 		else
 		{

@@ -86,7 +86,7 @@ public static class EventManagerExtensionsClass
         calmefen.Base.EventManager.InvokeEvent(sender, arg);
     }
 
-    public static void RemoveEvent<T>(this object owner, Action<object, calmefen.Base.BaseEventArg> callback) where T : calmefen.Base.BaseEventArg
+    public static void RemoveEvent<T>(this object owner, Action<object, calmefen.Base.BaseEventArg> callback = null) where T : calmefen.Base.BaseEventArg
     {
         calmefen.Base.EventManager.RemoveEvent<T>(owner, callback);
     }

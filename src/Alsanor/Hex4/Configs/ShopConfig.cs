@@ -30,6 +30,7 @@ namespace Alsanor.Hex4
         RewardConfig.RewardType reward_type { get; }
         int camount { get; }
         int limit_buy_times { get; }
+        string google_play_product_id { get; }
     }
 
     /// <summary>
@@ -76,6 +77,11 @@ namespace Alsanor.Hex4
         /// </summary>
         public int limit_buy_times { get; private set; }
 
+        /// <summary>
+        /// The store's product id of a real-money entry.
+        /// </summary>
+        public string google_play_product_id { get; private set; }
+
         public void Update(JSONNode data)
         {
             id = data.GetInt("id", 0);
@@ -89,6 +95,7 @@ namespace Alsanor.Hex4
             reward_type = Item.ParseName<RewardConfig.RewardType>(data.GetString("reward_type", null));
             camount = data.GetInt("camount", 0);
             limit_buy_times = data.GetInt("limit_buy_times", 0);
+            google_play_product_id = data.GetString("google_play_product_id", null);
         }
     }
 

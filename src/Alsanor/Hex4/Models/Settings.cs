@@ -22,7 +22,7 @@ namespace Alsanor.Hex4
         int canOpenTaskGetViewInTutorialLevel { get; }
         bool useEnergySystem { get; }
         int maxEnergy { get; }
-        long perEnergyRecoveryTime { get; }
+        int perEnergyRecoveryTime { get; }
         int replayRequiredEnergy { get; }
         int perMapLevelNumbs { get; }
         int maxLevel { get; }
@@ -51,7 +51,7 @@ namespace Alsanor.Hex4
         public int canOpenTaskGetViewInTutorialLevel { get; set; }
         public bool useEnergySystem { get; set; }
         public int maxEnergy { get; set; }
-        public long perEnergyRecoveryTime { get; set; }
+        public int perEnergyRecoveryTime { get; set; }
         public int replayRequiredEnergy { get; set; }
         public int perMapLevelNumbs { get; set; }
         public int maxLevel { get; set; }

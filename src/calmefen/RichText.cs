@@ -1,0 +1,9 @@
+namespace calmefen
+{
+    /// <summary>
+    /// A text that takes rich-text markup.
+    /// </summary>
+    public class RichText : UnityEngine.UI.Text
+    {
+    }
+}
