@@ -7,7 +7,7 @@ public class GameMenuView_UGUI : MonoBehaviour { }
 public class GameTaskView_UGUI : MonoBehaviour { }
 public class GameTaskShareView_UGUI : MonoBehaviour { }
 public class AchievementView_UGUI : MonoBehaviour { }
-public class GameShopView_UGUI : MonoBehaviour { }
 public class StoryView_UGUI : MonoBehaviour { }
 public class Share_UGUI : MonoBehaviour { }
 public class UITutorialView_UGUI : MonoBehaviour { public static bool isTutorial { get; private set; } }
+public class GameHudView_UGUI : MonoBehaviour { }

@@ -93,7 +93,7 @@ namespace Hex4.Tests
             Assert.Empty(server.allNotices);
             Assert.Empty(server.matchNoticePopUp);
             var list = UIManager.OpenUI<NoticeView_UGUI>();
-            Assert.Equal(new[] { list.noticeList.model }, list.noticeList.GetComponentsInChildren<NoticeItem>().Select(r => r.gameObject));
+            Assert.Equal(0, list.noticeList.Count);
             list.OnClickClose();
             Host.Run(30);
             Assert.Null(UIManager.GetUIComponent<NoticeView_UGUI>());

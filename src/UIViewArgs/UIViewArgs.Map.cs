@@ -3,22 +3,6 @@ using System.Collections.Generic;
 
 namespace UIViewArgs
 {
-    public class OpenShopViewArg : calmefen.Base.BaseEventArg
-    {
-        /// <summary>
-        /// The shop tab indices.
-        /// </summary>
-        public enum OpenType
-        {
-            SalSales,
-            Gem,
-            Coin,
-            Heart
-        }
-
-        public OpenType _type;
-    }
-
     /// <summary>
     /// Back on the map after a level: the level played.
     /// </summary>

@@ -14,7 +14,8 @@ namespace UIViewArgs
             Lock,
             ConnectionError,
             BuyGoods,
-            GetRewardDetal
+            GetRewardDetal,
+            EnergyFull
         }
 
         public ViewType viewType = ViewType.Common;

@@ -7,7 +7,7 @@ namespace calmefen
     /// <summary>
     /// A list made from its model: pages the caller fills in its callbacks, which run before
     /// InitItemWithAutoUpdate returns (pages are reused, so the caller clears them), or rows added one by one,
-    /// rows cleared into the cache being reused before new ones are made.
+    /// rows cleared into the cache being reused before new ones are made. The model itself stays hidden.
     /// </summary>
     public class ListView : MonoBehaviour
     {
@@ -28,10 +28,20 @@ namespace calmefen
         private readonly List<GameObject> items = new List<GameObject>();
         private readonly Stack<GameObject> cache = new Stack<GameObject>();
 
+        public int Count
+        {
+            get { return items.Count; }
+        }
+
+        private void Awake()
+        {
+            model.SetActive(false);
+        }
+
         /// <summary>
         /// Takes every row off the list: into the cache (hidden) or destroyed.
         /// </summary>
-        public void ClearItem(bool toCache)
+        public void ClearItem(bool toCache = true)
         {
             foreach (var item in items) {
                 if (toCache) {
