@@ -56,7 +56,8 @@ namespace Hex4.Example
         }
 
         /// <summary>
-        /// The main scene: the object tagged Services with the service components, and the root of the app's context.
+        /// The main scene: the object tagged Services with the service components, the UI's camera and canvas, and the
+        /// root of the app's context.
         /// </summary>
         private static void BuildMain()
         {
@@ -70,6 +71,8 @@ namespace Hex4.Example
             services.AddComponent<NotificationService>();
             services.AddComponent<AudioService>();
             services.AddComponent<AchievementsService>();
+            new GameObject("UICamera") { tag = "UICamera" }.AddComponent<Camera>();
+            new GameObject("UICanvas") { tag = "UICanvas" }.AddComponent<Canvas>();
             new GameObject("App").AddComponent<AppContextView>();
         }
 

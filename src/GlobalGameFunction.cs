@@ -38,13 +38,16 @@ public static partial class GlobalGameFunction
     }
 }
 
-/// <summary>
-/// Addresses of the game's services; set HEX4_RESOURCE_URL to point them elsewhere.
-/// </summary>
-public static class ServiceConsts
+namespace Alsanor.Hex4
 {
-    public static string GetResourceURL()
+    /// <summary>
+    /// Addresses of the game's services; set HEX4_RESOURCE_URL to point them elsewhere.
+    /// </summary>
+    public static class ServiceConsts
     {
-        return System.Environment.GetEnvironmentVariable("HEX4_RESOURCE_URL") ?? "http://localhost/hex4";
+        public static string GetResourceURL()
+        {
+            return System.Environment.GetEnvironmentVariable("HEX4_RESOURCE_URL") ?? "http://localhost/hex4";
+        }
     }
 }

@@ -1,3 +1,5 @@
 // Files that import both calmefen and calmefen.Base call these unqualified; the aliases name the class meant.
 global using Log = calmefen.Log;
 global using Localization = calmefen.Base.Localization;
+// Global-namespace views call RewardConfig without importing Alsanor.Hex4.
+global using RewardConfig = Alsanor.Hex4.RewardConfig;

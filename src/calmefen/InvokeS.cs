@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,6 +17,24 @@ namespace calmefen
                 var unityOwner = owner as UnityEngine.Object;
                 return !(owner is UnityEngine.Object) || unityOwner != null;
             });
+        }
+    }
+
+    /// <summary>
+    /// Runs coroutines on the owner one after another, each starting when the one before has ended.
+    /// </summary>
+    public static class InvokeSequeue
+    {
+        public static Coroutine InvokeSequeueEvent(this MonoBehaviour owner, params IEnumerator[] steps)
+        {
+            return owner.StartCoroutine(Sequence(steps));
+        }
+
+        private static IEnumerator Sequence(IEnumerator[] steps)
+        {
+            foreach (var step in steps) {
+                yield return step;
+            }
         }
     }
 

@@ -18,5 +18,12 @@ namespace calmefen
         {
             return Resources.Load(path, type);
         }
+
+        /// <summary>
+        /// Unloads the asset bundle loaded for the path; Resources loads none here, so there is nothing to unload.
+        /// </summary>
+        public static void UnloadAssetBundle(this MonoBehaviour owner, string path, bool unloadAllLoadedObjects)
+        {
+        }
     }
 }

@@ -13,7 +13,9 @@ namespace UnityEngine
     // That component's null serialized fields (public or [SerializeField]) of Unity object types are filled:
     //  - Component types: a child GameObject named after the field with a new component of that type, whose own fields
     //    are filled the same way (up to MaxDepth levels); Transform/RectTransform: the child's transform;
-    //  - GameObject: a child GameObject named after the field; other assets (Sprite, Material...): a blank instance;
+    //  - GameObject: a child GameObject named after the field, holding (filled) the Component class that
+    //    "<path>.prefab.json" names for it (a list's item model, e.g. {"list": {"itemModel": "RowView"}});
+    //    other assets (Sprite, Material...): a blank instance;
     //  - arrays and List<T>: the length that "<path>.prefab.json" gives for the field name (e.g. {"itemSlots": 4}),
     //    else empty; elements are filled as above, children named "field[i]". A JSON object under a field name
     //    configures that child component's fields the same way;
@@ -157,7 +159,17 @@ namespace UnityEngine
 
         private static object Make(Type type, string name, Component owner, JsonElement? config, int depth)
         {
-            if (type == typeof(GameObject)) return Child(owner, name);
+            if (type == typeof(GameObject))
+            {
+                var go = Child(owner, name);
+                var held = config?.ValueKind == JsonValueKind.String ? FindComponentType(config.Value.GetString()) : null;
+                if (held != null && depth + 1 < MaxDepth)
+                {
+                    var c = SceneRuntime.AddComponent(go, held, false);
+                    Fill(c, c, null, depth + 1);
+                }
+                return go;
+            }
             if (typeof(Transform).IsAssignableFrom(type)) return Child(owner, name).m_Transform;
             if (typeof(Component).IsAssignableFrom(type))
             {

@@ -23,6 +23,15 @@ namespace calmefen.Base
             return key;
         }
 
+        /// <summary>
+        /// The text of the key, or the given default when the key is unknown.
+        /// </summary>
+        public static string GetText(string key, string defaultText)
+        {
+            string text = GetText(key);
+            return text == key ? defaultText : text;
+        }
+
         public static string GetTextFormat(string key, params object[] args)
         {
             string text = GetText(key);

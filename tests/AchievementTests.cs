@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Linq;
+using Alsanor.Hex4;
+using calmefen;
+using calmefen.Base;
+using Hex4.Example;
+using UnityEngine;
+using Xunit;
+
+namespace Hex4.Tests
+{
+    /// <summary>
+    /// The achievement screen, opened as the map opens it.
+    /// </summary>
+    public class AchievementTests
+    {
+        private static List<AchievementViewItem_UGUI> Rows(AchievementView_UGUI view)
+        {
+            return Enumerable.Range(0, view.achievementList.Count)
+                .Select(i => view.achievementList.GetItem(i).GetComponent<AchievementViewItem_UGUI>()).ToList();
+        }
+
+        [Fact]
+        public void EachTypeShowsItsFirstUnclearedAchievementSortedAndAClaimGoesToTheMediator()
+        {
+            Program.Start();
+            var user = ModelInstance.Instance.user;
+            user.achievementDatas[1] = new AchievementData(1) { progressNum = 1, isClear = true };
+            user.achievementDatas[3] = new AchievementData(3) { progressNum = 5 };
+            var recounts = Program.Record<GameDataEventArgs.AchievementRefreshInviteFriendsCount>();
+
+            var view = UIManager.OpenUI<AchievementView_UGUI>(null);
+            // The limited-time one first, then the reached one, then by type; the iOS-only type is hidden on Android.
+            Assert.Equal(new[] { 4, 3, 2, 6 }, Rows(view).Select(r => r.achievementData.id));
+            Assert.Equal(new[] { false, true, false, false }, Rows(view).Select(r => r.getBt.activeSelf));
+            Assert.Equal("5/5", Rows(view)[1].textProgress.text);
+            Assert.Single(recounts);
+            Assert.False(view.GetRewardPanel.activeSelf);
+
+            var claims = Program.Record<GameDataEventArgs.AchievementGetArg>();
+            Rows(view)[1].OnClickGet();
+            Assert.Equal(3, Assert.Single(claims).achievementId);
+
+            // What AchievementMediator_UGUI does once the reward is paid.
+            user.achievementDatas[3].isClear = true;
+            new object().InvokeEvent(new UIEventArgs.RefreshAchievementListArg { getAchievementId = 3 });
+            Assert.True(view.GetRewardPanel.activeSelf);
+            Assert.Equal("x1", view.GetRewardNum.text);
+            Assert.Equal("reward_desc_3", view.GetRewardText.text);
+            Assert.Equal("heart", view.GetRewardIcon.sprite.name);
+            Assert.Equal(new[] { 4, 2, 6 }, Rows(view).Select(r => r.achievementData.id));
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void ProgressRefreshesOnlyTheNamedRowsAndPlatformTypesFollowThePlatform()
+        {
+            Program.Start();
+            var user = ModelInstance.Instance.user;
+            var view = UIManager.OpenUI<AchievementView_UGUI>(null);
+            user.achievementDatas[1] = new AchievementData(1) { progressNum = 1 };
+            user.achievementDatas[4] = new AchievementData(4) { progressNum = 7 };
+
+            // Only rows on screen named by the list refresh; id 2 has no row.
+            new object().InvokeEvent(new UIEventArgs.RefreshAchievementListArg { onlyRefreshAchievementIDs = new List<int> { 1, 2 } });
+            var rows = Rows(view);
+            Assert.Equal(new[] { 4, 1, 3, 6 }, rows.Select(r => r.achievementData.id));
+            Assert.Equal(new[] { "0/7", "1/1" }, rows.Take(2).Select(r => r.textProgress.text));
+            Assert.True(rows[1].getBt.activeSelf);
+
+            view.OnClickClose();
+            Host.Run(3);
+            Assert.Null(UIManager.GetUIComponent<AchievementView_UGUI>());
+            Assert.False(EventManager.HasEventID<UIEventArgs.RefreshAchievementListArg>());
+
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            try {
+                view = UIManager.OpenUI<AchievementView_UGUI>(null);
+                Assert.Equal(new[] { 4, 1, 3, 5 }, Rows(view).Select(r => r.achievementData.id));
+                Assert.True(Rows(view)[0].getBt.activeSelf);
+            } finally {
+                Application.platform = RuntimePlatform.Android;
+            }
+            Program.NoExceptions();
+        }
+    }
+}
