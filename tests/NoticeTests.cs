@@ -43,7 +43,7 @@ namespace Hex4.Tests
             Assert.Equal(new[] { 2, 1 }, server.matchNoticePopUp);
 
             var list = UIManager.OpenUI<NoticeView_UGUI>();
-            var rows = list.noticeList.GetComponentsInChildren<NoticeItem>().Where(r => r.gameObject != list.noticeList.model).ToArray();
+            var rows = list.noticeList.GetComponentsInChildren<NoticeItem>().Where(r => r.gameObject != list.noticeList.itemModel).ToArray();
             Assert.Equal(new[] { "11/30   First", "12/01   Second" }, rows.Select(r => r.title.text));
             Assert.Equal("Sub two", rows[1].content.text);
 

@@ -47,9 +47,4 @@ namespace UIViewArgs
         public int level;
         public string specialTitle;
     }
-
-    public class OpenStoryForWhereArg : calmefen.Base.BaseEventArg
-    {
-        public bool shouldShowBackgroudMask;
-    }
 }

@@ -5,14 +5,20 @@ using UnityEngine;
 namespace calmefen
 {
     /// <summary>
-    /// A list made from its model: pages the caller fills in its callbacks, which run before
-    /// InitItemWithAutoUpdate returns (pages are reused, so the caller clears them), or rows added one by one,
-    /// rows cleared into the cache being reused before new ones are made. The model itself stays hidden.
+    /// A list made from its model item: pages the caller fills in its callbacks, which run before
+    /// InitItemWithAutoUpdate returns (pages are reused, so the caller clears them), or cells added in list
+    /// order as its children, cleared cells being kept hidden in a cache and reused before new copies of the
+    /// model are made. The model itself stays hidden.
     /// </summary>
     public class ListView : MonoBehaviour
     {
+        public enum Pivot
+        {
+            LeftTop
+        }
+
         [SerializeField] private RectTransform content;
-        public GameObject model;
+        public GameObject itemModel;
 
         public int autoUpdateItemMinIndex;
         public int autoUpdateItemMaxIndex;
@@ -25,7 +31,7 @@ namespace calmefen
 
         private readonly List<GameObject> _pages = new List<GameObject>();
         private readonly Dictionary<int, GameObject> _pageByIndex = new Dictionary<int, GameObject>();
-        private readonly List<GameObject> items = new List<GameObject>();
+        protected readonly List<GameObject> items = new List<GameObject>();
         private readonly Stack<GameObject> cache = new Stack<GameObject>();
 
         public int Count
@@ -35,11 +41,27 @@ namespace calmefen
 
         private void Awake()
         {
-            model.SetActive(false);
+            itemModel.SetActive(false);
+        }
+
+        public GameObject GetItem(int index)
+        {
+            return items[index];
         }
 
         /// <summary>
-        /// Takes every row off the list: into the cache (hidden) or destroyed.
+        /// A new copy of the model item, not yet in the list.
+        /// </summary>
+        public GameObject GetItemModel()
+        {
+            itemModel.SetActive(false);
+            var item = Instantiate(itemModel, transform);
+            item.name = "listviewItemModelCopy";
+            return item;
+        }
+
+        /// <summary>
+        /// Takes every cell off the list: into the cache (hidden) or destroyed.
         /// </summary>
         public void ClearItem(bool toCache = true)
         {
@@ -56,14 +78,20 @@ namespace calmefen
 
         public GameObject PopItemFromCacheOrCreateFromModel()
         {
-            return cache.Count > 0 ? cache.Pop() : Instantiate(model, transform);
+            return cache.Count > 0 ? cache.Pop() : GetItemModel();
         }
 
         public void AddItem(GameObject item)
         {
+            InsertItem(item, items.Count);
+        }
+
+        public void InsertItem(GameObject item, int index)
+        {
             item.transform.SetParent(transform, false);
+            item.transform.SetSiblingIndex(index);
             item.SetActive(true);
-            items.Add(item);
+            items.Insert(index, item);
         }
 
         /// <summary>
@@ -84,7 +112,7 @@ namespace calmefen
                     continue;
                 }
                 if (count == _pages.Count) {
-                    _pages.Add(Instantiate(model, content));
+                    _pages.Add(Instantiate(itemModel, content));
                 }
                 GameObject page = _pages[count];
                 page.SetActive(true);
@@ -127,6 +155,49 @@ namespace calmefen
         public void ResumeScrolling()
         {
             enabled = true;
+        }
+    }
+
+    /// <summary>
+    /// A list shown a page at a time; turning past either end goes round to the other.
+    /// </summary>
+    public class PageView : ListView
+    {
+        public int itemsCountInPerPage = 4;
+        public Canvas canvasUI;
+
+        private int pageIndex;
+
+        public int GetItemsCountInPerPage()
+        {
+            return itemsCountInPerPage;
+        }
+
+        public GameObject GetModelItem()
+        {
+            return GetItemModel();
+        }
+
+        /// <summary>
+        /// Shows the page: its cells are active, the others hidden.
+        /// </summary>
+        public void LocationWithPageIndex(int index)
+        {
+            int pages = Mathf.Max(1, (Count + itemsCountInPerPage - 1) / itemsCountInPerPage);
+            pageIndex = (index % pages + pages) % pages;
+            for (int i = 0; i < Count; i++) {
+                items[i].SetActive(i / itemsCountInPerPage == pageIndex);
+            }
+        }
+
+        public void TurnFrontPage()
+        {
+            LocationWithPageIndex(pageIndex + 1);
+        }
+
+        public void TurnBehindPage()
+        {
+            LocationWithPageIndex(pageIndex - 1);
         }
     }
 }

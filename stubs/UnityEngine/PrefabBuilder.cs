@@ -14,7 +14,7 @@ namespace UnityEngine
     //  - Component types: a child GameObject named after the field with a new component of that type, whose own fields
     //    are filled the same way (up to MaxDepth levels); Transform/RectTransform: the child's transform;
     //  - GameObject: a child GameObject named after the field; other assets (Sprite, Material...): a blank instance;
-    //  - a GameObject or Transform field that "<path>.prefab.json" gives a class name (e.g. {"model": "CoinItem"}): a
+    //  - a GameObject or Transform field that "<path>.prefab.json" gives a class name (e.g. {"itemModel": "CoinItem"}): a
     //    child holding that component, filled as a prefab of its own (with "<dir>/<Class>.prefab.json");
     //  - a component field whose class is on the object or a parent: that component (a row's link to its view);
     //  - a key of the file that names no field: a blank child of that name (one the code finds by name);
