@@ -5,4 +5,9 @@ public static class AppsFlyer
     {
         UnityEngine.Debug.Log("AppsFlyer: customer user id " + id);
     }
+
+    public static void trackRichEvent(string eventName, System.Collections.Generic.Dictionary<string, string> values)
+    {
+        UnityEngine.Debug.Log("AppsFlyer: event " + eventName);
+    }
 }

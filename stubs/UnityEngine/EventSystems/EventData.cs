@@ -1,4 +1,4 @@
-// Stand-in for Unity's event data and handler interfaces (UnityEngine.EventSystems): BaseEventData, PointerEventData, drag handlers.
+// Stand-in for Unity's event data and handler interfaces (UnityEngine.EventSystems): BaseEventData, PointerEventData, drag and submit handlers.
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData
@@ -30,5 +30,10 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData eventData);
+    }
+
+    public interface ISubmitHandler : IEventSystemHandler
+    {
+        void OnSubmit(BaseEventData eventData);
     }
 }

@@ -27,7 +27,7 @@ namespace Alsanor.Hex4
         Dictionary<int, List<IAchievement>> GetAchievementTypeConfigs();
     }
 
-    public class Achievement : IAchievement, IUpdateable
+    public class AchievementEntry : IAchievement, IUpdateable
     {
         public int id { get; private set; }
 
@@ -93,7 +93,7 @@ namespace Alsanor.Hex4
             _achievementsByType.Clear();
             foreach (var node in data.GetCollection("content", new JSONArray()))
             {
-                var achievement = new Achievement();
+                var achievement = new AchievementEntry();
                 achievement.Update(node);
                 _achievements[achievement.id] = achievement;
                 List<IAchievement> list;

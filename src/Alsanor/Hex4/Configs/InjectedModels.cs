@@ -60,9 +60,16 @@ namespace Alsanor.Hex4
     /// </summary>
     public interface IPassiveSkillDataPerRound
     {
+        void AddScore(IScore score);
     }
 
     public class PassiveSkillDataPerRound : IPassiveSkillDataPerRound
     {
+        /// <summary>
+        /// No passive skill is configured, so nothing is added to the score.
+        /// </summary>
+        public void AddScore(IScore score)
+        {
+        }
     }
 }

@@ -39,6 +39,8 @@ namespace Alsanor.Hex4
         CostType costtype { get; }
         PropType propType { get; }
         float discountRate { get; }
+        ItemConstants.ITEM_EFFECT_ID effect_id { get; }
+        int param_1 { get; }
         string param_2 { get; }
         string param_3 { get; }
     }
@@ -76,6 +78,10 @@ namespace Alsanor.Hex4
         /// </summary>
         public float discountRate { get; private set; }
 
+        public ItemConstants.ITEM_EFFECT_ID effect_id { get; private set; }
+
+        public int param_1 { get; private set; }
+
         public string param_2 { get; private set; }
 
         public string param_3 { get; private set; }
@@ -91,6 +97,8 @@ namespace Alsanor.Hex4
             costtype = ParseName<CostType>(data.GetString("costtype", null));
             propType = ParseName<PropType>(data.GetString("prop_type", null));
             discountRate = data.GetFloat("discount_rate", 1f);
+            effect_id = ParseName<ItemConstants.ITEM_EFFECT_ID>(data.GetString("effect_id", null));
+            param_1 = data.GetInt("param_1", 0);
             param_2 = data.GetString("param_2", string.Empty);
             param_3 = data.GetString("param_3", string.Empty);
         }

@@ -18,6 +18,11 @@ namespace Alsanor.Hex4
         IList<int> starThresholds { get; }
         string bossName { get; set; }
         string spawningSetName { get; set; }
+        /// <summary>
+        /// Goals by item type: how many to collect.
+        /// </summary>
+        IDictionary<ItemTypeId, int> typeWinningConditions { get; }
+        IList<ColorWinningCondition> colorWinningConditions { get; }
         int GetStarsForScore(int score);
         string GetFromLayer(string layer, string sub, int x, int y);
     }
@@ -73,6 +78,10 @@ namespace Alsanor.Hex4
 
         public string spawningSetName { get; set; }
 
+        public IDictionary<ItemTypeId, int> typeWinningConditions { get; } = new Dictionary<ItemTypeId, int>();
+
+        public IList<ColorWinningCondition> colorWinningConditions { get; } = new List<ColorWinningCondition>();
+
         /// <summary>
         /// Counts the thresholds the score reaches, so a score under the first one gives 0.
         /// </summary>
@@ -123,6 +132,27 @@ namespace Alsanor.Hex4
             foreach (var threshold in data.GetCollection("starThresholds", new JSONArray()))
             {
                 _starThresholds.Add(threshold.AsInt);
+            }
+
+            // Type goals are {"TypeName": amount}; colour goals [{"colors": ["Color1"], "amount": n}].
+            typeWinningConditions.Clear();
+            JSONNode typesD = data.GetNode("typeWinningConditions");
+            if (typesD != null)
+            {
+                foreach (var type in typesD.Keys)
+                {
+                    typeWinningConditions[(ItemTypeId)System.Enum.Parse(typeof(ItemTypeId), type)] = typesD.GetInt(type, 0);
+                }
+            }
+            colorWinningConditions.Clear();
+            foreach (var goalD in data.GetCollection("colorWinningConditions", new JSONArray()))
+            {
+                var goal = new ColorWinningCondition { amount = goalD.GetInt("amount", 0) };
+                foreach (var color in goalD.GetCollection("colors", new JSONArray()))
+                {
+                    goal.colors.Add((ColorId)System.Enum.Parse(typeof(ColorId), color.Value));
+                }
+                colorWinningConditions.Add(goal);
             }
 
             _layers.Clear();

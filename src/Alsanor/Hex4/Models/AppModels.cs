@@ -59,12 +59,12 @@ namespace Alsanor.Hex4
     /// <summary>
     /// State of the screens shared between commands and views.
     /// </summary>
-    public interface IUIState
+    public partial interface IUIState
     {
         IdentityConflictState identityConflictState { get; }
     }
 
-    public class UIState : IUIState
+    public partial class UIState : IUIState
     {
         public IdentityConflictState identityConflictState { get; } = new IdentityConflictState();
     }

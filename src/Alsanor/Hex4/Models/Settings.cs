@@ -26,7 +26,7 @@ namespace Alsanor.Hex4
         int replayRequiredEnergy { get; }
         int perMapLevelNumbs { get; }
         int maxLevel { get; }
-        float standbyAudioInterval { get; }
+        int standbyAudioInterval { get; }
         int companionSkillFlyHeadFlag { get; }
         float lastHurrahSpawnAnimationInterval { get; }
         float lastHurrahSpawnAnimationDuration { get; }
@@ -54,7 +54,7 @@ namespace Alsanor.Hex4
         public int replayRequiredEnergy { get; set; }
         public int perMapLevelNumbs { get; set; }
         public int maxLevel { get; set; }
-        public float standbyAudioInterval { get; set; }
+        public int standbyAudioInterval { get; set; }
         public int companionSkillFlyHeadFlag { get; set; }
         public float lastHurrahSpawnAnimationInterval { get; set; }
         public float lastHurrahSpawnAnimationDuration { get; set; }

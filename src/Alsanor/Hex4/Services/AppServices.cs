@@ -18,14 +18,14 @@ namespace Alsanor.Hex4
     /// </summary>
     public interface ILocalizationService
     {
-        string GetText(string key);
+        string GetText(string key, params object[] args);
     }
 
     public class LocalizationService : MonoBehaviour, ILocalizationService
     {
-        public string GetText(string key)
+        public string GetText(string key, params object[] args)
         {
-            return calmefen.Base.Localization.GetText(key);
+            return calmefen.Base.Localization.GetTextFormat(key, args);
         }
     }
 

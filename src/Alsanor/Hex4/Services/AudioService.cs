@@ -47,6 +47,7 @@ namespace Alsanor.Hex4
     {
         MusicStreamId cucurrentBgm { get; }
         void Play(AudioId id, float volume = 1f, bool isLoop = false);
+        void PlayVoice(VoiceId id);
         void Crossfade(MusicStreamId music);
         void StopMusic();
         void GoonPlayMusic();
@@ -58,12 +59,18 @@ namespace Alsanor.Hex4
     {
         public const string SOUND_PATH = "SE/";
         public const string MUSIC_PATH = "BGM/";
+        public const string VOICE_PATH = "Voice/";
 
         public MusicStreamId cucurrentBgm { get; private set; }
 
         public void Play(AudioId id, float volume = 1f, bool isLoop = false)
         {
             AudioManager.PlayAudio(SOUND_PATH + id, isLoop, volume, !isLoop);
+        }
+
+        public void PlayVoice(VoiceId id)
+        {
+            AudioManager.PlayAudio(VOICE_PATH + id, false, 1f, true);
         }
 
         public void Crossfade(MusicStreamId music)

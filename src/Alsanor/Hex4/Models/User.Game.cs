@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace Alsanor.Hex4
+{
+    /// <summary>
+    /// A level's record: its number, its last score and stars (score 0: never cleared).
+    /// </summary>
+    public class LevelData
+    {
+        public int levelNum;
+        public int score;
+        public int star;
+    }
+
+    public partial interface IUser
+    {
+        long lastMatchAt { get; set; }
+        IDictionary<BoostType, BoostData> boosts { get; }
+        bool isFirstBuyStepInLevel { get; set; }
+        int currentBuyStepTimes { get; set; }
+        int newLevelIndex { get; set; }
+        int newLevelStars { get; set; }
+        List<int> completedTutorials { get; }
+        int currentAvatar { get; set; }
+        void HandleCurrency(int delta, bool sync, string reason);
+        int GetCurrentAvatar();
+        List<int> GetAvatarList();
+        bool IsTutorialComplete(int tutorialID);
+        LevelData GetLevelData(int levelNum);
+        void SetLevelData(int levelNum, LevelData data);
+        IEnumerable<LevelData> GetAllMainLevelData();
+        IDictionary<int, List<LevelData>> GetAllEventLevelData();
+    }
+
+    public partial class User
+    {
+        public long lastMatchAt { get; set; }
+        public bool isFirstBuyStepInLevel { get; set; }
+        public int currentBuyStepTimes { get; set; }
+        public int newLevelIndex { get; set; }
+        public int newLevelStars { get; set; }
+        public List<int> completedTutorials { get; set; } = new List<int>();
+        public int currentAvatar { get; set; }
+
+        /// <summary>
+        /// The props the player holds, one entry per prop kind.
+        /// </summary>
+        [JsonIgnore]
+        public IDictionary<BoostType, BoostData> boosts
+        {
+            get
+            {
+                foreach (BoostType type in System.Enum.GetValues(typeof(BoostType)))
+                {
+                    if (!boostAmounts.ContainsKey(type)) boostAmounts[type] = new BoostData();
+                }
+                return boostAmounts;
+            }
+        }
+
+        public Dictionary<BoostType, BoostData> boostAmounts { get; set; } = new Dictionary<BoostType, BoostData>();
+
+        public void HandleCurrency(int delta, bool sync, string reason)
+        {
+            currency += delta;
+        }
+
+        public int GetCurrentAvatar() { return currentAvatar; }
+
+        public List<int> GetAvatarList() { return avatarIds; }
+
+        public bool IsTutorialComplete(int tutorialID) { return completedTutorials.Contains(tutorialID); }
+
+        /// <summary>
+        /// Main levels are kept in levelScores/levelStars by level number, event and treasure levels in
+        /// eventLevelScores/eventLevelStars from LevelType.EVENT_BASE_LEVEL on. A level never cleared has score 0.
+        /// </summary>
+        public LevelData GetLevelData(int levelNum)
+        {
+            List<int> scores, stars;
+            int i = Slot(levelNum, out scores, out stars);
+            return new LevelData { levelNum = levelNum, score = i >= 0 && i < scores.Count ? scores[i] : 0, star = i >= 0 && i < stars.Count ? stars[i] : 0 };
+        }
+
+        public void SetLevelData(int levelNum, LevelData data)
+        {
+            List<int> scores, stars;
+            int i = Slot(levelNum, out scores, out stars);
+            if (i < 0) return;
+            while (scores.Count <= i) scores.Add(0);
+            while (stars.Count <= i) stars.Add(0);
+            scores[i] = data.score;
+            stars[i] = data.star;
+        }
+
+        public IEnumerable<LevelData> GetAllMainLevelData()
+        {
+            for (int i = 0; i < levelScores.Count; i++) yield return GetLevelData(i + 1);
+        }
+
+        public IDictionary<int, List<LevelData>> GetAllEventLevelData()
+        {
+            var list = new List<LevelData>();
+            for (int i = 0; i < eventLevelScores.Count; i++) list.Add(GetLevelData(i + LevelType.EVENT_BASE_LEVEL));
+            return new Dictionary<int, List<LevelData>> { { LevelType.EVENT_BASE_LEVEL, list } };
+        }
+
+        int Slot(int levelNum, out List<int> scores, out List<int> stars)
+        {
+            bool main = levelNum < LevelType.EVENT_BASE_LEVEL;
+            scores = main ? levelScores : eventLevelScores;
+            stars = main ? levelStars : eventLevelStars;
+            return main ? levelNum - 1 : levelNum - LevelType.EVENT_BASE_LEVEL;
+        }
+    }
+}
