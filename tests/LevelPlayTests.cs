@@ -17,40 +17,178 @@ namespace Hex4.Tests
     public class LevelPlayTests
     {
         /// <summary>
-        /// Starts the program and enters a level as the level start screen does (StartLevelArg).
+        /// Starts the program and enters a level as the level start screen does (StartLevelArg), the
+        /// start items chosen as the start mediator passes them on.
         /// </summary>
-        static void Enter(int level, params int[] items)
+        static void Enter(int level, System.Action before = null, params int[] items)
         {
             Program.Start();
             Random.InitState(7);
+            before?.Invoke();
             ModelInstance.Instance.levelListService.currentLevelIndex = level;
+            GameMediator_UGUI.Instance.SetSeletectedStartItemID(items.ToList());
             ((object)null).InvokeEvent(new UIEventArgs.StartLevelArg { currentLevelIndex = level, itemIDs = items.ToList() });
             Host.Run(2);
         }
 
         static T Game<T>()
         {
-            foreach (var e in FrameDriver.Exceptions) System.Console.WriteLine("EXC " + e);
             var view = GameObject.FindGameObjectWithTag("Game").GetComponent<GameContextView>();
             return ((CrossContext)view.context).injectionBinder.GetInstance<T>();
         }
 
         static Entity Item(int index) => Game<IBoard>().GetItemAt(LayerId.Items, index);
 
-        static ItemTypeId TypeAt(int index) => Item(index).GetComponent<ItemType>(CId.ItemType).id;
+        static ItemTypeId TypeOf(Entity e) => e.GetComponent<ItemType>(CId.ItemType).id;
+
+        static PhaseType Phase => Game<IGamePhases>().currentType;
 
         [Fact]
-        public void EnteringALevelBuildsItsBoardAndStartsTheGame()
+        public void EnteringALevelBuildsItsBoardFromTheLevelCodesAndStartsTheGame()
         {
-            Enter(4);
+            var saves = new List<bool>();
+            Enter(20, () => {
+                Program.Get<ILevelList>().levels[0].bossName = "nobody";
+                Program.Get<SaveUserSignal>().AddListener(saves.Add);
+            });
             var board = Game<IBoard>();
-            Assert.Equal(63, board.allIndices.Count);
-            Assert.Equal(ItemTypeId.Layered, TypeAt(6 * 7));
-            Assert.Equal(ItemTypeId.NormalGem, TypeAt(6 * 7 + 1));
-            Assert.Equal(ItemTypeId.Field, board.GetItemAt(LayerId.Fields, 0).GetComponent<ItemType>(CId.ItemType).id);
-            Assert.Equal(ItemTypeId.Empty, board.GetItemAt(LayerId.Covers, 0).GetComponent<ItemType>(CId.ItemType).id);
-            Assert.Equal(PhaseType.ReceivingInput, Game<IGamePhases>().currentType);
-            Assert.Equal(19, Game<IRound>().maxMoves);
+            // Row by row, the item codes "*-+G=d!", "|:*UWob", "srSZBhR", "cnCKgQi", "Tfey$%w", "M￥EV***".
+            var expected = new[] { ItemTypeId.NormalGem, ItemTypeId.WindowGem, ItemTypeId.BlockingGem, ItemTypeId.Glue, ItemTypeId.Layered,
+                ItemTypeId.Dirt, ItemTypeId.Drop1, ItemTypeId.Drop2, ItemTypeId.Drop3, ItemTypeId.NormalGem, ItemTypeId.Bricks,
+                ItemTypeId.CreamFactory, ItemTypeId.Empty, ItemTypeId.RoundBomb, ItemTypeId.LineBomb, ItemTypeId.Rainbow, ItemTypeId.StarBomb,
+                ItemTypeId.TriLineBomb, ItemTypeId.DoubleRoundBomb, ItemTypeId.TriRoundBomb, ItemTypeId.DoubleRainbow, ItemTypeId.Climber,
+                ItemTypeId.Snake, ItemTypeId.Cannon, ItemTypeId.Cannon, ItemTypeId.CannonGem, ItemTypeId.QuestionGem, ItemTypeId.Ican,
+                ItemTypeId.Stone, ItemTypeId.Cleaner, ItemTypeId.Cleaner, ItemTypeId.Key, ItemTypeId.Boss, ItemTypeId.BossPart, ItemTypeId.Wheel,
+                ItemTypeId.EventDrop1, ItemTypeId.TreasureBox, ItemTypeId.TreasureBoxPart, ItemTypeId.Cream };
+            Assert.Equal(expected, Enumerable.Range(0, expected.Length).Select(i => TypeOf(Item(i))));
+            Assert.Single(Item(38).GetComponent<ItemEvents>(CId.ItemEvents).events, e => e.id == ItemEventId.Idle);
+            Assert.True(Item(0).HasComponent(CId.ItemColor));
+            Assert.Equal(6, Item(34).GetComponent<Hitpoints>(CId.Hitpoints).amount);
+            // A cover on its cell; the last cell has no field, so it is out of play with a blocking item.
+            Assert.Equal(ItemTypeId.Cover, TypeOf(board.GetItemAt(LayerId.Covers, 49)));
+            Assert.Equal(ItemTypeId.Empty, TypeOf(board.GetItemAt(LayerId.Fields, 62)));
+            Assert.Equal(ItemTypeId.BlockingGem, TypeOf(Item(62)));
+            Assert.Equal(62, board.allIndices.Count);
+            Assert.Equal(board.allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.NormalGem), board.allNormalGemIndices.Count);
+            Assert.NotNull(GameMediator_UGUI.Instance.boardView.transform.Find(Item(0).creationIndex.ToString()));
+
+            // The objectives come from the level; a bad boss and spawning set were repaired.
+            var objectives = Game<IObjectives>();
+            Assert.Equal(2500, objectives.levelObjectives.Single().target);
+            Assert.Equal("score", objectives.levelObjectives[0].objectiveIcons.Single());
+            Assert.Equal("objective_score", objectives.description.value);
+            Assert.Equal("Fish Boss", Program.Get<ILevelList>().levels[0].bossName);
+
+            // StartGame saved the match time to the server, went to input and locked the board for 3 s.
+            Assert.InRange(ModelInstance.Instance.user.lastMatchAt, Alsanor.ThreadSafe.Time.EpochTime() - 5, Alsanor.ThreadSafe.Time.EpochTime());
+            Assert.Contains(false, saves);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Equal(35, Game<IRound>().maxMoves);
+            Assert.NotNull(UIManager.GetUIComponent<GameHudView_UGUI>());
+            var tutorialChecks = Program.Record<GamingEventArgs.DelayCheckTutorialArg>();
+            Assert.False(GameMediator_UGUI.Instance.boardView.acceptingInput);
+            Assert.True(BlockInput.Instance.isLocked);
+            Host.Run(185);
+            Assert.True(GameMediator_UGUI.Instance.boardView.acceptingInput);
+            Assert.False(BlockInput.Instance.isLocked);
+            Assert.Single(tutorialChecks);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TypeAndColourGoalsBecomeTheLevelsObjectives()
+        {
+            Enter(3);
+            var objectives = Game<IObjectives>().levelObjectives;
+            Assert.Equal(new[] { 3, 5 }, objectives.Select(o => o.target));
+            Assert.Equal(new[] { "Dirt" }, objectives[0].objectiveIcons);
+            Assert.Equal(new[] { "Color1", "Color2" }, objectives[1].objectiveIcons);
+            Assert.Equal("objective_clear", Game<IObjectives>().description.value);
+            Program.NoExceptions();
+        }
+
+        static PossibleMove AMove() => MatchRules.PossibleMoves(Game<IBoard>(), Game<IBoard>().allIndices, false).First(m => !m.isAlwaysSwappable);
+
+        static void Drag(PossibleMove m)
+        {
+            ((object)null).InvokeEvent(new GamingEventArgs.BoardDragStartEventArg { startIndex = m.move.origin });
+            ((object)null).InvokeEvent(new GamingEventArgs.BoardDragEventArg { startIndex = m.move.origin, endIndex = m.move.target });
+            ((object)null).InvokeEvent(new GamingEventArgs.BoardDragEndEventArg { startIndex = m.move.origin, endIndex = m.move.target });
+        }
+
+        static int Count(ItemTypeId type) => Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == type);
+
+        [Fact]
+        public void ATurnSwapsScoresSpreadsCreamAndHintsTheNextMove()
+        {
+            Enter(20);
+            Host.Run(185);
+            var hint = Game<IHint>();
+            Assert.Equal(2, hint.hintedItems.Count);
+            Assert.All(hint.hintedItems, e => Assert.Contains(e.GetComponent<ItemEvents>(CId.ItemEvents).events, ev => ev.id == ItemEventId.Hint && ev.delay == 3));
+            Assert.True(hint.suggestedMove.isAlwaysSwappable);
+            Assert.Contains(Game<IBoard>().allIndices.Select(Item), e => !hint.hintedItems.Contains(e) && BombMergeConstants.IsBomb(TypeOf(e))
+                && e.GetComponent<ItemEvents>(CId.ItemEvents).events.Any(ev => ev.id == ItemEventId.Bomb_Standby));
+
+            // A drag: the move is used, the line scores, the board refills and input comes back with a new hint.
+            Drag(AMove());
+            Assert.Equal(1, Game<IRound>().moves);
+            Assert.True(Game<IScore>().amount >= 3 * ItemFactory.GEM_SCORE);
+            Host.Run(2);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Single(Game<IRoundStats>().possibleMovesHistory);
+            Assert.Equal(2, hint.hintedItems.Count);
+            Assert.True(Game<ICreamSpread>().isSpreading);
+
+            // Two taps: the cream spreads first, the move is prepared half a second later.
+            int cream = Count(ItemTypeId.Cream);
+            var move = AMove();
+            ((object)null).InvokeEvent(new GamingEventArgs.BoardTapEventArg { index = move.move.origin });
+            ((object)null).InvokeEvent(new GamingEventArgs.BoardTapEventArg { index = move.move.target });
+            Assert.Equal(2, Game<IRound>().moves);
+            Host.Run(10);
+            Assert.Equal(cream + 1, Count(ItemTypeId.Cream));
+            Assert.Equal(PhaseType.RenderRefilling, Phase);
+            Host.Run(30);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Equal(2, Game<IRoundStats>().possibleMovesHistory.Count);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TheBossWakesOnTheFirstSwapThenPlaysItsPatternOneStepPerTurn()
+        {
+            Enter(10);
+            Host.Run(185);
+            var actions = new List<string>();
+            Game<ActivateBossActionSignal>().AddListener(a => actions.Add(a.ToString()));
+            Game<MoveBossSignal>().AddListener(() => actions.Add("M"));
+            for (int turn = 0; turn < 5; turn++) {
+                Drag(AMove());
+                Host.Run(3);
+                Assert.Equal(PhaseType.ReceivingInput, Phase);
+            }
+            // Pattern "CXM": C is action 2, X is -1, M moves the boss, and it wraps.
+            Assert.Equal(new[] { "2", "-1", "M", "2" }, actions);
+            Assert.True(Game<IBoss>().isWake);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void WithNoMoveLeftTheBoardIsReshuffledAndTheTurnDoesNotEnd()
+        {
+            Enter(1);
+            Host.Run(185);
+            int reshuffles = 0;
+            Game<CreatePossibleMovesSignal>().AddListener(() => reshuffles++);
+            Drag(AMove());
+            foreach (var i in Game<IBoard>().allIndices) {
+                Game<IItemFactory>().InitStone(Item(i), i);
+            }
+            Host.Run(3);
+            Assert.True(reshuffles >= 2);
+            Assert.Equal(PhaseType.RenderRefilling, Phase);
+            Assert.DoesNotContain(Game<IRoundStats>().possibleMovesHistory, n => n > 0);
             Program.NoExceptions();
         }
     }

@@ -96,7 +96,7 @@ namespace Alsanor.Hex4
             Bind<ICrossContextSignalCache, CrossContextSignalCache>();
             foreach (var t in new[] { typeof(MatchRules), typeof(UpdateMovesUIHelper), typeof(UpdateScoreAndObjectivesUIHelper), typeof(ResetHintHelper),
                 typeof(RemoveAndScoreItemHelper), typeof(DissolveItemHelper), typeof(GameStartedSignal), typeof(PostResumeGameSignal),
-                typeof(HandleMatchEndSignal), typeof(ShowTutorialStepSignal), typeof(HideTutorialSignal), typeof(SetBackgroundColorSignal),
+                typeof(ShowTutorialStepSignal), typeof(HideTutorialSignal), typeof(SetBackgroundColorSignal),
                 typeof(PlayUIAnimationSignal), typeof(EscSignal), typeof(DelayScreenFlow), typeof(AddViewComponentSignal),
                 typeof(AddTouchColliderSignal), typeof(LockBoardTapAndDrag), typeof(BoostInputSignal), typeof(CheckToAddLifeSignal),
                 typeof(CheckToAddEnergySignal), typeof(CheckToRefillBoostsSignal) }) {
@@ -105,6 +105,7 @@ namespace Alsanor.Hex4
             commandBinder.Bind<TrackBoostSignalCrossContex>().To<TrackBoosts>();
             commandBinder.Bind<TrackFunnelSignal>().To<TrackFunnel>();
             commandBinder.Bind<GatherAppTrackingDataSignal>().To<GatherAppTrackingData>();
+            commandBinder.Bind<HandleMatchEndSignal>().To<HandleMatchEnd>();
             commandBinder.Bind<LevelToObjectivesSignal>().To<LevelToObjectives>();
             commandBinder.Bind<RestartLevelSignal>().To<RestartLevel>();
             commandBinder.Bind<SetToNormalFieldSignal>().To<SetToNormalField>();
@@ -133,13 +134,14 @@ namespace Alsanor.Hex4
 
     /// <summary>
     /// Sets the level up: its moves and boss, its objectives (LevelToObjectives), the game mediator on
-    /// the board's view, the board from the level's codes (one InitBoardItemStack per cell), the HUD,
-    /// then starts the game.
+    /// the board's view, the board from the level's codes (one InitBoardItemStack per cell), the HUD and
+    /// skill views, then starts the game. The first bought moves of a level are free.
     /// </summary>
     public class EnterLevel : Command
     {
         [Inject] public ILevel level { get; set; }
         [Inject] public IRound round { get; set; }
+        [Inject] public IUser user { get; set; }
         [Inject] public IBoss boss { get; set; }
         [Inject] public IBoard board { get; set; }
         [Inject] public IObjectives objectives { get; set; }
@@ -152,6 +154,7 @@ namespace Alsanor.Hex4
         public override void Execute()
         {
             round.maxMoves = level.maxMoves;
+            user.isFirstBuyStepInLevel = true;
             boss.currentBossData = gameConfig.GetBoss(level.bossName);
             levelToObjectives.Dispatch(objectives.levelObjectives, objectives.description);
 
@@ -173,8 +176,8 @@ namespace Alsanor.Hex4
             {
                 initBoardItemStack.Dispatch(i, board.GetLayers(i), board.IsOnBoard(i));
             }
-            view.boardView.acceptingInput = true;
             calmefen.UIManager.OpenUI<GameHudView_UGUI>();
+            calmefen.UIManager.OpenUI<GameSkillView_UGUI>();
             startGame.Dispatch();
         }
     }

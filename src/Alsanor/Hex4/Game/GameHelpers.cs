@@ -143,4 +143,27 @@ namespace Alsanor.Hex4
             calmefen.UIManager.OpenUI<ContinueView_UGUI>();
         }
     }
+
+    /// <summary>
+    /// The match is over: its result is kept, a won main level opens the next one, and the player is saved.
+    /// </summary>
+    public class HandleMatchEnd : Command
+    {
+        [Inject] public RoundStats.Result result { get; set; }
+        [Inject] public IRoundStats roundStats { get; set; }
+        [Inject] public ILevelList levelList { get; set; }
+        [Inject] public IUser user { get; set; }
+        [Inject] public SaveUserSignal saveUser { get; set; }
+
+        public override void Execute()
+        {
+            roundStats.result = result;
+            int level = levelList.currentLevelIndex;
+            if (result == RoundStats.Result.Won && LevelType.GetLevelType(level) == LevelType.TypeID.Normal && level >= user.maxWillClearLevelID)
+            {
+                user.maxWillClearLevelID = level + 1;
+            }
+            saveUser.Dispatch(false);
+        }
+    }
 }
