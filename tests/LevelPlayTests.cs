@@ -25,6 +25,11 @@ namespace Hex4.Tests
             Program.Start();
             Random.InitState(7);
             before?.Invoke();
+            StartLevel(level, items);
+        }
+
+        static void StartLevel(int level, params int[] items)
+        {
             ModelInstance.Instance.levelListService.currentLevelIndex = level;
             GameMediator_UGUI.Instance.SetSeletectedStartItemID(items.ToList());
             ((object)null).InvokeEvent(new UIEventArgs.StartLevelArg { currentLevelIndex = level, itemIDs = items.ToList() });
@@ -189,6 +194,132 @@ namespace Hex4.Tests
             Assert.True(reshuffles >= 2);
             Assert.Equal(PhaseType.RenderRefilling, Phase);
             Assert.DoesNotContain(Game<IRoundStats>().possibleMovesHistory, n => n > 0);
+            Program.NoExceptions();
+        }
+
+        static void Raise(calmefen.Base.BaseEventArg arg) => ((object)null).InvokeEvent(arg);
+
+        [Fact]
+        public void PauseResumeAndRestart()
+        {
+            Enter(1);
+            Host.Run(185);
+            Raise(new GamingEventArgs.GamePauseArg());
+            Raise(new GamingEventArgs.GamePauseArg());
+            Assert.Equal(PhaseType.Pausing, Phase);
+            Assert.Equal(PhaseType.ReceivingInput, Game<IRound>().pausedPhase);
+            UIManager.GetUIComponent<GameSkillView_UGUI>()._isEnergStorageComplete = true;
+            Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.True(UIManager.GetUIComponent<GameSkillView_UGUI>().skillReady.activeSelf);
+
+            // Resuming safely does nothing outside a pause.
+            Game<IGamePhases>().Enter(PhaseType.RenderRefilling);
+            Game<ResumeGameSafelySignal>().Dispatch();
+            Assert.Equal(PhaseType.RenderRefilling, Phase);
+            Host.Run(2);
+            Raise(new GamingEventArgs.GamePauseArg());
+            Game<ResumeGameSafelySignal>().Dispatch();
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+
+            // A restart removes the game and enters the same level afresh.
+            Drag(AMove());
+            var oldBoard = Game<IBoard>();
+            Game<RestartLevelSignal>().Dispatch(HandleScreenFlow.GAME_SCREEN_ID);
+            Host.Run(2);
+            Assert.NotSame(oldBoard, Game<IBoard>());
+            Assert.Same(Game<IBoard>(), GameMediator_UGUI.Instance.board);
+            Assert.Equal(0, Game<IRound>().moves);
+            Assert.Single(Object.FindObjectsOfType<GameContextView>());
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void QuittingSendsTheLevelLogAndGoesBackToTheMapRetryingOpensTheLevelAgain()
+        {
+            Enter(2);
+            Host.Run(185);
+            var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;
+            var returned = Program.Record<GameDataEventArgs.ReturnAllProp>();
+            Raise(new GamingEventArgs.QuitLevelArg { isAutoStartNextLevel = true });
+            var log = server.sentLogs.Last();
+            Assert.Equal("level_info", log.Key);
+            Assert.Equal("2", log.Value[0]);
+            // After one slot per prop: revives 0, levelState 2 (no first score), stars 0.
+            Assert.Equal(new object[] { 0, 2, 0 }, log.Value.Skip(9).Take(3));
+            Assert.Equal(0, ModelInstance.Instance.uiState.levelInfo.levelState);
+            Assert.Single(returned);
+            Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
+            Assert.NotNull(UIManager.GetUIComponent<MapScreenTopView_UGUI>());
+            Assert.Null(UIManager.GetUIComponent<GameHudView_UGUI>());
+            Assert.Null(UIManager.GetUIComponent<GameSkillView_UGUI>());
+            Assert.Equal(3, ModelInstance.Instance.levelListService.currentLevelIndex);
+            Host.Run(40);
+            Assert.Null(GameObject.FindGameObjectWithTag("Game"));
+            Assert.NotNull(UIManager.GetUIComponent<MapLevelStartView_UGUI>());
+
+            UIManager.CloseUI<MapLevelStartView_UGUI>();
+            StartLevel(2);
+            Host.Run(185);
+            Raise(new GamingEventArgs.RestartGameArg());
+            Assert.Null(UIManager.GetUIComponent<GameHudView_UGUI>());
+            Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
+            Host.Run(40);
+            Assert.Null(GameObject.FindGameObjectWithTag("Game"));
+            Assert.NotNull(UIManager.GetUIComponent<MapLevelStartView_UGUI>());
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void WinningTurnsTheMovesLeftIntoBombsThenRecordsTheLevel()
+        {
+            Enter(1, () => ModelInstance.Instance.user.energy = 3);
+            Host.Run(185);
+            var wins = new List<Dictionary<ColorId, int>>();
+            calmefen.Base.EventManager.AddEvent<GamingEventArgs.GameWinArg>(wins, (o, a) => wins.Add(new Dictionary<ColorId, int>(Game<IObjectives>().colors)));
+            var refreshes = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
+            var saves = Program.Record<GameDataEventArgs.AchievementSaveArg>();
+            Game<IScore>().AddScore(600, 0);
+            Drag(AMove());
+            Host.Run(2);
+            Assert.Single(wins);
+            Assert.Equal(PhaseType.LastHurrahRenderItemPlacing, Phase);
+            Assert.Equal(wins[0], ModelInstance.Instance.uiState.victoryView.colorCounts);
+            Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.levelState);
+            int score = Game<IScore>().amount;
+
+            // 15 moves were left: 15 gems become bombs, the bombs go off, and the win is recorded.
+            Host.Run(200);
+            Assert.Equal(15, Game<ILastHurrah>().movesPlaced);
+            Assert.Equal(1, Game<ILastHurrah>().lastRefillingCount);
+            Assert.Equal(PhaseType.Winning, Phase);
+            Assert.True(Game<IScore>().amount > score + 15 * ItemFactory.GEM_SCORE);
+            var user = ModelInstance.Instance.user;
+            int stars = Program.Get<ILevelList>().level.GetStarsForScore(Game<IScore>().amount);
+            Assert.Equal(Game<IScore>().amount, user.GetLevelData(1).score);
+            Assert.Equal(stars, user.GetLevelData(1).star);
+            Assert.Equal(stars, ModelInstance.Instance.uiState.levelInfo.starsCount);
+            Assert.Equal(4, user.energy);
+            Assert.Equal(1, user.newLevelIndex);
+            Assert.Equal(2, user.maxWillClearLevelID);
+            Assert.Equal(RoundStats.Result.Won, Game<IRoundStats>().result);
+            Assert.NotNull(UIManager.GetUIComponent<VictoryView_UGUI>());
+            Assert.Equal(stars, refreshes.First(r => r.achievementType == Achievement.Achievement_Type.Achievement_Type_Star).num);
+            Assert.Equal(4, refreshes.Count);
+            Assert.Single(saves);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void OutOfMovesWithTheObjectiveUnmetOpensTheContinueView()
+        {
+            Enter(1);
+            Host.Run(185);
+            Game<IRound>().moves = Game<IRound>().maxMoves - 1;
+            Drag(AMove());
+            Host.Run(2);
+            Assert.Equal(PhaseType.Losing, Phase);
+            Assert.NotNull(UIManager.GetUIComponent<ContinueView_UGUI>());
             Program.NoExceptions();
         }
     }
