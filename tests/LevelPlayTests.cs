@@ -322,5 +322,161 @@ namespace Hex4.Tests
             Assert.NotNull(UIManager.GetUIComponent<ContinueView_UGUI>());
             Program.NoExceptions();
         }
+
+        [Fact]
+        public void BoughtMovesReplaceTheBudgetTheFirstBuyIsFree()
+        {
+            Enter(1);
+            Host.Run(185);
+            var user = ModelInstance.Instance.user;
+            user.currency = 100;
+            var moveUpdates = Program.Record<GamingEventArgs.UpdateMovesEventArg>();
+            var saves = new List<bool>();
+            Program.Get<SaveUserSignal>().AddListener(saves.Add);
+            UIManager.OpenUI<ContinueView_UGUI>();
+            Game<IGamePhases>().Enter(PhaseType.Losing);
+            Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
+            Assert.Equal(100, user.currency);
+            Assert.False(user.isFirstBuyStepInLevel);
+            Assert.Equal(5, Game<IRound>().maxMoves);
+            Assert.Equal(0, Game<IRound>().moves);
+            Assert.Equal(5, moveUpdates.Single().leftMoves);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Null(UIManager.GetUIComponent<ContinueView_UGUI>());
+            Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.reviveTimes);
+
+            Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
+            Assert.Equal(90, user.currency);
+            Assert.Equal(1, user.currentBuyStepTimes);
+            Assert.Equal(new[] { false, false }, saves);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void APropIsArmedThenAppliedOnTheTappedCellOrCancelled()
+        {
+            Enter(1);
+            Host.Run(185);
+            var results = Program.Record<GamingEventArgs.InnerLevelCompleteUsePropArg>();
+            Raise(new GamingEventArgs.GamePauseArg());
+            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Assert.False(results.Single().isSuccess);
+            Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
+
+            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Assert.Equal(PhaseType.ActivatingBoost, Phase);
+            var gem = Item(30);
+            Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
+            Assert.NotNull(UIManager.GetUIComponent<BoostEffectView_UGUI>());
+            Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.propInfo[4]);
+            // The effect view ends: the prop takes the cell's gem, and the board goes on to the next move.
+            var boost = Game<IBoost>();
+            int score = Game<IScore>().amount;
+            Raise(new UIViewArgs.BoostEffectEndtArg { boost = boost, index = 30, signal = Game<AcceptTileClearBoostSignal>() });
+            Assert.Null(UIManager.GetUIComponent<BoostEffectView_UGUI>());
+            Assert.NotSame(gem, Item(30));
+            Assert.Equal(score + ItemFactory.GEM_SCORE, Game<IScore>().amount);
+            Host.Run(2);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Equal(0, Game<IRound>().moves);
+
+            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Raise(new GamingEventArgs.InnerLevelCancelUsePropArg());
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Equal(2, Game<IHint>().hintedItems.Count);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TheCompanionSkillIsArmedFiredOnACellOrCancelled()
+        {
+            Enter(1);
+            Host.Run(185);
+            var results = Program.Record<GamingEventArgs.CompleteReleaseSkillArg>();
+            var backgrounds = new List<float>();
+            Game<SetBackgroundColorSignal>().AddListener(c => backgrounds.Add(c.r));
+            Raise(new GamingEventArgs.ReleaseSkillArg());
+            Assert.Equal(CompanionState.Activated, Game<ICompanion>().state);
+            Assert.Equal(PhaseType.ActivatingCompanion, Phase);
+            Assert.Equal(1, Game<IRoundStats>().skillUseTime);
+            Assert.Empty(Game<IHint>().hintedItems);
+            Raise(new GamingEventArgs.CancelReleaseSkillArg());
+            Assert.Equal(CompanionState.Ready, Game<ICompanion>().state);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Equal(new[] { 1f }, backgrounds);
+
+            // Fired with no cell chosen: after the 3 s head animation a bomb goes on a random gem's cell.
+            Raise(new GamingEventArgs.ReleaseSkillArg());
+            Raise(new GamingEventArgs.ComfirmAutoReleaseSkillArg { index = -1 });
+            Host.Run(170);
+            Assert.Equal(0, Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.RoundBomb));
+            Host.Run(20);
+            Assert.Equal(1, Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.RoundBomb));
+            Assert.Equal(CompanionState.Charging, Game<ICompanion>().state);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+
+            Game<IGamePhases>().Enter(PhaseType.RenderRefilling);
+            Raise(new GamingEventArgs.ReleaseSkillArg());
+            Assert.False(results.Single().isSuccess);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void StartItemsLengthenTheBoardLockAndGiveTheirEffects()
+        {
+            Enter(1, null, 1, 2, 3, 4);
+            var mediator = GameMediator_UGUI.Instance;
+            // 2.8 + 0.65 s per item: 5.4 s for four.
+            Host.Run(320);
+            Assert.False(mediator.boardView.acceptingInput);
+            Host.Run(10);
+            Assert.True(mediator.boardView.acceptingInput);
+
+            Assert.Equal(200, mediator.GetStartItemEffect_AddScore(2000));
+            mediator.GetStartItemEffect_AddStep();
+            Assert.Equal(16 + 3, Game<IRound>().maxMoves);
+            Game<ICompanion>().state = CompanionState.None;
+            mediator.GetStartItemEffect_ChargeSkillPercent();
+            Assert.Equal(60, Game<ICompanion>().charge);
+            Assert.Equal(CompanionState.Charging, Game<ICompanion>().state);
+            Assert.Contains(mediator.GetStartItemEffect_RanmdomBomb(), new[] { "b", "s" });
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void ResetItemAndSetToNormalFieldWorkOnABoardCell()
+        {
+            Enter(1);
+            Host.Run(185);
+            var hinted = Game<IHint>().hintedItems[0];
+            var view = hinted.GetComponent<ViewComponent>(CId.ViewComponent).view;
+            Game<ResetItemSignal>().Dispatch(hinted);
+            Assert.DoesNotContain(hinted, Game<IHint>().hintedItems);
+            Assert.False(hinted.HasComponent(CId.ItemType));
+            Host.Run(1);
+            Assert.True(view == null);
+
+            Game<SetToNormalFieldSignal>().Dispatch(Game<IBoard>().GetItemAt(LayerId.Fields, 20));
+            Assert.Equal(ItemTypeId.Empty, TypeOf(Item(20)));
+            Game<GetLuckyBonusSignal>().Dispatch(true);
+            Game<CustomLevelSignal>().Dispatch();
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TheIdleVoicePlaysAfterTheIntervalWithoutInput()
+        {
+            Enter(1);
+            Host.Run(60 * 8);
+            Raise(new GamingEventArgs.OnAnyInputArg());
+            // The input at 8 s puts the 10 s count back: the voice plays 10 s after it, not at 10 s.
+            int playedAt = -1;
+            for (int frame = 0; frame < 60 * 12 && playedAt < 0; frame++) {
+                Host.Run(1);
+                if (AudioManager.GetPlayingAudio(AudioService.VOICE_PATH + VoiceId.standby) != null) playedAt = frame;
+            }
+            Assert.InRange(playedAt, 60 * 9, 60 * 11);
+            Program.NoExceptions();
+        }
     }
 }
