@@ -135,6 +135,16 @@ namespace Hex4.Tests
             Assert.Contains(Game<IBoard>().allIndices.Select(Item), e => !hint.hintedItems.Contains(e) && BombMergeConstants.IsBomb(TypeOf(e))
                 && e.GetComponent<ItemEvents>(CId.ItemEvents).events.Any(ev => ev.id == ItemEventId.Bomb_Standby));
 
+            // A swap that makes no line goes back and uses no move.
+            var board = Game<IBoard>();
+            var moves = MatchRules.PossibleMoves(board, board.allIndices, false);
+            int a = board.allIndices.First(i => board.GetNeighbor(i, 3) >= 0 && TypeOf(Item(i)) == ItemTypeId.NormalGem && TypeOf(Item(board.GetNeighbor(i, 3))) == ItemTypeId.NormalGem
+                && !moves.Any(m => m.move.origin == i && m.move.target == board.GetNeighbor(i, 3)));
+            var before = new[] { Item(a), Item(board.GetNeighbor(a, 3)) };
+            Drag(new PossibleMove { move = new Move { origin = a, target = board.GetNeighbor(a, 3) } });
+            Assert.Equal(before, new[] { Item(a), Item(board.GetNeighbor(a, 3)) });
+            Assert.Equal(0, Game<IRound>().moves);
+
             // A drag: the move is used, the line scores, the board refills and input comes back with a new hint.
             Drag(AMove());
             Assert.Equal(1, Game<IRound>().moves);
@@ -176,6 +186,9 @@ namespace Hex4.Tests
             // Pattern "CXM": C is action 2, X is -1, M moves the boss, and it wraps.
             Assert.Equal(new[] { "2", "-1", "M", "2" }, actions);
             Assert.True(Game<IBoss>().isWake);
+            // The boss goal is the boss's hitpoints.
+            Assert.Equal(15, Game<IObjectives>().levelObjectives.Single().target);
+            Assert.Equal("objective_boss", Game<IObjectives>().description.value);
             Program.NoExceptions();
         }
 
@@ -315,11 +328,22 @@ namespace Hex4.Tests
         {
             Enter(1);
             Host.Run(185);
+            var wins = Program.Record<GamingEventArgs.GameWinArg>();
             Game<IRound>().moves = Game<IRound>().maxMoves - 1;
             Drag(AMove());
             Host.Run(2);
             Assert.Equal(PhaseType.Losing, Phase);
             Assert.NotNull(UIManager.GetUIComponent<ContinueView_UGUI>());
+            Assert.Empty(wins);
+
+            // Meeting the objective with the last move wins.
+            UIManager.CloseUI<ContinueView_UGUI>();
+            Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 1 });
+            Game<IScore>().AddScore(600, 0);
+            Drag(AMove());
+            Host.Run(2);
+            Assert.Single(wins);
+            Assert.Null(UIManager.GetUIComponent<ContinueView_UGUI>());
             Program.NoExceptions();
         }
 
@@ -384,6 +408,14 @@ namespace Hex4.Tests
             Raise(new GamingEventArgs.InnerLevelCancelUsePropArg());
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.Equal(2, Game<IHint>().hintedItems.Count);
+
+            // Confirmed without a cell, it goes on a random one.
+            score = Game<IScore>().amount;
+            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Raise(new GamingEventArgs.InnterLevelComfirmAutoUsePropArg());
+            Assert.True(Game<IScore>().amount > score);
+            Host.Run(2);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
             Program.NoExceptions();
         }
 

@@ -228,7 +228,7 @@ namespace Alsanor.Hex4
 
     /// <summary>
     /// The prop in use: activated it waits for a cell (ActivatingBoost); used on a cell it takes the
-    /// cell's item off (a gem sort reshuffles instead).
+    /// cell's item off (a gem sort reshuffles instead), and the board refills.
     /// </summary>
     public class Boost : IBoost
     {
@@ -248,6 +248,7 @@ namespace Alsanor.Hex4
         {
             if (type == BoostType.GemSort) rules.Reshuffle();
             else if (board.IsOnBoard(index)) rules.Remove(board.GetItemAt(LayerId.Items, index));
+            phases.Enter(PhaseType.RenderRefilling);
         }
     }
 }
