@@ -94,7 +94,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// The end of a turn (from ReceivingInput's turn-end actions): input goes back on, then met
+    /// The end of a turn (after PrepareNextMove's TurnEndActions): input goes back on, then met
     /// objectives win, and a used-up move budget loses.
     /// </summary>
     public class TurnEndCommand : Command
