@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Alsanor.Hex4;
 using strange.extensions.signal.impl;
 
@@ -15,19 +14,4 @@ namespace UIViewArgs
     public class OpenMapLevelSelectArgs : calmefen.Base.BaseEventArg { public int level; }
     public class OpenVictoryViewArg : calmefen.Base.BaseEventArg { public int firstClearedRewardCount, starCount, gameScore, rewardCount; }
     public class OpenMapTreasureBoxStartViewArg : calmefen.Base.BaseEventArg { public int unlockLevelID, clearLevelID, starCount; public bool isClearLevel; }
-}
-
-namespace UIEventArgs
-{
-    /// <summary>
-    /// The level start screen starts a level with the chosen start items.
-    /// </summary>
-    public class StartLevelArg : calmefen.Base.BaseEventArg
-    {
-        public int currentLevelIndex;
-        public List<int> itemIDs = new List<int>();
-        public List<int> adItemIDs = new List<int>();
-    }
-
-    public class GMWinLevelArg : calmefen.Base.BaseEventArg { }
 }
