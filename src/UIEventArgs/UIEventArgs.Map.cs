@@ -23,11 +23,4 @@ namespace UIEventArgs
         public List<int> itemIDs;
         public List<int> adItemIDs;
     }
-
-    public class StartLevelArg : calmefen.Base.BaseEventArg
-    {
-        public int currentLevelIndex;
-        public List<int> itemIDs;
-        public List<int> adItemIDs;
-    }
 }

@@ -13,6 +13,13 @@ namespace Alsanor.Hex4
         public const int EVENT_BASE_LEVEL_2 = 1501;
         public const int TREASURE_BASE_LEVEL = 2001;
 
+        public enum TypeID { Normal, Mini, Activity, Treasure }
+
+        public static TypeID GetLevelType(int level)
+        {
+            return level >= TREASURE_BASE_LEVEL ? TypeID.Treasure : level >= EVENT_BASE_LEVEL ? TypeID.Activity : TypeID.Normal;
+        }
+
         public static bool IsEventLevel(int levelID)
         {
             return levelID >= EVENT_BASE_LEVEL && levelID < TREASURE_BASE_LEVEL;

@@ -15,7 +15,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Level progress: main level n is entry n-1 of levelScores/levelStars, event level
+    /// Level progress: main level n is entry n-1 of levelScores/levelStars, event and treasure level
     /// EVENT_BASE_LEVEL+i entry i of eventLevelScores/eventLevelStars. A score of 0 is not cleared.
     /// </summary>
     public partial class User
@@ -25,11 +25,10 @@ namespace Alsanor.Hex4
             if (levelID < 1) {
                 return null;
             }
-            bool isEvent = LevelType.IsEventLevel(levelID);
-            int i = isEvent ? levelID - LevelType.EVENT_BASE_LEVEL : levelID - 1;
-            List<int> scores = isEvent ? eventLevelScores : levelScores;
-            List<int> stars = isEvent ? eventLevelStars : levelStars;
+            List<int> scores, stars;
+            int i = Slot(levelID, out scores, out stars);
             return new LevelData {
+                levelNum = levelID,
                 score = i < scores.Count ? scores[i] : 0,
                 star = i < stars.Count ? stars[i] : 0
             };

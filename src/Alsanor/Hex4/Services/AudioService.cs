@@ -46,7 +46,8 @@ namespace Alsanor.Hex4
     public partial interface IAudioService
     {
         MusicStreamId cucurrentBgm { get; }
-        void Play(AudioId id, float volume = 1f, bool isLoop = false);
+        void Play(AudioId id, float volume = 1f, bool exclusive = false);
+        void PlayVoice(VoiceId id, float volume = 1f, bool exclusive = false);
         void Crossfade(MusicStreamId music);
         void StopMusic();
         void GoonPlayMusic();
@@ -58,12 +59,24 @@ namespace Alsanor.Hex4
     {
         public const string SOUND_PATH = "SE/";
         public const string MUSIC_PATH = "BGM/";
+        public const string VOICE_PATH = "Voice/";
 
         public MusicStreamId cucurrentBgm { get; private set; }
 
-        public void Play(AudioId id, float volume = 1f, bool isLoop = false)
+        /// <summary>
+        /// Plays a sound once. Callers mark some sounds exclusive; here every sound plays beside the others.
+        /// </summary>
+        public void Play(AudioId id, float volume = 1f, bool exclusive = false)
         {
-            AudioManager.PlayAudio(SOUND_PATH + id, isLoop, volume, !isLoop);
+            AudioManager.PlayAudio(SOUND_PATH + id, false, volume, true);
+        }
+
+        /// <summary>
+        /// Plays a character's voice once, behind the sound switch like the sounds.
+        /// </summary>
+        public void PlayVoice(VoiceId id, float volume = 1f, bool exclusive = false)
+        {
+            AudioManager.PlayAudio(VOICE_PATH + id, false, volume, true);
         }
 
         public void Crossfade(MusicStreamId music)
