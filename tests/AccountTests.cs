@@ -60,7 +60,9 @@ namespace Hex4.Tests
             Assert.True(server.BindSocialAccount(social));
             var user = ModelInstance.Instance.user;
             user.isBgmOn = false;
-            var view = UIManager.OpenUI<ChangeAccount_UGUI>(Assert.Single(conflicts));
+            // SocialAccountBindMediator_UGUI opens the switch.
+            Assert.Single(conflicts);
+            var view = UIManager.GetUIComponent<ChangeAccount_UGUI>();
             var logins = Program.Record<GameDataEventArgs.SocialAccountLoginArg>();
             var resolved = Program.Record<GameDataEventArgs.SocialIDResolvedConflictArg>();
             view.OnClickBtn();
@@ -73,6 +75,7 @@ namespace Hex4.Tests
             Assert.Equal(1, user.saveVer);
             Assert.Single(logins);
             Assert.Single(resolved);
+            Assert.Equal("bind_ok", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
             Assert.Null(UIManager.GetUIComponent<ChangeAccount_UGUI>());
 
             Program.Start(keepData: true);

@@ -21,7 +21,7 @@ namespace Hex4.Tests
         }
 
         [Fact]
-        public void EachTypeShowsItsFirstUnclearedAchievementSortedAndAClaimGoesToTheMediator()
+        public void EachTypeShowsItsFirstUnclearedAchievementSortedAndAClaimIsPaidAndCleared()
         {
             Program.Start();
             var user = ModelInstance.Instance.user;
@@ -35,15 +35,18 @@ namespace Hex4.Tests
             Assert.Equal(new[] { false, true, false, false }, Rows(view).Select(r => r.getBt.activeSelf));
             Assert.Equal("5/5", Rows(view)[1].textProgress.text);
             Assert.Single(recounts);
+            // The server stand-in knows no invites: the invite achievement is left as it was.
+            Assert.DoesNotContain(4, user.achievementDatas.Keys);
             Assert.False(view.GetRewardPanel.activeSelf);
 
             var claims = Program.Record<GameDataEventArgs.AchievementGetArg>();
+            user.energy = 3;
             Rows(view)[1].OnClickGet();
             Assert.Equal(3, Assert.Single(claims).achievementId);
 
-            // What AchievementMediator_UGUI does once the reward is paid.
-            user.achievementDatas[3].isClear = true;
-            new object().InvokeEvent(new UIEventArgs.RefreshAchievementListArg { getAchievementId = 3 });
+            // AchievementMediator_UGUI has the reward (a heart) paid, then clears the achievement.
+            Assert.Equal(4, user.energy);
+            Assert.True(user.achievementDatas[3].isClear);
             Assert.True(view.GetRewardPanel.activeSelf);
             Assert.Equal("x1", view.GetRewardNum.text);
             Assert.Equal("reward_desc_3", view.GetRewardText.text);

@@ -27,17 +27,19 @@ namespace Hex4.Tests
             Assert.Same(cells[0].gameObject, view.imageSelectFlag.transform.parent.gameObject);
             Assert.False(view.imageLeftPageArrow.gameObject.activeSelf);
 
-            // A cell only raises the choice; AvatarMediator_UGUI hands it to SetSelectAvatar.
+            // A cell only raises the choice; AvatarMediator_UGUI hands it to SetSelectAvatar, which ignores it while
+            // the screen opens, and tells the level-start screen.
             var picks = Program.Record<UIEventArgs.SetCurrentSelectAvatarArg>();
+            var changes = Program.Record<UIEventArgs.CompleteChangeAvatorArg>();
             user.avatarIds.Add(2);
             cells[1].OnClick();
             Assert.Same(cells[1], Assert.Single(picks).avatarItemView);
-            view.SetSelectAvatar(cells[1]);
             Assert.Equal(1, user.GetCurrentAvatar());
 
             Host.Run(40);
-            view.SetSelectAvatar(cells[1]);
+            cells[1].OnClick();
             Assert.Equal(2, user.GetCurrentAvatar());
+            Assert.Equal(2, changes.Count);
             Assert.Equal("avatar_infor_2", view.textSelectAvatarDescription.text);
             Host.Run(1);
             var preview = Assert.Single(view.panelHasGotAvatarAnimation.transform.Cast<UnityEngine.Transform>());

@@ -80,12 +80,14 @@ namespace Hex4.Tests
             Assert.True(start.rubyIcons[3].activeSelf);
 
             var buys = Program.Record<GameDataEventArgs.LevelBuyPropArg>();
+            user.coin = 15;
             start.SlectProp(1);
             start.SlectProp(0);
             Assert.Equal(1, buys.Single().propConfId);
             Assert.Equal(1, buys.Single().propNum);
-            Assert.False(start.propActiveList[0].activeSelf);
-            start.InvokeEvent(new GamingEventArgs.RefshPropArg());
+            // BuyUsePropMediator_UGUI charges the 10 coins and adds the prop, which shows chosen.
+            Assert.Equal(5, user.coin);
+            Assert.Equal(1, user.GetItemNum(1));
             Assert.True(start.propActiveList[0].activeSelf);
             Assert.True(start.propActiveList[1].activeSelf);
 
@@ -153,6 +155,7 @@ namespace Hex4.Tests
             Assert.False(l1001.Find("star").GetChild(2).gameObject.activeSelf);
             Assert.True(levels.Find("1003/1003/hungBt").gameObject.activeSelf);
             Assert.Equal(1, rewards.Single().rewardInfo.rewardId);
+            Assert.Equal(new[] { 1 }, user.allGetEventRewardIds);
             Assert.True(eventMap.mapGO.GetComponent<EventMapItem>().rewardItem[0].transform.GetChild(0).gameObject.activeSelf);
             Assert.Equal("event_reward_desc_1", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
             UIManager.CloseUI<PopupMessageView_UGUI>();

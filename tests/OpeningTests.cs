@@ -42,6 +42,7 @@ namespace Hex4.Tests
             Assert.Equal(3.0, movie.videoTarget.clip.length);
             Assert.Null(UIManager.GetUIComponent<ShowOpeningMovie_UGUI>());
             Assert.Single(starts);
+            Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
             Assert.Equal(MusicStreamId.WorldMap, ModelInstance.Instance.audioService.cucurrentBgm);
             Assert.Equal(30, Application.targetFrameRate);
             Program.NoExceptions();

@@ -13,7 +13,7 @@ namespace Hex4.Tests
 {
     /// <summary>
     /// The shop, its currency lists, the not-enough popup, the prop purchase view and the purchase history.
-    /// The shop's purchase events are handled by BuyUsePropMediator_UGUI (Mediator.cs), which is not in this build.
+    /// The shop's purchase events are handled by BuyUsePropMediator_UGUI (Mediator.cs) and paid by RewardMediator_UGUI.
     /// </summary>
     public class ShopTests
     {
@@ -72,10 +72,10 @@ namespace Hex4.Tests
             Host.Run(1);
 
             var tabs = new Dictionary<OpenNotEnoughViewArg.NotEnoughType, GameObject>();
-            foreach (var type in new[] { OpenNotEnoughViewArg.NotEnoughType.coin, OpenNotEnoughViewArg.NotEnoughType.Diamond, OpenNotEnoughViewArg.NotEnoughType.heart }) {
+            foreach (var type in new[] { OpenNotEnoughViewArg.NotEnoughType.coin, OpenNotEnoughViewArg.NotEnoughType.ruby, OpenNotEnoughViewArg.NotEnoughType.heart }) {
                 var notEnough = UIManager.OpenUI<NotEnoughView_UGUI>(new OpenNotEnoughViewArg { notEnoughType = type });
-                if (type == OpenNotEnoughViewArg.NotEnoughType.Diamond) {
-                    // The prop purchase's name for gems shows the ruby text and icon.
+                if (type == OpenNotEnoughViewArg.NotEnoughType.ruby) {
+                    // Gems show the ruby text and icon.
                     Assert.Equal(calmefen.Base.Localization.GetText("not_enough_ruby"), notEnough.richTextContent.text);
                     Assert.NotEqual("not_enough_ruby", notEnough.richTextContent.text);
                     Assert.True(notEnough.ruby_icon.activeSelf);
@@ -103,7 +103,7 @@ namespace Hex4.Tests
         }
 
         [Fact]
-        public void BuyingCoinsOrHeartsWithGemsConfirmsThenFliesAndStartsThePurchase()
+        public void BuyingCoinsOrHeartsWithGemsConfirmsFliesThenChargesAndCredits()
         {
             Program.Start();
             var user = ModelInstance.Instance.user;
@@ -121,6 +121,10 @@ namespace Hex4.Tests
             Assert.Empty(starts);
             Host.Run(40);
             Assert.Equal(201, Assert.Single(starts).shopItemInfo.id);
+            Assert.Equal(10, user.currency);
+            Assert.Equal(100, user.coin);
+            Assert.Equal("100", shop.coinNum.text);
+            Assert.Equal("10", shop.gemNum.text);
 
             OpenShop(OpenShopViewArg.OpenType.Heart);
             Rows<HeartItem>(shop.heartList)[2].BuyGoods();
@@ -128,7 +132,10 @@ namespace Hex4.Tests
             Popup().OnClickConfirm();
             Host.Run(40);
             Assert.Equal(303, starts[1].shopItemInfo.id);
-            Assert.Empty(ends);
+            // Bought hearts may go over the max of 5.
+            Assert.Equal(7, user.energy);
+            Assert.Equal(0, user.currency);
+            Assert.Equal(new[] { true, true }, ends.Select(e => e.succeeded));
 
             // A cancelled confirm buys nothing.
             user.currency = 40;
@@ -138,13 +145,8 @@ namespace Hex4.Tests
             Popup().OnClickClose();
             Host.Run(40);
             Assert.Equal(2, starts.Count);
-            Assert.False(Assert.Single(ends).succeeded);
-
-            // The counters follow the wallet when the purchase reports the change.
-            user.coin = 100;
-            new object().InvokeEvent(new GameDataEventArgs.CurrencyCoinEnergyArg());
-            Assert.Equal("100", shop.coinNum.text);
-            Assert.Equal("40", shop.gemNum.text);
+            Assert.False(ends[2].succeeded);
+            Assert.Equal(40, user.currency);
 
             // Too few gems: the not-enough popup on gems, no confirm.
             user.currency = 5;
@@ -169,11 +171,7 @@ namespace Hex4.Tests
             // Row 0 is the first-purchase deal, so row 1 is the first pack of the config.
             Rows<GemItem>(shop.gemList)[1].BuyGoods();
             Host.Run(2);
-            Assert.Null(Popup());
-            var pack = Assert.Single(starts).shopItemInfo;
-            Assert.Equal(101, pack.id);
-            // What BuyUsePropMediator_UGUI does with a real-money start (Mediator.cs:364).
-            Kikilala.IAPService.Instance.PurchaseProduct(pack.google_play_product_id);
+            Assert.Equal(101, Assert.Single(starts).shopItemInfo.id);
             Assert.Equal("purchase_fail", Popup().textContent.text);
             Assert.Empty(delivered);
             Assert.Equal(0, user.currency);
@@ -183,7 +181,6 @@ namespace Hex4.Tests
             var sale = Rows<SalesItem>(shop.salesList)[1];
             sale.OnClickBuy();
             Host.Run(2);
-            Kikilala.IAPService.Instance.PurchaseProduct(starts[1].shopItemInfo.google_play_product_id);
             Assert.Equal("purchase_fail", Popup().textContent.text);
             Assert.Empty(user.saleShopItemBuyCount);
             Assert.False(sale.panelSoldout.activeSelf);
@@ -193,13 +190,11 @@ namespace Hex4.Tests
                 Kikilala.IAPService.paid = true;
                 sale.OnClickBuy();
                 Host.Run(2);
-                Kikilala.IAPService.Instance.PurchaseProduct(starts[2].shopItemInfo.google_play_product_id);
             } finally {
                 Kikilala.IAPService.paid = false;
             }
             Assert.Equal(402, Assert.Single(delivered).shopItemInfo.id);
-            // BuyUsePropMediator_UGUI ends a delivered purchase so (Mediator.cs:399).
-            new object().InvokeEvent(new GameDataEventArgs.ShopBuyGoodsEndArg { succeeded = true });
+            Assert.Equal(60, user.currency);
             Assert.Equal(1, user.saleShopItemBuyCount[402]);
             Assert.True(sale.panelSoldout.activeSelf);
             Assert.False(sale.panelCashCost.panelTarget.activeSelf);
@@ -259,7 +254,8 @@ namespace Hex4.Tests
         {
             Program.Start();
             ModelInstance.Instance.levelListService.currentLevelIndex = 1;
-            ModelInstance.Instance.user.currency = 100;
+            var user = ModelInstance.Instance.user;
+            user.currency = 100;
             var buys = Program.Record<GameDataEventArgs.LevelBuyPropArg>();
 
             var view = UIManager.OpenUI<GamePropBuyView_UGUI>(new GameDataEventArgs.LevelBuyPropArg { propConfId = 8, propNum = 1 });
@@ -275,6 +271,8 @@ namespace Hex4.Tests
             Assert.Equal(8, buy.propConfId);
             Assert.Equal(1, buy.propNum);
             Assert.False(view.gameObject.activeSelf);
+            Assert.Equal(20, user.currency);
+            Assert.Equal(1, user.GetItemNum(8));
             Program.NoExceptions();
         }
     }

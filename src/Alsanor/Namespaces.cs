@@ -2,6 +2,7 @@
 namespace Alsanor.UnitySDK.Analytics.Serialization { }
 namespace Alsanor.UnityFramework { }
 namespace Alsanor.Core { }
+namespace Alsanor.Accounts { }
 namespace Alsanor.Unity { }
 namespace Alsanor.Hex4.Game { }
 namespace Alsanor.Hex4.Analytics { }

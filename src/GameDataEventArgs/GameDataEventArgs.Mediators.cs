@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Achievement;
+using Alsanor.Hex4;
 
 namespace GameDataEventArgs
 {
@@ -69,5 +71,33 @@ namespace GameDataEventArgs
     public class AskFriendEnergyArg : calmefen.Base.BaseEventArg
     {
         public List<string> friendIDs = new List<string>();
+    }
+
+    /// <summary>
+    /// Pay a configured reward, then run callBack.
+    /// </summary>
+    public class RewardHandleArg : calmefen.Base.BaseEventArg
+    {
+        public RewardConfig.RewardInfo rewardInfo;
+        public Action callBack;
+    }
+
+    /// <summary>
+    /// Pay rewardCount of rewardType; a bought one (isFreeBuy false) counts as bought currency.
+    /// </summary>
+    public class BaseRewardHandleArg : calmefen.Base.BaseEventArg
+    {
+        public RewardConfig.RewardType rewardType;
+        public int rewardCount;
+        public bool allowedOverEnergyLimit;
+        public bool isFreeBuy = true;
+    }
+
+    /// <summary>
+    /// An in-level prop was bought.
+    /// </summary>
+    public class BuyPropSuccess : calmefen.Base.BaseEventArg
+    {
+        public IItem item;
     }
 }

@@ -38,16 +38,11 @@ namespace UIViewArgs
     /// </summary>
     public class OpenNotEnoughViewArg : calmefen.Base.BaseEventArg
     {
-        /// <summary>
-        /// Diamond and Coin are the gem and coin under the names the prop purchase uses.
-        /// </summary>
         public enum NotEnoughType
         {
             coin,
             ruby,
-            heart,
-            Diamond = ruby,
-            Coin = coin
+            heart
         }
 
         public NotEnoughType notEnoughType;

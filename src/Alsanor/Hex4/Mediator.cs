@@ -414,7 +414,7 @@ public class BuyUsePropMediator_UGUI : IMediator_UGUI
                 user.HandleCurrency(-itemInfo.cost, false, itemInfo.shop_type.ToString() + itemInfo.id);
                 break;
             case CostType.Coin:
-                user.HandleCoin(itemInfo.cost, 0, 0, itemInfo.shop_type.ToString() + itemInfo.id);
+                user.HandleCoin(0, -itemInfo.cost, 0, itemInfo.shop_type.ToString() + itemInfo.id);
                 break;
             // Real-money goods are paid for through the store, so no in-game currency is charged
             // here.
@@ -485,7 +485,7 @@ public class BuyUsePropMediator_UGUI : IMediator_UGUI
         // When the player can't pay, the not-enough view opens for the currency in question and
         // false is returned.
         UIViewArgs.OpenNotEnoughViewArg openArg = new UIViewArgs.OpenNotEnoughViewArg();
-        openArg.notEnoughType =(type_ == CostType.Gem)? UIViewArgs.OpenNotEnoughViewArg.NotEnoughType.Diamond : UIViewArgs.OpenNotEnoughViewArg.NotEnoughType.Coin;
+        openArg.notEnoughType =(type_ == CostType.Gem)? UIViewArgs.OpenNotEnoughViewArg.NotEnoughType.ruby : UIViewArgs.OpenNotEnoughViewArg.NotEnoughType.coin;
         UIManager.OpenUI<NotEnoughView_UGUI>(openArg);
         return false;
 	}

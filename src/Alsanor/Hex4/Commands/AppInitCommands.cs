@@ -57,7 +57,16 @@ namespace Alsanor.Hex4
         public override void Execute()
         {
             mediators.Clear();
+            Register(injectionBinder, new AchievementMediator_UGUI());
+            Register(injectionBinder, new AvatarMediator_UGUI());
+            Register(injectionBinder, new BuyUsePropMediator_UGUI());
+            Register(injectionBinder, new DefeatMediator_UGUI());
+            Register(injectionBinder, new EnergyMediator_UGUI());
+            Register(injectionBinder, new EventMapMediator_UGUI());
+            Register(injectionBinder, new RewardMediator_UGUI());
+            Register(injectionBinder, new GameInitMediator());
             Register(injectionBinder, new SettingMediator_UGUI());
+            Register(injectionBinder, new SocialAccountBindMediator_UGUI());
             Register(injectionBinder, new UIPreconditionMediator_UGUI());
             Register(injectionBinder, new FriendMediator_UGUI());
         }
