@@ -13,7 +13,8 @@ namespace GamingEventArgs
     public class OnAnyInputArg : BaseEventArg { }
 
     public class InnerLevelUsePropArg : BaseEventArg { public int propId; }
-    public class InnerLevelCompleteUsePropArg : BaseEventArg { public bool isSuccess; }
+    /// <summary>An in-level prop was played; a success uses one up.</summary>
+    public class InnerLevelCompleteUsePropArg : BaseEventArg { public bool isSuccess; public int propId; }
     public class InnterLevelComfirmAutoUsePropArg : BaseEventArg { }
     public class InnerLevelCancelUsePropArg : BaseEventArg { }
 
