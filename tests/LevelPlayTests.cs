@@ -17,8 +17,8 @@ namespace Hex4.Tests
     public class LevelPlayTests
     {
         /// <summary>
-        /// Starts the program and enters a level as the level start screen does (StartLevelArg), the
-        /// start items chosen as the start mediator passes them on.
+        /// Starts the program and enters a level with StartLevelArg, as the start mediator raises it after
+        /// the level start screen; the start mediator hands the start items to the game mediator.
         /// </summary>
         static void Enter(int level, System.Action before = null, params int[] items)
         {
@@ -31,7 +31,6 @@ namespace Hex4.Tests
         static void StartLevel(int level, params int[] items)
         {
             ModelInstance.Instance.levelListService.currentLevelIndex = level;
-            GameMediator_UGUI.Instance.SetSeletectedStartItemID(items.ToList());
             ((object)null).InvokeEvent(new UIEventArgs.StartLevelArg { currentLevelIndex = level, itemIDs = items.ToList() });
             Host.Run(2);
         }

@@ -292,7 +292,7 @@ namespace Hex4.Tests
                 "{\"id\":2,\"start_time\":\"2000-01-01\",\"end_time\":\"2100-01-01\",\"enabled\":true,\"extra\":\"2,1004,1006\"}]"));
         }
 
-        static (IUser, MapScreenView_UGUI, MapLevelStartView_UGUI) OpenStartScreen(int level)
+        internal static (IUser, MapScreenView_UGUI, MapLevelStartView_UGUI) OpenStartScreen(int level)
         {
             Program.Start();
             var user = ModelInstance.Instance.user;

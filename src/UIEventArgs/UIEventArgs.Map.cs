@@ -22,5 +22,9 @@ namespace UIEventArgs
         public int currentLevelIndex;
         public List<int> itemIDs;
         public List<int> adItemIDs;
+        /// <summary>
+        /// How long the loading view shows before the level starts; the level-start screen sets none.
+        /// </summary>
+        public float delaySecond = 0.5f;
     }
 }

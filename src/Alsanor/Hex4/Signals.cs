@@ -18,6 +18,8 @@ namespace Alsanor.Hex4
     public class ResolveIdentityConflictSignal : Signal<Alsanor.Services.Identity.IdentityConflict> { }
 
     public class RedirectToUpdateSiteSignal : Signal { }
+
+    public class CurrentLevelIndexChangedSignal : Signal { }
 }
 
 namespace Alsanor.Strange.Mediators

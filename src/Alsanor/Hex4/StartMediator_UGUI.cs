@@ -153,7 +153,7 @@ namespace Alsanor.Hex4{
 					this.user.HandleCoin(0, item.price, 0, "prop" + item.id);
 				}
 				EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.CurrencyCoinEnergyArg());
-				this.user.SubItemNum(item.id, 1);
+				// StartLevel already used the bought item up, so only its price goes back.
 			}
 			this.useCurrencyPropData.Clear();
 

@@ -41,6 +41,7 @@ namespace Alsanor.Hex4
         public override void Execute()
         {
             injectionBinder.Bind<InitManagedViewsSignal>().ToSingleton();
+            injectionBinder.Bind<CurrentLevelIndexChangedSignal>().ToSingleton();
         }
     }
 
@@ -63,6 +64,7 @@ namespace Alsanor.Hex4
             Register(injectionBinder, new DefeatMediator_UGUI());
             Register(injectionBinder, new EnergyMediator_UGUI());
             Register(injectionBinder, new EventMapMediator_UGUI());
+            Register(injectionBinder, new StartMediator_UGUI());
             Register(injectionBinder, new RewardMediator_UGUI());
             Register(injectionBinder, new GameInitMediator());
             Register(injectionBinder, new SettingMediator_UGUI());

@@ -1,0 +1,75 @@
+using System.Linq;
+using Alsanor.Hex4;
+using calmefen;
+using Hex4.Example;
+using strange.extensions.context.impl;
+using UnityEngine;
+using Xunit;
+
+namespace Hex4.Tests
+{
+    /// <summary>
+    /// The level start (StartMediator_UGUI): from the level-start screen's Start to the level, with the
+    /// start items kept, consumed, and given back on quitting or closing.
+    /// </summary>
+    public class LevelStartTests
+    {
+        [Fact]
+        public void StartEntersTheLevelWithTheChosenStartItemsAndQuittingGivesThemBack()
+        {
+            var (user, map, start) = MapTests.OpenStartScreen(3);
+            var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;
+            user.coin = 15;
+            start.SlectProp(1);
+            start.SlectProp(0);
+            Assert.Equal(5, user.coin);
+            Assert.Equal(1, user.GetItemNum(1));
+
+            start.EnterLevelConfirm();
+            Host.Run(126);
+            Assert.NotNull(UIManager.GetUIComponent<LoadingLevelView_UGUI>());
+            Assert.Null(GameObject.FindGameObjectWithTag("Game"));
+            Host.Run(35);
+            var view = GameObject.FindGameObjectWithTag("Game").GetComponent<GameContextView>();
+            Assert.Equal(63, ((CrossContext)view.context).injectionBinder.GetInstance<IBoard>().allIndices.Count);
+            Assert.Equal(new[] { 2, 1 }, GameMediator_UGUI.Instance.selectedStartItemID);
+            // The owned item and the bought one are used up; the level log and the prop counts have them.
+            Assert.Equal(1, user.GetItemNum(2));
+            Assert.Equal(0, user.GetItemNum(1));
+            Assert.Equal(new[] { 1, 1, 0 }, ModelInstance.Instance.uiState.levelInfo.propInfo.Take(3));
+            Assert.Contains(server.sentLogs, l => l.Key == "level_enter" && (int)l.Value[0] == 3);
+            Assert.False(map.gameObject.activeSelf);
+            Assert.False(start.gameObject.activeSelf);
+
+            ((object)null).InvokeEvent(new GamingEventArgs.QuitLevelArg());
+            Assert.Equal(2, user.GetItemNum(2));
+            Assert.Equal(0, user.GetItemNum(1));
+            Assert.Equal(15, user.coin);
+            Assert.True(map.gameObject.activeSelf);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TooLittleEnergyOpensTheNotEnoughViewAndClosingRefundsTheBoughtItem()
+        {
+            var (user, map, start) = MapTests.OpenStartScreen(2);
+            user.energy = 0;
+            user.coin = 15;
+            start.SlectProp(0);
+            start.EnterLevelConfirm();
+            Host.Run(60);
+            var notEnough = UIManager.GetUIComponent<NotEnoughView_UGUI>();
+            Assert.True(notEnough.heart_icon.activeSelf);
+            Assert.Null(UIManager.GetUIComponent<LoadingLevelView_UGUI>());
+            Assert.Null(GameObject.FindGameObjectWithTag("Game"));
+            Assert.Equal(1, user.GetItemNum(1));
+            Assert.Equal(5, user.coin);
+
+            start.CloseBt();
+            Host.Run(20);
+            Assert.Equal(0, user.GetItemNum(1));
+            Assert.Equal(15, user.coin);
+            Program.NoExceptions();
+        }
+    }
+}
