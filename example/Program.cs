@@ -56,8 +56,8 @@ namespace Hex4.Example
         }
 
         /// <summary>
-        /// The main scene: the object tagged Services with the service components, the UI's event system, camera and
-        /// canvas, the feature locker, and the root of the app's context.
+        /// The main scene: the object tagged Services with the service components, the UI's event system, the board's and the
+        /// UI's cameras and canvas, the feature locker, and the root of the app's context.
         /// </summary>
         private static void BuildMain()
         {
@@ -73,6 +73,7 @@ namespace Hex4.Example
             services.AddComponent<AchievementsService>();
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             new GameObject("FunctionLocker").AddComponent<FunctionLocker>();
+            new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             new GameObject("UICamera") { tag = "UICamera" }.AddComponent<Camera>();
             new GameObject("UICanvas") { tag = "UICanvas" }.AddComponent<Canvas>();
             new GameObject("App").AddComponent<AppContextView>();

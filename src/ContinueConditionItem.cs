@@ -15,7 +15,7 @@ public class ContinueConditionItem : MonoBehaviour {
 	public void UpdateCondition(Alsanor.Hex4.ObjectiveProgress condition)
     {
         // With no icons the item keeps its prefab state, including its text.
-        if (condition.objectiveIcons.Length == 0)
+        if (condition.objectiveIcons.Count == 0)
         {
             return;
         }
@@ -23,7 +23,7 @@ public class ContinueConditionItem : MonoBehaviour {
         SetConditionIcon(condition.objectiveIcons[0]);
 
         //multi objectives viewed in group
-        for (int i = 1; i < condition.objectiveIcons.Length; i++)
+        for (int i = 1; i < condition.objectiveIcons.Count; i++)
         {
             // Cloning this.gameObject also copies any clones already attached to it. This is safe
             // only if UpdateCondition runs once per item.

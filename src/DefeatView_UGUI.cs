@@ -56,7 +56,7 @@ public class DefeatView_UGUI : MonoBehaviour {
             {
                 // 避免子弹框再继续弹出
                 ModelInstance.Instance.user.isFirstLoginBonus = false;
-                ModelInstance.Instance.saveUser.Dispatch();
+                ModelInstance.Instance.saveUser.Dispatch(false);
                 UIManager.OpenUI<LoginBonusView_UGUI>();
             }
         }

@@ -3,13 +3,42 @@ using Alsanor.Hex4;
 using UnityEngine;
 
 /// <summary>
-/// The companion's skill button in a level: its icon and the ready marker.
+/// The companion's skill button in a level: its icon and the ready marker; and the level's pause and prop
+/// buttons.
 /// </summary>
 public class GameSkillView_UGUI : MonoBehaviour
 {
     public GameObject skillObj;
     public GameObject skillReady;
     public bool _isEnergStorageComplete;
+
+    public void OnUIInit(calmefen.Base.BaseEventArg arg)
+    {
+        gameObject.AddEvent<UIViewArgs.ClosePauseViewWithQuitLevel>((sender, e) => this.InvokeEvent(new GamingEventArgs.QuitLevelArg()));
+    }
+
+    /// <summary>
+    /// The level pauses under the pause view.
+    /// </summary>
+    public void OnClickPause()
+    {
+        this.InvokeEvent(new GamingEventArgs.GamePauseArg());
+        calmefen.UIManager.OpenUI<GamePauseView_UGUI>();
+    }
+
+    /// <summary>
+    /// A prop held is used; one not held is offered for sale.
+    /// </summary>
+    public void OnClickProp(int propId)
+    {
+        if (ModelInstance.Instance.user.GetItemNum(propId) > 0) this.InvokeEvent(new GamingEventArgs.InnerLevelUsePropArg { propId = propId });
+        else calmefen.UIManager.OpenUI<GamePropBuyView_UGUI>(new GameDataEventArgs.LevelBuyPropArg { propConfId = propId });
+    }
+
+    void OnDestroy()
+    {
+        gameObject.RemoveAllEvent();
+    }
 }
 
 /// <summary>

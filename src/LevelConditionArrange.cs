@@ -19,15 +19,28 @@ public class LevelConditionArrange : MonoBehaviour
             var row = new GameObject("goal" + goal.Key);
             row.transform.SetParent(transform, false);
             row.AddComponent<Text>().text = targets[index++].ToString();
+            var clear = new GameObject("Clear");
+            clear.transform.SetParent(row.transform, false);
+            clear.AddComponent<Image>();
+            clear.SetActive(false);
             icons[goal.Key] = new List<Transform>();
             for (int i = 0; i < goal.Value; i++) {
                 var icon = new GameObject("icon" + i);
                 icon.transform.SetParent(row.transform, false);
                 icon.AddComponent<Image>();
+                icon.AddComponent<Animation>();
                 icons[goal.Key].Add(icon.transform);
             }
         }
         return icons;
+    }
+
+    /// <summary>
+    /// The count of the goal the icon belongs to; its child "Clear" marks the goal met.
+    /// </summary>
+    public Text GetText(Transform icon)
+    {
+        return icon.parent.GetComponent<Text>();
     }
 
     public Image GetIcoImage(Transform icon)

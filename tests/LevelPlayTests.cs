@@ -20,7 +20,7 @@ namespace Hex4.Tests
         /// Starts the program and enters a level as the level start screen does (StartLevelArg), the
         /// start items chosen as the start mediator passes them on.
         /// </summary>
-        static void Enter(int level, System.Action before = null, params int[] items)
+        internal static void Enter(int level, System.Action before = null, params int[] items)
         {
             Program.Start();
             Random.InitState(7);
@@ -28,7 +28,7 @@ namespace Hex4.Tests
             StartLevel(level, items);
         }
 
-        static void StartLevel(int level, params int[] items)
+        internal static void StartLevel(int level, params int[] items)
         {
             ModelInstance.Instance.levelListService.currentLevelIndex = level;
             GameMediator_UGUI.Instance.SetSeletectedStartItemID(items.ToList());
@@ -36,17 +36,17 @@ namespace Hex4.Tests
             Host.Run(2);
         }
 
-        static T Game<T>()
+        internal static T Game<T>()
         {
             var view = GameObject.FindGameObjectWithTag("Game").GetComponent<GameContextView>();
             return ((CrossContext)view.context).injectionBinder.GetInstance<T>();
         }
 
-        static Entity Item(int index) => Game<IBoard>().GetItemAt(LayerId.Items, index);
+        internal static Entity Item(int index) => Game<IBoard>().GetItemAt(LayerId.Items, index);
 
         static ItemTypeId TypeOf(Entity e) => e.GetComponent<ItemType>(CId.ItemType).id;
 
-        static PhaseType Phase => Game<IGamePhases>().currentType;
+        internal static PhaseType Phase => Game<IGamePhases>().currentType;
 
         [Fact]
         public void EnteringALevelBuildsItsBoardFromTheLevelCodesAndStartsTheGame()
@@ -112,9 +112,9 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        static PossibleMove AMove() => MatchRules.PossibleMoves(Game<IBoard>(), Game<IBoard>().allIndices, false).First(m => !m.isAlwaysSwappable);
+        internal static PossibleMove AMove() => MatchRules.PossibleMoves(Game<IBoard>(), Game<IBoard>().allIndices, false).First(m => !m.isAlwaysSwappable);
 
-        static void Drag(PossibleMove m)
+        internal static void Drag(PossibleMove m)
         {
             ((object)null).InvokeEvent(new GamingEventArgs.BoardDragStartEventArg { startIndex = m.move.origin });
             ((object)null).InvokeEvent(new GamingEventArgs.BoardDragEventArg { startIndex = m.move.origin, endIndex = m.move.target });
@@ -210,7 +210,7 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        static void Raise(calmefen.Base.BaseEventArg arg) => ((object)null).InvokeEvent(arg);
+        internal static void Raise(calmefen.Base.BaseEventArg arg) => ((object)null).InvokeEvent(arg);
 
         [Fact]
         public void PauseResumeAndRestart()
@@ -394,12 +394,13 @@ namespace Hex4.Tests
             Assert.NotNull(UIManager.GetUIComponent<BoostEffectView_UGUI>());
             Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.propInfo[4]);
             // The effect view ends: the prop takes the cell's gem, and the board goes on to the next move.
-            var boost = Game<IBoost>();
             int score = Game<IScore>().amount;
-            Raise(new UIViewArgs.BoostEffectEndtArg { boost = boost, index = 30, signal = Game<AcceptTileClearBoostSignal>() });
+            var scored = new List<int>();
+            calmefen.Base.EventManager.AddEvent<UIViewArgs.BoostEffectEndtArg>(scored, (o, a) => scored.Add(Game<IScore>().amount));
+            Host.Run(1);
             Assert.Null(UIManager.GetUIComponent<BoostEffectView_UGUI>());
             Assert.NotSame(gem, Item(30));
-            Assert.Equal(score + ItemFactory.GEM_SCORE, Game<IScore>().amount);
+            Assert.Equal(score + ItemFactory.GEM_SCORE, scored.Single());
             Host.Run(2);
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.Equal(0, Game<IRound>().moves);
@@ -465,10 +466,8 @@ namespace Hex4.Tests
             Assert.True(mediator.boardView.acceptingInput);
 
             Assert.Equal(200, mediator.GetStartItemEffect_AddScore(2000));
-            mediator.GetStartItemEffect_AddStep();
+            // The items flew to their targets (ShowLevelTarget) and gave their moves and charge.
             Assert.Equal(16 + 3, Game<IRound>().maxMoves);
-            Game<ICompanion>().state = CompanionState.None;
-            mediator.GetStartItemEffect_ChargeSkillPercent();
             Assert.Equal(60, Game<ICompanion>().charge);
             Assert.Equal(CompanionState.Charging, Game<ICompanion>().state);
             Assert.Contains(mediator.GetStartItemEffect_RanmdomBomb(), new[] { "b", "s" });

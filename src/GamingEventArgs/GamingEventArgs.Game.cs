@@ -36,7 +36,10 @@ namespace GamingEventArgs
     public class DelayCheckTutorialArg : BaseEventArg { }
 
     public class UpdateMovesEventArg : BaseEventArg { public int leftMoves; }
-    public class UpdateObjectiveAndScoreEventArg : BaseEventArg { public int score; }
+    /// <summary>
+    /// The score, and what is still to get of each objective, in the objectives' order.
+    /// </summary>
+    public class UpdateObjectiveAndScoreEventArg : BaseEventArg { public int score; public System.Collections.Generic.List<int> conditionTotalList = new System.Collections.Generic.List<int>(); }
     public class PlayFlyBirdSpawnBombAnimation : BaseEventArg { }
 
     /// <summary>

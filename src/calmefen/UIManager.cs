@@ -53,9 +53,10 @@ namespace calmefen
             }
             if (entry == null) {
                 var prefab = Resources.Load<GameObject>(UIManagerConfig.prefabPath + "/" + typeof(T).Name);
-                var go = prefab != null ? UnityEngine.Object.Instantiate(prefab, GetUIRootComponent(0)) : new GameObject(typeof(T).Name);
+                var layer = GetUIRootComponent(typeof(T).GetCustomAttribute<UILayerAttribute>()?.layer ?? 0);
+                var go = prefab != null ? UnityEngine.Object.Instantiate(prefab, layer) : new GameObject(typeof(T).Name);
                 go.name = typeof(T).Name;
-                go.transform.SetParent(GetUIRootComponent(0), false);
+                go.transform.SetParent(layer, false);
                 var view = go.GetComponent<T>() ?? go.AddComponent<T>();
                 entry = views[typeof(T)] = new Entry { view = view };
                 order.Add(typeof(T));
@@ -111,19 +112,30 @@ namespace calmefen
             return false;
         }
 
+        /// <summary>
+        /// The root of a UI layer: layer 0 is the root itself, a higher layer a child of it.
+        /// </summary>
         public static Transform GetUIRootComponent(int index)
         {
             if (root == null) {
                 root = new GameObject("UIRoot");
                 UnityEngine.Object.DontDestroyOnLoad(root);
             }
-            return root.transform;
+            if (index <= 0) {
+                return root.transform;
+            }
+            var layer = root.transform.Find("Layer" + index);
+            if (layer == null) {
+                layer = new GameObject("Layer" + index).transform;
+                layer.SetParent(root.transform, false);
+            }
+            return layer;
         }
 
-        public static GameObject[] GetUIGameObjectsWithTag(string tag)
+        public static List<GameObject> GetUIGameObjectsWithTag(string tag)
         {
             return GetUIRootComponent(0).GetComponentsInChildren<Transform>(true)
-                .Where(t => t.gameObject.CompareTag(tag)).Select(t => t.gameObject).ToArray();
+                .Where(t => t.gameObject.CompareTag(tag)).Select(t => t.gameObject).ToList();
         }
 
         /// <summary>

@@ -27,6 +27,11 @@ namespace UnityEngine
             m_StartFrame = Time.frameCount;
         }
 
+        // Plays a clip over the source's own without changing it; nothing is heard.
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+        }
+
         public void Stop()
         {
             m_Playing = false;

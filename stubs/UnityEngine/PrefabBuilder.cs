@@ -22,10 +22,11 @@ namespace UnityEngine
     //    else empty; elements are filled as above, children named "field[i]", or by the names the file lists for the
     //    field (e.g. {"toggles": ["on", "off"]}). A JSON object under a field name configures that child component's
     //    fields the same way;
-    //  - null strings become "", null [Serializable] classes new instances (as Unity's serializer does).
+    //  - a string field gets the string the file gives it (e.g. {"startingAnimation": "play"}), else a null one becomes
+    //    ""; null [Serializable] classes become new instances (as Unity's serializer does).
     // A JSON object for the prefab, a field's child or a list element (a list may be given as an array of such objects)
     // may also name "components" (class name -> fields, as above) to add and "children" (name -> the same) to build
-    // under it, for prefabs whose code finds their parts by name.
+    // under it, for prefabs whose code finds their parts by name, and a "tag" for it (e.g. {"tag": "Tutorial"}).
     // Engine components (UnityEngine namespaces) only get Transform/RectTransform/GameObject fields, strings, lists and
     // the fields the file names (e.g. {"scrollView": {"m_VerticalScrollbar": {}}}).
     internal static class PrefabBuilder
@@ -94,10 +95,11 @@ namespace UnityEngine
             return doc.RootElement.Clone();
         }
 
-        // The "components" and "children" a JSON object names for the object.
+        // The "components" and "children" a JSON object names for the object, and its "tag".
         private static void AddParts(GameObject go, JsonElement? config, int depth)
         {
             if (!config.HasValue || config.Value.ValueKind != JsonValueKind.Object) return;
+            if (config.Value.TryGetProperty("tag", out var tag)) go.tag = tag.GetString();
             if (config.Value.TryGetProperty("components", out var components))
                 foreach (var p in components.EnumerateObject())
                 {
@@ -185,6 +187,11 @@ namespace UnityEngine
                     }
                     continue;
                 }
+                if (ft == typeof(string) && sub?.ValueKind == JsonValueKind.String)
+                {
+                    f.SetValue(target, sub.Value.GetString());
+                    continue;
+                }
                 if (current != null) continue;
                 if (ft == typeof(string))
                 {
@@ -197,7 +204,7 @@ namespace UnityEngine
             }
             if (target == owner && config.HasValue && config.Value.ValueKind == JsonValueKind.Object)
                 foreach (var p in config.Value.EnumerateObject())
-                    if (!names.Contains(p.Name)) Child(owner, p.Name);
+                    if (!names.Contains(p.Name) && p.Name != "components" && p.Name != "children" && p.Name != "tag") Child(owner, p.Name);
         }
 
         private static object Default(Type t) => t.IsValueType ? Activator.CreateInstance(t) : null;

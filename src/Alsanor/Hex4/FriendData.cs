@@ -23,4 +23,10 @@ namespace Alsanor.Hex4
 /// </summary>
 public class LevelRankData
 {
+    public string avatar;
+    /// <summary>
+    /// Base64 encoded, as the server sends it.
+    /// </summary>
+    public string name;
+    public int score;
 }

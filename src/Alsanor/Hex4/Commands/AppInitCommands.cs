@@ -60,6 +60,7 @@ namespace Alsanor.Hex4
             Register(injectionBinder, new SettingMediator_UGUI());
             Register(injectionBinder, new UIPreconditionMediator_UGUI());
             Register(injectionBinder, new FriendMediator_UGUI());
+            Register(injectionBinder, new RewardMediator_UGUI());
         }
 
         /// <summary>

@@ -39,8 +39,8 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// The level's root object: it makes the game context, runs its phases each frame and, destroyed
-    /// (RemoveGame), takes the context down.
+    /// The level's root object, holding the board and its themed background: it makes the game context,
+    /// runs its phases each frame and, destroyed (RemoveGame), takes the context down.
     /// </summary>
     public class GameContextView : ContextView
     {
@@ -52,6 +52,11 @@ namespace Alsanor.Hex4
             boardView = new GameObject("Board").AddComponent<BoardView>();
             boardView.transform.SetParent(transform, false);
             tutorialView = boardView.gameObject.AddComponent<TutorialView>();
+            var background = new GameObject("BoardBackground");
+            background.SetActive(false);
+            background.transform.SetParent(transform, false);
+            background.AddComponent<BoardBackground>().spriteRanderer = background.AddComponent<SpriteRenderer>();
+            background.SetActive(true);
             context = new GameContext(this);
         }
 
@@ -163,6 +168,7 @@ namespace Alsanor.Hex4
             mediator.boardView = view.boardView;
             mediator.tutorialView = view.tutorialView;
             injectionBinder.injector.Inject(mediator);
+            injectionBinder.injector.Inject(LevelObjectiveSingleton.Instance);
             mediator.OnRegister();
 
             board.Create();

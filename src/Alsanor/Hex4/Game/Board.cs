@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Entitas;
 using UnityEngine;
 
@@ -29,6 +30,10 @@ namespace Alsanor.Hex4
         bool IsOnBoard(int index);
         int GetRandHitableIndex();
         Vector2 GetScreenPos(int index);
+        /// <summary>
+        /// A random cell in play whose item on the layer holds the component (CId), by its index; empty when none does.
+        /// </summary>
+        Dictionary<int, Entity> FindRandomItemWithComponent(LayerId layer, int componentId);
         /// <summary>
         /// The neighbour in one of the six directions (0 north, then clockwise), or -1 off the board.
         /// </summary>
@@ -90,6 +95,18 @@ namespace Alsanor.Hex4
                 if (GetItemAt(LayerId.Items, i).HasComponent(CId.Hitable)) hitable.Add(i);
             }
             return hitable.Count == 0 ? -1 : hitable[Random.Range(0, hitable.Count)];
+        }
+
+        public Dictionary<int, Entity> FindRandomItemWithComponent(LayerId layer, int componentId)
+        {
+            var found = allIndices.Where(i => GetItemAt(layer, i).HasComponent(componentId)).ToList();
+            var item = new Dictionary<int, Entity>();
+            if (found.Count > 0)
+            {
+                int index = found[Random.Range(0, found.Count)];
+                item[index] = GetItemAt(layer, index);
+            }
+            return item;
         }
 
         public Vector2 GetScreenPos(int index)

@@ -18,15 +18,21 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Tells the HUD the score (the objectives are read from IObjectives).
+    /// Tells the HUD the score and what is still to get of each objective.
     /// </summary>
     public class UpdateScoreAndObjectivesUIHelper
     {
         [Inject] public IScore score { get; set; }
+        [Inject] public IObjectives objectives { get; set; }
 
         public void Execute()
         {
-            EventManagerExtensionsClass.InvokeEvent(this, new GamingEventArgs.UpdateObjectiveAndScoreEventArg { score = score.amount });
+            var arg = new GamingEventArgs.UpdateObjectiveAndScoreEventArg { score = score.amount };
+            foreach (var goal in objectives.levelObjectives)
+            {
+                arg.conditionTotalList.Add(System.Math.Max(0, goal.target - LevelObjectiveSingleton.Instance.GetReached(goal)));
+            }
+            EventManagerExtensionsClass.InvokeEvent(this, arg);
         }
     }
 

@@ -33,6 +33,8 @@ namespace Alsanor.Hex4
         float lastHurrahFireworksAnimationDuration { get; }
         int lastHurrahScoreMultiplier { get; }
         int sendHeartFriendPoint { get; }
+        int buyStepCount { get; }
+        List<int> buyStepDiamondCosts { get; }
         void Update(JSONNode data);
     }
 
@@ -65,6 +67,11 @@ namespace Alsanor.Hex4
         /// Friend points earned for each heart sent to a friend.
         /// </summary>
         public int sendHeartFriendPoint { get; set; }
+        /// <summary>
+        /// The moves a continue buys, and the gems each paid continue costs in turn.
+        /// </summary>
+        public int buyStepCount { get; set; }
+        public List<int> buyStepDiamondCosts { get; set; } = new List<int>();
 
         public void Update(JSONNode data)
         {

@@ -1,0 +1,3 @@
+// Namespaces the in-level views import whose members nothing here holds.
+namespace Cave { }
+namespace GameData { }
