@@ -1,0 +1,365 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Alsanor.Hex4;
+using calmefen;
+using Hex4.Example;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Hex4.Tests.LevelPlayTests;
+
+namespace Hex4.Tests
+{
+    /// <summary>
+    /// The views over a level: the HUD and the goals' flight, pause and the menu, continue, defeat, victory,
+    /// the boost effect and the UI tutorial.
+    /// </summary>
+    public class InLevelViewTests
+    {
+        /// <summary>
+        /// Enters a level with the app-wide views open that the start screen's mediator (GameInitMediator, not
+        /// in this build) opens at start.
+        /// </summary>
+        static void EnterWithStartViews(int level, Action before = null)
+        {
+            Enter(level, () => {
+                UIManager.OpenUI<GlobalAnimationView_UGUI>();
+                UIManager.OpenUI<GlobalGameInput_UGUI>();
+                before?.Invoke();
+            });
+        }
+
+        static T View<T>() where T : MonoBehaviour => UIManager.GetUIComponent<T>();
+
+        static IEnumerable<Transform> Children(Component parent) => parent.transform.Cast<Transform>();
+
+        static IEnumerable<Image> GoalIcons(LevelConditionArrange goals) =>
+            Children(goals).SelectMany(Children).Where(t => t.name.StartsWith("icon")).Select(t => t.GetComponent<Image>());
+
+        static string Current(SkeletonGraphic spine) => spine.AnimationState.GetCurrent(0)?.ToString();
+
+        /// <summary>
+        /// The level's last move is used up: the turn ends with the objectives unmet.
+        /// </summary>
+        static void OutOfMoves()
+        {
+            Game<IRound>().moves = Game<IRound>().maxMoves;
+            Game<HandleLossSignal>().Dispatch();
+        }
+
+        [Fact]
+        public void TheHudShowsMovesScoreAndGoalsFollowsThemAndTheGoalIconsFlyToTheirSlots()
+        {
+            Enter(6);
+            var hud = View<GameHudView_UGUI>();
+            Assert.Equal("21", hud.stepTx.text);
+            Assert.Equal("0", hud.scoreTx.text);
+            Assert.Equal(new[] { "3", "5" }, hud.GetConditionTxList().Select(t => t.text));
+            Assert.Equal(new[] { "Dirt", "Color1", "Color2" }, GoalIcons(hud.levelCondition).Select(i => i.sprite.name));
+
+            // The target view shows the same goals, and its icons fly to the HUD's slots.
+            var target = View<ShowLevelTarget_UGUI>();
+            Assert.Equal(new[] { "Dirt", "Color1", "Color2" }, GoalIcons(target.levelCondition).Select(i => i.sprite.name));
+            foreach (var slot in GoalIcons(hud.levelCondition)) slot.transform.position = new Vector3(3, 1, 0);
+            var flown = Program.Record<UIEventArgs.LevelTargetFlyComplteArg>();
+            Host.Run(200);
+            Assert.All(GoalIcons(target.levelCondition), i => Assert.InRange(Vector3.Distance(i.transform.position, new Vector3(3, 1, 0)), 0, 0.2f));
+            Host.Run(300);
+            Assert.Null(View<ShowLevelTarget_UGUI>());
+            Assert.Equal("GameSkillView_UGUI", flown.Single().viewName);
+
+            // A turn: the moves, the score and what is still to get follow; a goal reached is marked cleared.
+            Game<IObjectives>().types[ItemTypeId.Dirt] = 1;
+            Game<IScore>().AddScore(1100, 0);
+            Drag(AMove());
+            Host.Run(2);
+            Assert.Equal("20", hud.stepTx.text);
+            Assert.Equal(Game<IScore>().amount.ToString(), hud.scoreTx.text);
+            Assert.True(hud.stars[0].transform.Find("active").gameObject.activeSelf);
+            Assert.Equal("2", hud.GetConditionTxList()[0].text);
+            Game<IObjectives>().types[ItemTypeId.Dirt] = 3;
+            Drag(AMove());
+            Host.Run(2);
+            Assert.Equal("0", hud.GetConditionTxList()[0].text);
+            Assert.True(hud.GetConditionTxList()[0].transform.Find("Clear").gameObject.activeSelf);
+
+            // The board's background shows the level's theme when asked.
+            ((object)null).InvokeEvent(new UIViewArgs.SetBoardBackgroundArg());
+            var background = GameObject.FindGameObjectWithTag("Game").GetComponentInChildren<BoardBackground>();
+            Assert.Equal("theme_bg_1", background.spriteRanderer.sprite.name);
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TheLevelStartScreenShowsTheChosenLevelsGoalsNotThoseOfTheLevelPlayedBefore()
+        {
+            Enter(1);
+            Raise(new GamingEventArgs.QuitLevelArg());
+            ModelInstance.Instance.levelListService.currentLevelIndex = 6;
+            var start = UIManager.OpenUI<MapLevelStartView_UGUI>(new UIViewArgs.OpenMapLevelSelectArgs { level = 6 });
+            Assert.Equal(new[] { "3", "5" }, Children(start.levelCondition).Select(t => t.GetComponent<Text>().text));
+            Assert.Equal(new[] { "Dirt", "Color1", "Color2" }, GoalIcons(start.levelCondition).Select(i => i.sprite.name));
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void PauseHoldsTheLevelUntilResumedQuitGoesBackToTheMapWhoseMenuOpensItsViews()
+        {
+            EnterWithStartViews(1);
+            Host.Run(185);
+            var skill = View<GameSkillView_UGUI>();
+            skill.OnClickPause();
+            var pause = View<GamePauseView_UGUI>();
+            Assert.Equal(PhaseType.Pausing, Phase);
+            Assert.Equal(calmefen.Base.Localization.GetTextFormat("stage_title", 1), pause.titleText.text);
+            var saves = new List<bool>();
+            Program.Get<SaveUserSignal>().AddListener(saves.Add);
+            pause.ClickSetMusic(pause.music_off);
+            Assert.False(ModelInstance.Instance.user.isBgmOn);
+            Assert.Equal(new[] { false }, saves);
+            pause.GoOnGame();
+            Host.Run(15);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Assert.Null(View<GamePauseView_UGUI>());
+
+            // The back key resumes too.
+            skill.OnClickPause();
+            UIManager.BackRequest();
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+            Host.Run(15);
+            Assert.Null(View<GamePauseView_UGUI>());
+
+            // A prop not held is offered for sale.
+            skill.OnClickProp(5);
+            Assert.NotNull(View<GamePropBuyView_UGUI>());
+            UIManager.CloseUI<GamePropBuyView_UGUI>();
+
+            // Quitting waits for the tap, closes the view and leaves the level for the map.
+            skill.OnClickPause();
+            View<GamePauseView_UGUI>().QuiteGame();
+            Host.Run(40);
+            Assert.Null(View<GamePauseView_UGUI>());
+            Assert.Null(View<GameHudView_UGUI>());
+            var map = View<MapScreenView_UGUI>();
+            Assert.NotNull(map);
+
+            map.OnClickMenuBt();
+            var menu = View<GameMenuView_UGUI>();
+            menu.OnClickSettingsBt();
+            Assert.NotNull(View<OptionView_UGUI>());
+            menu.CloseBt();
+            Host.Run(15);
+            Assert.Null(View<GameMenuView_UGUI>());
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void OutOfMovesTheContinueViewShowsTheUnmetGoalsAndSellsMovesFirstFreeThenForGemsElseDefeat()
+        {
+            Enter(6);
+            Host.Run(185);
+            var user = ModelInstance.Instance.user;
+            user.currency = 15;
+            Game<IObjectives>().types[ItemTypeId.Dirt] = 3;
+            OutOfMoves();
+            var view = View<ContinueView_UGUI>();
+            // Only the colour goal is unmet: one item, its two icons, what is still to get.
+            var items = Children(view).Where(t => t.gameObject != view.conditionModel && t.GetComponent<ContinueConditionItem>() != null)
+                .Select(t => t.GetComponent<ContinueConditionItem>()).ToList();
+            var item = Assert.Single(items);
+            Assert.Equal("Color1", item.Icon.sprite.name);
+            Assert.Equal("Color2", item.GetComponentsInChildren<ContinueConditionItem>().Last().Icon.sprite.name);
+            Assert.Equal("5", item.Value.text);
+            Assert.Equal("+5", view.textPerBuyStepCount.text);
+            Assert.Equal(calmefen.Base.Localization.GetText("buy_step_cost_free", ""), view.textPerBuyStepDiamondCost.text);
+
+            // The first buy is free; the moves come after the view's animation.
+            view.OnClickContinue();
+            Host.Run(3);
+            Assert.Null(View<ContinueView_UGUI>());
+            Assert.Equal(5, Game<IRound>().maxMoves);
+            Assert.Equal(15, user.currency);
+            Assert.Equal(PhaseType.ReceivingInput, Phase);
+
+            OutOfMoves();
+            Assert.Equal("10", View<ContinueView_UGUI>().textPerBuyStepDiamondCost.text);
+            View<ContinueView_UGUI>().OnClickContinue();
+            Host.Run(3);
+            Assert.Equal(5, user.currency);
+
+            // Too few gems: the not-enough view; giving up leads to defeat.
+            OutOfMoves();
+            view = View<ContinueView_UGUI>();
+            Assert.Equal("20", view.textPerBuyStepDiamondCost.text);
+            view.OnClickContinue();
+            Host.Run(3);
+            Assert.NotNull(View<NotEnoughView_UGUI>());
+            Assert.True(view.continueButton.interactable);
+            Assert.Equal(5, user.currency);
+            view.OnClickGiveUp();
+            Host.Run(15);
+            Assert.Null(View<ContinueView_UGUI>());
+            Assert.NotNull(View<DefeatView_UGUI>());
+            Program.NoExceptions();
+        }
+
+        static DefeatView_UGUI Defeat()
+        {
+            OutOfMoves();
+            View<ContinueView_UGUI>().OnClickGiveUp();
+            Host.Run(15);
+            return View<DefeatView_UGUI>();
+        }
+
+        [Fact]
+        public void DefeatRetriesTheLevelOrQuitsToTheMapWithTheDaysLoginBonusOnce()
+        {
+            EnterWithStartViews(3, () => {
+                var player = ModelInstance.Instance.user;
+                player.levelScores.AddRange(new[] { 900, 900, 900 });
+                player.levelStars.AddRange(new[] { 1, 1, 1 });
+                player.maxWillClearLevelID = 4;
+                player.isNewDay = player.isFirstLoginBonus = true;
+            });
+            var tasks = Program.Record<UIEventArgs.TaskRefshArg>();
+            var defeat = Defeat();
+            Assert.Equal(calmefen.Base.Localization.GetTextFormat("stage_title", 3), defeat.levelTx.text);
+            Assert.False(tasks.Single().isWin);
+
+            var saves = new List<bool>();
+            Program.Get<SaveUserSignal>().AddListener(saves.Add);
+            defeat.OnClickClose();
+            Host.Run(15);
+            Assert.Null(View<DefeatView_UGUI>());
+            Assert.Null(View<GameHudView_UGUI>());
+            Assert.NotNull(View<MapScreenView_UGUI>());
+            Assert.False(ModelInstance.Instance.user.isFirstLoginBonus);
+            Assert.Equal(new[] { false }, saves);
+            Assert.NotNull(View<LoginBonusView_UGUI>());
+
+            UIManager.CloseUI<LoginBonusView_UGUI>();
+            StartLevel(3);
+            Defeat().OnClickRetry();
+            Host.Run(40);
+            Assert.Null(View<DefeatView_UGUI>());
+            Assert.Null(View<GameHudView_UGUI>());
+            Assert.Null(GameObject.FindGameObjectWithTag("Game"));
+            Assert.NotNull(View<MapLevelStartView_UGUI>());
+            Assert.Equal(3, ModelInstance.Instance.levelListService.currentLevelIndex);
+            Program.NoExceptions();
+        }
+
+        static VictoryView_UGUI Win()
+        {
+            Host.Run(185);
+            Game<IScore>().AddScore(600, 0);
+            Drag(AMove());
+            Host.Run(200);
+            return View<VictoryView_UGUI>();
+        }
+
+        [Fact]
+        public void VictoryShowsStarsAndScoreGrantsTheCoinsOnceAndRetriesOrGoesOn()
+        {
+            EnterWithStartViews(1);
+            var user = ModelInstance.Instance.user;
+            var rewards = Program.Record<GameDataEventArgs.BaseRewardHandleArg>();
+            int coins = user.coin;
+            var victory = Win();
+            int stars = user.GetLevelData(1).star;
+            Assert.Equal(Game<IScore>().amount.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture), victory.textGameScore.text);
+            Assert.Equal("score_star_" + stars, Current(victory.spineStars));
+            Assert.Equal("10", victory.textRewardCount.text);
+            Assert.True(victory.panelFirstCleardLevle.activeSelf);
+            Assert.Equal("20", victory.textFirstCleardLevelRewardCount.text);
+            Assert.Equal(30, rewards.Single().rewardCount);
+            Assert.Equal(coins + 30, user.coin);
+            Assert.True(victory.retryAndNextBtns.activeSelf);
+            Assert.False(victory.ensureBtn.activeSelf);
+
+            // Retry: back to the level's start screen, then the level again; a replay brings no first-clear coins.
+            victory.OnClickRetry();
+            Host.Run(60);
+            Assert.False(victory.gameObject.activeSelf);
+            Assert.NotNull(View<MapLevelStartView_UGUI>());
+            UIManager.CloseUI<MapLevelStartView_UGUI>();
+            StartLevel(1);
+            Assert.Same(victory, Win());
+            Assert.False(victory.panelFirstCleardLevle.activeSelf);
+            Assert.Equal(coins + 40, user.coin);
+
+            victory.OnClickNextStage();
+            Host.Run(60);
+            Assert.Equal(2, ModelInstance.Instance.levelListService.currentLevelIndex);
+            Assert.NotNull(View<MapLevelStartView_UGUI>());
+
+            // The clear jingle closes itself; a rank row shows a player's icon, decoded name and score.
+            UIManager.OpenUI<VictoryClearView_UGUI>();
+            Assert.NotNull(AudioManager.GetPlayingAudio(AudioService.SOUND_PATH + AudioId.FinishLevel));
+            Host.Run(215);
+            Assert.Null(View<VictoryClearView_UGUI>());
+            var row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/UGUI/VictoryViewRankListItem_UGUI"))
+                .GetComponent<VictoryViewRankListItem_UGUI>();
+            row.UpdateRankItem(new LevelRankData { avatar = "avatar_2", name = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Kiki")), score = 1200 });
+            Assert.Equal(new[] { "avatar_2", "Kiki", "1200" }, new[] { row.imageIcon.sprite.name, row.textName.text, row.textScore.text });
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TheBoostEffectPlaysThenHandsBackItsBoostCellAndSignal()
+        {
+            Enter(1);
+            Host.Run(185);
+            var ends = Program.Record<UIViewArgs.BoostEffectEndtArg>();
+            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
+            var view = View<BoostEffectView_UGUI>();
+            var effect = view.effectContainer.GetChild(0).GetComponent<SkeletonGraphic>();
+            Assert.Equal("animation", Current(effect));
+            Assert.Empty(ends);
+            Host.Run(1);
+            var end = ends.Single();
+            Assert.Equal(30, end.index);
+            Assert.Same(Game<IBoost>(), end.boost);
+            Assert.Same(Game<AcceptTileClearBoostSignal>(), end.signal);
+            Assert.Null(View<BoostEffectView_UGUI>());
+            Program.NoExceptions();
+        }
+
+        [Fact]
+        public void TheSkillTutorialShowsOnTheGoalsFlightAdvancesOnItsTargetAndIsRecordedDone()
+        {
+            EnterWithStartViews(5, () => UIManager.OpenUI<UITutorialView_UGUI>());
+            var tutorial = View<UITutorialView_UGUI>();
+            var saves = Program.Record<GameDataEventArgs.DateChangeSaveArg>();
+            var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;
+            Host.Run(480);
+            Assert.True(UITutorialView_UGUI.isTutorial);
+            Assert.False(View<GlobalGameInput_UGUI>().enabled);
+            Assert.True(tutorial.mask.activeSelf);
+            Assert.Equal("ui_tutorial_words_103_1", tutorial.words.text);
+            Assert.Equal(new object[] { "tutorial_skill" }, server.sentLogs.Last(l => l.Key == "funnel_track").Value);
+            // The skill button is lifted over the mask and only it advances the step.
+            var target = View<GameSkillView_UGUI>().transform.Find("0_Skill");
+            Assert.True(target.GetComponent<Canvas>().overrideSorting);
+            Assert.False(tutorial.mask.GetComponent<Button>().interactable);
+
+            target.GetComponent<Button>().onClick.Invoke();
+            Assert.False(target.GetComponent<Canvas>().overrideSorting);
+            Assert.True(GameMediator_UGUI.Instance.boardView.acceptingInput);
+            Host.Run(30);
+            Assert.Equal("ui_tutorial_words_103_2", tutorial.words.text);
+            Assert.True(tutorial.mask.GetComponent<Button>().interactable);
+
+            tutorial.CloseBt();
+            Assert.False(UITutorialView_UGUI.isTutorial);
+            Assert.False(tutorial.mask.activeSelf);
+            Assert.True(View<GlobalGameInput_UGUI>().enabled);
+            Assert.Contains(103, ModelInstance.Instance.user.completedTutorials);
+            Assert.Single(saves);
+            Program.NoExceptions();
+        }
+    }
+}
