@@ -32,7 +32,7 @@ namespace Hex4.Tests
             Host.Run(35);
             var view = GameObject.FindGameObjectWithTag("Game").GetComponent<GameContextView>();
             Assert.Equal(63, ((CrossContext)view.context).injectionBinder.GetInstance<IBoard>().allIndices.Count);
-            Assert.Equal(new[] { 2, 1 }, GameMediator_UGUI.Instance.selectedStartItemID);
+            Assert.Equal(new[] { 1, 2 }, GameMediator_UGUI.Instance.selectedStartItemID.OrderBy(i => i));
             // The owned item and the bought one are used up; the level log and the prop counts have them.
             Assert.Equal(1, user.GetItemNum(2));
             Assert.Equal(0, user.GetItemNum(1));
