@@ -25,6 +25,8 @@ namespace Hex4.Example
             strange.extensions.context.impl.Context.ResetAll();
             calmefen.Base.EventManager.Clear();
             calmefen.UIManager.Clear();
+            // The task mediator's static table of checks, which a new process starts with empty.
+            ((System.Collections.IDictionary)typeof(TaskMediator_UGUI).GetField("funcDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             SceneManager.Register("Splash", BuildSplash);
             SceneManager.Register("Loading", BuildLoading);
             SceneManager.Register("Main", BuildMain);

@@ -2,103 +2,154 @@ using System.Collections.Generic;
 using System.Linq;
 using Alsanor.Hex4;
 using calmefen;
-using calmefen.Base;
 using Hex4.Example;
 using Pitaya.Services;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static Hex4.Tests.LevelPlayTests;
 
 namespace Hex4.Tests
 {
     /// <summary>
-    /// The album's rows and detail lines, as the album view fills them, and the album share.
+    /// The album tasks: what a level's end counts, the piece-found popup, the album from the menu, and its share.
     /// </summary>
     public class AlbumTaskTests
     {
-        private static T Child<T>(GameObject parent) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
-        private static TaskSimpleItem_UGUI Row(int masks)
-        {
-            var row = new GameObject("row").AddComponent<TaskSimpleItem_UGUI>();
-            row.icon = Child<Image>(row.gameObject);
-            row.fingerFlag = new GameObject("finger");
-            for (int i = 0; i < masks; i++) {
-                row.maskObjList.Add(new GameObject("mask"));
-                row.maskSpecialObjList.Add(new GameObject("special"));
-            }
-            return row;
-        }
-
         private static PopupMessageView_UGUI Popup()
         {
             return UIManager.GetUIComponent<PopupMessageView_UGUI>();
         }
 
+        private static void Raise(calmefen.Base.BaseEventArg arg) => ((object)null).InvokeEvent(arg);
+
         [Fact]
-        public void AnAlbumRowAndItsDetailShowTheSavedProgressAndANewItemFadesInOnce()
+        public void ALevelsEndCountsEachTaskTypeMailsAFinishedAlbumOnceAndItsPopupLeadsToTheAlbum()
         {
-            Program.Start();
-            var user = (User)ModelInstance.Instance.user;
-            user.taskItemDatas[1] = new TaskItemData { currentValue = 1, isCpmplete = true };
-            user.taskItemDatas[2] = new TaskItemData { currentValue = 500 };
-            user.newTaskUnlocked[1] = new List<int> { 1 };
+            var user = (User)null;
+            List<GameDataEventArgs.AchievementDataRefresh> achievements = null;
+            InLevelViewTests.EnterWithStartViews(4, () => {
+                user = (User)ModelInstance.Instance.user;
+                // Before the task unlock level nothing is counted.
+                Raise(new UIEventArgs.TaskRefshArg { isWin = true });
+                Assert.Empty(user.taskItemDatas);
+                user.levelScores.AddRange(new[] { 900, 900, 900 });
+                user.levelStars.AddRange(new[] { 1, 1, 1 });
+                user.maxWillClearLevelID = 4;
+                user.taskItemDatas[4] = new TaskItemData { currentValue = 3, isCpmplete = true };
+                achievements = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
+            });
+            InLevelViewTests.Win();
+            TaskItemData Item(int id) => user.GetTaskItemData(id);
+            int stars = user.GetLevelData(4).star;
 
-            // Album 1 has an item with avatars, so its special masks show; one per item not done.
-            var row = Row(4);
-            int selected = 0;
-            row.SetData(1, id => selected = id);
-            Assert.Equal("album_1", row.icon.sprite.name);
-            Assert.Equal(new[] { false, true, true, true }, row.maskSpecialObjList.Select(m => m.activeSelf));
-            Assert.All(row.maskObjList, m => Assert.False(m.activeSelf));
-            Assert.False(row.fingerFlag.activeSelf);
-            row.OnClickItem();
-            Assert.Equal(1, selected);
-            var fresh = Row(3);
-            fresh.SetData(2, id => selected = id);
-            Assert.All(fresh.maskObjList, m => Assert.True(m.activeSelf));
-            Assert.True(fresh.fingerFlag.activeSelf);
+            // Album 1: passed in its level range, the level's score, the gems cleared; with the skill item done
+            // before, the album is complete and mails its reward.
+            Assert.Equal(1, Item(1).currentValue);
+            Assert.Equal(user.GetLevelData(4).score, Item(2).currentValue);
+            Assert.Equal(Game<IObjectives>().GetTypeCount(ItemTypeId.NormalGem), Item(3).currentValue);
+            Assert.True(new[] { 1, 2, 3 }.All(id => Item(id).isCpmplete));
+            Assert.True(user.GetTaskData(1).IsComplte);
+            Assert.Equal(new[] { "album_1_done" }, user.localMail.Where(m => m.StartsWith("album")));
+            // Album 2: the stars collected; out of the level range, not the left moves asked, not a loss: nothing.
+            Assert.Equal(stars, Item(7).currentValue);
+            Assert.Equal(new[] { 0, 0, 0 }, new[] { 5, 6, 9 }.Select(id => Item(id).currentValue));
+            // Album 3 (event): not its levels; the round's combos, one move clearing 8 gems, enough moves left.
+            Assert.Equal(0, Item(8).currentValue);
+            Assert.Equal(Game<IRoundStats>().amountCombo, Item(10).currentValue);
+            Assert.Equal(Game<IObjectives>().GetMoveCoutOfItemType(new List<ItemTypeId> { ItemTypeId.NormalGem }, 8), Item(11).currentValue);
+            Assert.True(new[] { 10, 11, 12 }.All(id => Item(id).isCpmplete));
+            Assert.False(user.GetTaskData(3).IsComplte);
+            Assert.Single(achievements, a => a.achievementType == Achievement.Achievement_Type.Achievement_Type_Task);
+            Assert.Equal(new[] { 1, 2, 3 }, user.newTaskUnlocked[1]);
+            Assert.Equal(new[] { 10, 11, 12 }, user.newTaskUnlocked[3]);
+            Assert.Equal(new object[] { 1, 2, 3, 10, 11, 12 }, PitayaService.Instance.sentLogs.Where(l => l.Key == "task_get").Select(l => l.Value.Single()));
 
-            var line = new GameObject("line").AddComponent<TaskDetailItem_UGUI>();
-            line.canvasGroup = Child<CanvasGroup>(line.gameObject);
-            line.desc = Child<Text>(line.gameObject);
-            line.proggress = Child<Text>(line.gameObject);
-            line.SetData(1, 1, 2);
-            Assert.Equal("500", line.proggress.text);
-            Assert.Equal(1f, line.canvasGroup.alpha);
-            line.SetData(0, 1, 1);
-            Assert.Equal("1/1", line.proggress.text);
-            Assert.Equal("task_item_inform_1", line.desc.text);
-            Host.Run(70);
-            Assert.Equal(0f, line.canvasGroup.alpha);
-            Assert.Empty(user.newTaskUnlocked[1]);
+            // The popup shows the last album's picture from the corner of its first new piece (item 2 of 4).
+            var got = UIManager.GetUIComponent<TaskGetView_UGUI>();
+            Assert.Equal("album_3", got.imageAlbum.sprite.name);
+            Assert.Equal((int)UnityEngine.UI.Image.Origin90.TopRight, got.imageAlbum.fillOrigin);
+            var quits = Program.Record<GamingEventArgs.QuitLevelArg>();
+            got.GoCheak();
+            Host.Run(30);
+            Assert.Single(quits);
+            Assert.False(UIManager.GetUIComponent<VictoryView_UGUI>().gameObject.activeSelf);
+            Assert.Null(UIManager.GetUIComponent<TaskGetView_UGUI>());
+            var album = UIManager.GetUIComponent<GameTaskView_UGUI>();
+            Assert.True(album.contentDetail.activeSelf);
+            Assert.Equal("album_name_3", album.detailTitle.text);
+            Assert.Equal("3", album.completeNum.text);
 
-            Program.Start(keepData: true);
-            Assert.Empty(ModelInstance.Instance.user.newTaskUnlocked[1]);
-            line = new GameObject("line").AddComponent<TaskDetailItem_UGUI>();
-            line.canvasGroup = Child<CanvasGroup>(line.gameObject);
-            line.desc = Child<Text>(line.gameObject);
-            line.proggress = Child<Text>(line.gameObject);
-            line.SetData(0, 1, 1);
-            Assert.Equal(0f, line.canvasGroup.alpha);
+            // A loss counts the defeat item; the finished album is not paid again.
+            Raise(new UIEventArgs.TaskRefshArg { isWin = false });
+            Assert.True(Item(9).isCpmplete);
+            Assert.Equal(1, Item(1).currentValue);
+            Assert.Single(user.localMail, "album_1_done");
+
+            // A share question about a finished album is answered to the other listeners, once.
+            var shares = Program.Record<UIEventArgs.ShareTaskArg>();
+            Raise(new UIEventArgs.ShareTaskArg { taskId = 1 });
+            Assert.Equal(2, shares.Count);
+            Assert.True(shares[0].isGetReward);
+            Raise(new UIEventArgs.ShareTaskArg { taskId = 3 });
+            Assert.Equal(3, shares.Count);
+            Assert.False(shares[2].isGetReward);
             Program.NoExceptions();
         }
 
         [Fact]
-        public void SharingAnAlbumWithNoSignInShowsTheFailureAndGivesNoReward()
+        public void TheAlbumFromTheMenuListsItsPagesShowsEachAlbumsProgressAndSharesAFinishedOne()
         {
             Program.Start();
-            var user = ModelInstance.Instance.user;
-            var shares = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
-            var view = UIManager.OpenUI<GameTaskShareView_UGUI>(new UIViewArgs.OpenTaskShareViewArg { picture = "album_1", currentTaskId = 1 });
-            Assert.True(view.rewardDescriptObj.activeSelf);
+            var user = (User)ModelInstance.Instance.user;
+            user.maxWillClearLevelID = 5;
+            foreach (var id in new[] { 1, 2, 3, 4 }) user.taskItemDatas[id] = new TaskItemData { currentValue = 1, isCpmplete = true };
+            user.taskItemDatas[2].currentValue = 3760;
+            user.taskItemDatas[7] = new TaskItemData { currentValue = 3 };
+            user.newTaskUnlocked[1] = new List<int> { 1 };
+            UIManager.OpenUI<MapScreenView_UGUI>().OnClickMenuBt();
+            var menu = UIManager.GetUIComponent<GameMenuView_UGUI>();
+            menu.OnClickTaskBt();
+            var view = UIManager.GetUIComponent<GameTaskView_UGUI>();
 
-            view.FacebookBt();
+            // The main albums' first page: a row per album, its pieces masked until done, the hint on an untouched one.
+            var rows = Enumerable.Range(0, view.simpleListView.Count).Select(i => view.simpleListView.GetItem(i).GetComponent<TaskSimpleItem_UGUI>()).ToList();
+            Assert.Equal(new[] { "album_1", "album_2" }, rows.Select(r => r.icon.sprite.name));
+            Assert.All(rows[0].maskSpecialObjList, m => Assert.False(m.activeSelf));
+            Assert.False(rows[0].fingerFlag.activeSelf);
+            Assert.All(rows[1].maskObjList, m => Assert.True(m.activeSelf));
+            Assert.True(rows[1].fingerFlag.activeSelf);
+            Assert.Equal("album_title_0_1", view.simpleTitle.text);
+            Assert.False(view.pageNext.activeSelf);
+
+            // A finished album's detail: its lines, the new piece fading in once, the share button.
+            rows[0].OnClickItem();
+            var lines = view.detailImage.GetComponentsInChildren<TaskDetailItem_UGUI>();
+            Assert.Equal(new[] { "1/1", "3760", "1/30", "1/3" }, lines.Select(l => l.proggress.text));
+            Assert.Equal("task_item_inform_1", lines[0].desc.text);
+            Assert.True(view.allCompleteFlag.activeSelf);
+            Assert.True(view.shareBtn.activeSelf);
+            Assert.Equal("x 1", view.rewardNum.text);
+            Assert.Equal(new[] { 1f, 0f }, lines.Take(2).Select(l => l.canvasGroup.alpha));
+            Host.Run(70);
+            Assert.Equal(0f, lines[0].canvasGroup.alpha);
+            Assert.Empty(user.newTaskUnlocked[1]);
+            view.GoToNextPage();
+            Assert.Equal("album_name_2", view.detailTitle.text);
+            Assert.Equal("0", view.completeNum.text);
+            Assert.Equal("3/20", lines[2].proggress.text);
+            Assert.Equal("album_before", view.rewardDesc.text);
+            Assert.False(view.shareBtn.activeSelf);
+            Assert.False(view.pageNext.activeSelf);
+            view.GoToLastPage();
+
+            // Its share: the screenshot is taken, the share view opens; with no sign-in the share fails, no reward.
+            var shares = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
+            view.OpenShareView();
+            Host.Run(5);
+            Assert.True(System.IO.File.Exists(PitayaService.ScreenshotFileName()));
+            var share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
+            Assert.True(share.rewardDescriptObj.activeSelf);
+            share.FacebookBt();
             Assert.Equal("share_error_tips", Popup().textContent.text);
             Assert.Equal(Achievement.Achievement_Type.Achievement_Type_Share, Assert.Single(shares).achievementType);
             var log = Assert.Single(PitayaService.Instance.sentLogs);
@@ -108,21 +159,28 @@ namespace Hex4.Tests
             Assert.DoesNotContain("album_share", user.localMail);
             Host.Run(30);
             Assert.Null(UIManager.GetUIComponent<GameTaskShareView_UGUI>());
-
             Popup().OnClickClose();
-            view = UIManager.OpenUI<GameTaskShareView_UGUI>(new UIViewArgs.OpenTaskShareViewArg { picture = "album_1", currentTaskId = 1 });
-            view.TwitterShareBt();
+            view.OpenShareView();
+            Host.Run(5);
+            share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
+            share.TwitterShareBt();
             Assert.Null(Popup());
-            view.LineBt();
+            share.LineBt();
             Assert.Equal("share_not_available_tips", Popup().textContent.text);
-
-            // A picture book page is shared with no reward text and no task log.
             Popup().OnClickClose();
-            view = UIManager.OpenUI<GameTaskShareView_UGUI>(new UIViewArgs.OpenPictureShareViewArg { pictureBookFileName = "story_1_1" });
-            Assert.False(view.rewardDescriptObj.activeSelf);
-            view.InstagramShareBt();
-            Assert.Equal("share_not_available_tips", Popup().textContent.text);
-            Assert.Equal(3, PitayaService.Instance.sentLogs.Count);
+            Host.Run(30);
+
+            // The event albums; back from a detail to the list, then the menu turns its page back.
+            view.OnClickEventTask();
+            Assert.Equal("album_3", view.simpleListView.GetItem(0).GetComponent<TaskSimpleItem_UGUI>().icon.sprite.name);
+            view.simpleListView.GetItem(0).GetComponent<TaskSimpleItem_UGUI>().OnClickItem();
+            view.CloseBt();
+            Host.Run(1);
+            Assert.True(view.contentSimple.activeSelf);
+            view.CloseBt();
+            Host.Run(30);
+            Assert.Null(UIManager.GetUIComponent<GameTaskView_UGUI>());
+            Assert.NotNull(UIManager.GetUIComponent<GameMenuView_UGUI>());
             Program.NoExceptions();
         }
     }

@@ -22,7 +22,7 @@ namespace Hex4.Tests
         /// Enters a level with the app-wide views open that the start screen's mediator (GameInitMediator, not
         /// in this build) opens at start.
         /// </summary>
-        static void EnterWithStartViews(int level, Action before = null)
+        internal static void EnterWithStartViews(int level, Action before = null)
         {
             Enter(level, () => {
                 UIManager.OpenUI<GlobalAnimationView_UGUI>();
@@ -253,7 +253,7 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        static VictoryView_UGUI Win()
+        internal static VictoryView_UGUI Win()
         {
             Host.Run(185);
             Game<IScore>().AddScore(600, 0);

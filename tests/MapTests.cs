@@ -250,14 +250,14 @@ namespace Hex4.Tests
 
             user.maxWillClearLevelID = 2;
             var item = map.mapListView.GetComponentInChildren<MapItemEvent>();
-            user.pictureBookUnlockList.Add(1);
-            item.ClickBookEvent(1);
+            user.pictureBookUnlockList.Add(5);
+            item.ClickBookEvent(5);
             Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
             UIManager.CloseUI<PopupMessageView_UGUI>();
             user.maxWillClearLevelID = 3;
-            item.ClickBookEvent(2);
+            item.ClickBookEvent(10);
             Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
-            item.ClickBookEvent(1);
+            item.ClickBookEvent(5);
             Assert.NotNull(UIManager.GetUIComponent<StoryView_UGUI>());
             Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
             Program.NoExceptions();

@@ -3,25 +3,35 @@ using Alsanor.Hex4;
 using calmefen;
 using Hex4.Example;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Hex4.Tests
 {
     /// <summary>
-    /// A story catalog entry and the story popup it opens.
+    /// The story catalog from the menu, the story popup of a theme, its share, and closing back.
     /// </summary>
     public class StoryTests
     {
         [Fact]
-        public void AThemeEntryOpensItsUnlockedBooksWhichCloseAgain()
+        public void TheCatalogListsUnlockedThemesWhoseBooksOpenShareAndCloseBackToTheMenu()
         {
             Program.Start();
             var audio = ModelInstance.Instance.audioService;
-            ModelInstance.Instance.user.pictureBookUnlockList.Add(5);
-            var entry = new GameObject("entry").AddComponent<StoryCatalogItemView_UGUI>();
-            entry.textCatalog = new GameObject("text").AddComponent<Text>();
-            entry.UpdateItem(null, PictureBookConfig.GetAllPictureBookInfo()[0]);
+            var user = ModelInstance.Instance.user;
+            user.maxWillClearLevelID = 6;
+            user.pictureBookUnlockList.Add(5);
+            var map = UIManager.OpenUI<MapScreenView_UGUI>();
+            map.OnClickMenuBt();
+            UIManager.GetUIComponent<GameMenuView_UGUI>().OnClickStoryBt();
+            var story = UIManager.GetUIComponent<StoryView_UGUI>();
+
+            // One page: the opening, then the one theme with an unlocked book.
+            var page = story.panelCatalogs.transform.Cast<Transform>().Single();
+            var list = page.GetComponentInChildren<ListView>();
+            Assert.Equal(2, list.Count);
+            Assert.Same(story.openingItem, list.GetItem(0));
+            var entry = list.GetItem(1).GetComponent<StoryCatalogItemView_UGUI>();
+            Assert.False(story.imageBgMask.gameObject.activeSelf);
 
             entry.OnClickCatalog();
             Host.Run(1);
@@ -37,9 +47,35 @@ namespace Hex4.Tests
             Assert.Equal(new[] { true, false }, pages.Select(p => p.activeSelf));
             Assert.Equal("story_1_1", popup.pictureBooksAnimation.GetCurrentPictureBookFileName());
 
+            // A picture book page is shared with no reward text and no task log; no share app is there.
+            popup.OnClickShareButton();
+            Host.Run(3);
+            var share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
+            Assert.False(share.rewardDescriptObj.activeSelf);
+            share.InstagramShareBt();
+            Assert.Equal("share_not_available_tips", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
+            Assert.DoesNotContain(Pitaya.Services.PitayaService.Instance.sentLogs, l => l.Key == "task_share");
+            UIManager.GetUIComponent<PopupMessageView_UGUI>().OnClickClose();
+            Host.Run(30);
+
             popup.OnClickCloseButton();
             Host.Run(60);
             Assert.Null(UIManager.GetUIComponent<StoryPopupView_UGUI>());
+            story.OnClickCloseButton();
+            Host.Run(30);
+            Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
+            Assert.NotNull(UIManager.GetUIComponent<GameMenuView_UGUI>());
+            Assert.Equal(MusicStreamId.WorldMap, audio.GetCurrentMusicStreamID());
+
+            // From a book on the map the catalog has a background and closes straight back to the map.
+            UIManager.CloseUI<GameMenuView_UGUI>();
+            map.mapListView.GetComponentInChildren<MapItemEvent>().ClickBookEvent(5);
+            story = UIManager.GetUIComponent<StoryView_UGUI>();
+            Assert.True(story.imageBgMask.gameObject.activeSelf);
+            story.OnClickCloseButton();
+            Host.Run(30);
+            Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
+            Assert.True(map.gameObject.activeSelf);
             Program.NoExceptions();
         }
     }

@@ -14,6 +14,7 @@ namespace Alsanor.Hex4
         [Inject] public IBoard board { get; set; }
         [Inject] public IGamePhases phases { get; set; }
         [Inject] public IRound round { get; set; }
+        [Inject] public IRoundStats roundStats { get; set; }
         [Inject] public IBoss boss { get; set; }
         [Inject] public IScore score { get; set; }
         [Inject] public IItemFactory itemFactory { get; set; }
@@ -158,7 +159,7 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// New gems go into the emptied cells, and the lines that makes are removed and refilled in turn.
+        /// New gems go into the emptied cells, and the lines that makes (a combo each) are removed and refilled in turn.
         /// </summary>
         public void Refill()
         {
@@ -170,6 +171,7 @@ namespace Alsanor.Hex4
                     if (item.GetComponent<ItemType>(CId.ItemType).id == ItemTypeId.Empty) itemFactory.InitNormalGem(item, i, ColorId.Random);
                 }
                 if (!ResolveMatches()) return;
+                roundStats.amountCombo++;
             }
         }
 

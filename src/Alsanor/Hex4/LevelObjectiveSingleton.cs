@@ -15,6 +15,7 @@ namespace Alsanor.Hex4
         [Inject] public IObjectives objectives { get; set; }
         [Inject] public IScore score { get; set; }
         [Inject] public IRound round { get; set; }
+        [Inject] public IRoundStats roundStats { get; set; }
 
         /// <summary>
         /// The goals at the level's start: for the level being played, its objectives as the game context

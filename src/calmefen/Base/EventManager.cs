@@ -26,19 +26,30 @@ namespace calmefen.Base
             list.Add(new Listener { owner = owner, callback = callback, invokeOnce = invokeOnce });
         }
 
+        // The listeners handling an argument now, each with that argument.
+        private static readonly HashSet<(Listener, BaseEventArg)> running = new HashSet<(Listener, BaseEventArg)>();
+
+        /// <summary>
+        /// Calls the listeners of the argument's type. An argument raised again from inside a listener's
+        /// handler reaches the other listeners, not that handler again.
+        /// </summary>
         public static void InvokeEvent(object sender, BaseEventArg arg)
         {
             if (arg == null || !listeners.TryGetValue(arg.GetType(), out var list)) {
                 return;
             }
             foreach (var listener in list.ToList()) {
-                if (!list.Contains(listener)) {
+                if (!list.Contains(listener) || !running.Add((listener, arg))) {
                     continue;
                 }
                 if (listener.invokeOnce) {
                     list.Remove(listener);
                 }
-                listener.callback(sender, arg);
+                try {
+                    listener.callback(sender, arg);
+                } finally {
+                    running.Remove((listener, arg));
+                }
             }
         }
 

@@ -65,6 +65,7 @@ namespace Alsanor.Hex4
             Register(injectionBinder, new EnergyMediator_UGUI());
             Register(injectionBinder, new EventMapMediator_UGUI());
             Register(injectionBinder, new StartMediator_UGUI());
+            Register(injectionBinder, new TaskMediator_UGUI());
             Register(injectionBinder, new RewardMediator_UGUI());
             Register(injectionBinder, new GameInitMediator());
             Register(injectionBinder, new SettingMediator_UGUI());

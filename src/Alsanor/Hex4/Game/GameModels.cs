@@ -22,6 +22,7 @@ namespace Alsanor.Hex4
         /// </summary>
         float progress { get; }
         int GetExtraWinningCondition(ItemTypeId type);
+        int GetLeftMoves();
     }
 
     public class Round : IRound
@@ -39,6 +40,8 @@ namespace Alsanor.Hex4
         /// Nothing adds to a goal during a round here.
         /// </summary>
         public int GetExtraWinningCondition(ItemTypeId type) { return 0; }
+
+        public int GetLeftMoves() { return maxMoves - moves; }
     }
 
     /// <summary>
@@ -140,6 +143,10 @@ namespace Alsanor.Hex4
         ReturnValue<string> description { get; }
         int GetColorCount(List<ColorId> colors);
         int GetTypeCount(ItemTypeId type);
+        /// <summary>
+        /// The moves in which at least count items of these types were collected.
+        /// </summary>
+        int GetMoveCoutOfItemType(List<ItemTypeId> types, int count);
         void AddColorFlying(ulong creationIndex, int conditionIndex, ColorId color);
         void AddTypeFlying(ulong creationIndex, int conditionIndex, ItemTypeId type);
         void Collect(Entity item);
@@ -160,6 +167,9 @@ namespace Alsanor.Hex4
         public IDictionary<ulong, Flying> TypesFlying { get; } = new Dictionary<ulong, Flying>();
         public IList<ObjectiveProgress> levelObjectives { get; } = new List<ObjectiveProgress>();
         public ReturnValue<string> description { get; } = new ReturnValue<string>();
+        [Inject] public IRound round { get; set; }
+        // The items collected per move and type.
+        readonly Dictionary<(int move, ItemTypeId type), int> typesByMove = new Dictionary<(int, ItemTypeId), int>();
 
         public int GetColorCount(List<ColorId> colors)
         {
@@ -176,6 +186,11 @@ namespace Alsanor.Hex4
         {
             types.TryGetValue(type, out int n);
             return n - TypesFlying.Values.Count(f => f.type == type);
+        }
+
+        public int GetMoveCoutOfItemType(List<ItemTypeId> types, int count)
+        {
+            return typesByMove.Where(p => types.Contains(p.Key.type)).GroupBy(p => p.Key.move).Count(g => g.Sum(p => p.Value) >= count);
         }
 
         public void AddColorFlying(ulong creationIndex, int conditionIndex, ColorId color)
@@ -195,14 +210,17 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// Counts a removed item's colour and type.
+        /// Counts a removed item's colour and type, the type also for the move being played.
         /// </summary>
         public void Collect(Entity item)
         {
             var color = item.GetComponent<ItemColor>(CId.ItemColor);
             if (color != null) colors[color.id] = (colors.TryGetValue(color.id, out int c) ? c : 0) + 1;
             var type = item.GetComponent<ItemType>(CId.ItemType);
-            if (type != null) types[type.id] = (types.TryGetValue(type.id, out int t) ? t : 0) + 1;
+            if (type == null) return;
+            types[type.id] = (types.TryGetValue(type.id, out int t) ? t : 0) + 1;
+            var key = (round.moves, type.id);
+            typesByMove[key] = (typesByMove.TryGetValue(key, out int m) ? m : 0) + 1;
         }
     }
 
@@ -273,6 +291,10 @@ namespace Alsanor.Hex4
         List<int> movesCompanionChargedHistory { get; }
         Dictionary<string, int> itemsBought { get; }
         int skillUseTime { get; set; }
+        /// <summary>
+        /// The combos (matches a refill made by itself) of the round.
+        /// </summary>
+        int amountCombo { get; set; }
         int score { get; set; }
         int stars { get; set; }
         int moves { get; set; }
@@ -305,6 +327,7 @@ namespace Alsanor.Hex4
         public List<int> movesCompanionChargedHistory { get; } = new List<int>();
         public Dictionary<string, int> itemsBought { get; } = new Dictionary<string, int>();
         public int skillUseTime { get; set; }
+        public int amountCombo { get; set; }
         public int score { get; set; }
         public int stars { get; set; }
         public int moves { get; set; }
