@@ -63,12 +63,23 @@ namespace Alsanor.Hex4
 
         public MusicStreamId cucurrentBgm { get; private set; }
 
+        private AudioSource music;
+
         /// <summary>
-        /// Plays a sound once. Callers mark some sounds exclusive; here every sound plays beside the others.
+        /// The AudioManager is made with the service, so it has started before the first sound plays.
+        /// </summary>
+        void Awake()
+        {
+            GameEntry.GetComponentInstance<AudioManager>(false);
+        }
+
+        /// <summary>
+        /// Plays a sound once; its clip stays loaded for the next play. Callers mark some sounds exclusive;
+        /// here every sound plays beside the others.
         /// </summary>
         public void Play(AudioId id, float volume = 1f, bool exclusive = false)
         {
-            AudioManager.PlayAudio(SOUND_PATH + id, false, volume, true);
+            AudioManager.PlayAudio(SOUND_PATH + id, false, volume);
         }
 
         /// <summary>
@@ -76,21 +87,22 @@ namespace Alsanor.Hex4
         /// </summary>
         public void PlayVoice(VoiceId id, float volume = 1f, bool exclusive = false)
         {
-            AudioManager.PlayAudio(VOICE_PATH + id, false, volume, true);
+            AudioManager.PlayAudio(VOICE_PATH + id, false, volume);
         }
 
         public void Crossfade(MusicStreamId music)
         {
             StopMusic();
             cucurrentBgm = music;
-            AudioManager.PlayAudio(MUSIC_PATH + music, true);
+            this.music = AudioManager.PlayAudio(MUSIC_PATH + music, true);
         }
 
         public void StopMusic()
         {
-            if (cucurrentBgm != MusicStreamId.None) {
+            if (IsMusicPlaying()) {
                 AudioManager.RemoveAudioSource(MUSIC_PATH + cucurrentBgm);
             }
+            music = null;
         }
 
         /// <summary>
@@ -98,9 +110,14 @@ namespace Alsanor.Hex4
         /// </summary>
         public void GoonPlayMusic()
         {
-            if (cucurrentBgm != MusicStreamId.None && AudioManager.GetPlayingAudio(MUSIC_PATH + cucurrentBgm) == null) {
-                AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
+            if (cucurrentBgm != MusicStreamId.None && !IsMusicPlaying()) {
+                music = AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
             }
+        }
+
+        private bool IsMusicPlaying()
+        {
+            return music != null && music.isPlaying && music.name == MUSIC_PATH + cucurrentBgm;
         }
 
         public MusicStreamId GetCurrentMusicStreamID()
