@@ -7,11 +7,6 @@ namespace calmefen
     /// </summary>
     public static class ContainerExtensions
     {
-        public static bool IsNullOrEmpty<T>(this List<T> list)
-        {
-            return list == null || list.Count == 0;
-        }
-
         public static void SwapValue<T>(this List<T> list, int first, int second)
         {
             T value = list[first];

@@ -29,22 +29,27 @@ namespace Alsanor.Hex4
         public List<int> completedTutorials { get; set; } = new List<int>();
 
         /// <summary>
-        /// The props the player holds, one entry per prop kind.
+        /// The props the player holds by the kind of their effect: the counts of the items with that effect.
         /// </summary>
         [JsonIgnore]
         public IDictionary<BoostType, BoostData> boosts
         {
             get
             {
+                var result = new Dictionary<BoostType, BoostData>();
                 foreach (BoostType type in System.Enum.GetValues(typeof(BoostType)))
                 {
-                    if (!boostAmounts.ContainsKey(type)) boostAmounts[type] = new BoostData();
+                    result[type] = new BoostData();
                 }
-                return boostAmounts;
+                IItemConfig items = ModelInstance.Instance.itemConfig;
+                foreach (int id in items.GetAllItemID())
+                {
+                    BoostType type;
+                    if (System.Enum.TryParse(items.GetItemByID(id).effect_id.ToString(), out type)) result[type].amount += GetItemNum(id);
+                }
+                return result;
             }
         }
-
-        public Dictionary<BoostType, BoostData> boostAmounts { get; set; } = new Dictionary<BoostType, BoostData>();
 
         public bool IsTutorialComplete(int tutorialID) { return completedTutorials.Contains(tutorialID); }
 
