@@ -7,7 +7,7 @@ public static partial class GlobalUtility
     /// </summary>
     public static int GetCurDateTimeToStamp()
     {
-        return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        return (int)Alsanor.ThreadSafe.Time.EpochTime();
     }
 
     /// <summary>

@@ -15,13 +15,6 @@ namespace Hex4.Tests
     /// </summary>
     public class AlbumTaskTests
     {
-        private static PopupMessageView_UGUI Popup()
-        {
-            return UIManager.GetUIComponent<PopupMessageView_UGUI>();
-        }
-
-        private static void Raise(calmefen.Base.BaseEventArg arg) => ((object)null).InvokeEvent(arg);
-
         [Fact]
         public void ALevelsEndCountsEachTaskTypeMailsAFinishedAlbumOnceAndItsPopupLeadsToTheAlbum()
         {
@@ -30,7 +23,7 @@ namespace Hex4.Tests
             InLevelViewTests.EnterWithStartViews(4, () => {
                 user = (User)ModelInstance.Instance.user;
                 // Before the task unlock level nothing is counted.
-                Raise(new UIEventArgs.TaskRefshArg { isWin = true });
+                Program.Raise(new UIEventArgs.TaskRefshArg { isWin = true });
                 Assert.Empty(user.taskItemDatas);
                 user.levelScores.AddRange(new[] { 900, 900, 900 });
                 user.levelStars.AddRange(new[] { 1, 1, 1 });
@@ -80,17 +73,17 @@ namespace Hex4.Tests
             Assert.Equal("3", album.completeNum.text);
 
             // A loss counts the defeat item; the finished album is not paid again.
-            Raise(new UIEventArgs.TaskRefshArg { isWin = false });
+            Program.Raise(new UIEventArgs.TaskRefshArg { isWin = false });
             Assert.True(Item(9).isCpmplete);
             Assert.Equal(1, Item(1).currentValue);
             Assert.Single(user.localMail, "album_1_done");
 
             // A share question about a finished album is answered to the other listeners, once.
             var shares = Program.Record<UIEventArgs.ShareTaskArg>();
-            Raise(new UIEventArgs.ShareTaskArg { taskId = 1 });
+            Program.Raise(new UIEventArgs.ShareTaskArg { taskId = 1 });
             Assert.Equal(2, shares.Count);
             Assert.True(shares[0].isGetReward);
-            Raise(new UIEventArgs.ShareTaskArg { taskId = 3 });
+            Program.Raise(new UIEventArgs.ShareTaskArg { taskId = 3 });
             Assert.Equal(3, shares.Count);
             Assert.False(shares[2].isGetReward);
             Program.NoExceptions();
@@ -150,7 +143,7 @@ namespace Hex4.Tests
             var share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
             Assert.True(share.rewardDescriptObj.activeSelf);
             share.FacebookBt();
-            Assert.Equal("share_error_tips", Popup().textContent.text);
+            Assert.Equal("share_error_tips", Program.Popup().textContent.text);
             Assert.Equal(Achievement.Achievement_Type.Achievement_Type_Share, Assert.Single(shares).achievementType);
             var log = Assert.Single(PitayaService.Instance.sentLogs);
             Assert.Equal("task_share", log.Key);
@@ -159,15 +152,15 @@ namespace Hex4.Tests
             Assert.DoesNotContain("album_share", user.localMail);
             Host.Run(30);
             Assert.Null(UIManager.GetUIComponent<GameTaskShareView_UGUI>());
-            Popup().OnClickClose();
+            Program.Popup().OnClickClose();
             view.OpenShareView();
             Host.Run(5);
             share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
             share.TwitterShareBt();
-            Assert.Null(Popup());
+            Assert.Null(Program.Popup());
             share.LineBt();
-            Assert.Equal("share_not_available_tips", Popup().textContent.text);
-            Popup().OnClickClose();
+            Assert.Equal("share_not_available_tips", Program.Popup().textContent.text);
+            Program.Popup().OnClickClose();
             Host.Run(30);
 
             // The event albums; back from a detail to the list, then the menu turns its page back.

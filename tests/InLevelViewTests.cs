@@ -96,7 +96,7 @@ namespace Hex4.Tests
         public void TheLevelStartScreenShowsTheChosenLevelsGoalsNotThoseOfTheLevelPlayedBefore()
         {
             Enter(1);
-            Raise(new GamingEventArgs.QuitLevelArg());
+            Program.Raise(new GamingEventArgs.QuitLevelArg());
             ModelInstance.Instance.levelListService.currentLevelIndex = 6;
             var start = UIManager.OpenUI<MapLevelStartView_UGUI>(new UIViewArgs.OpenMapLevelSelectArgs { level = 6 });
             Assert.Equal(new[] { "3", "5" }, Children(start.levelCondition).Select(t => t.GetComponent<Text>().text));
@@ -315,8 +315,8 @@ namespace Hex4.Tests
             Enter(1);
             Host.Run(185);
             var ends = Program.Record<UIViewArgs.BoostEffectEndtArg>();
-            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
-            Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
+            Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Program.Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
             var view = View<BoostEffectView_UGUI>();
             var effect = view.effectContainer.GetChild(0).GetComponent<SkeletonGraphic>();
             Assert.Equal("animation", Current(effect));

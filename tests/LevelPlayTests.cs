@@ -209,19 +209,17 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        internal static void Raise(calmefen.Base.BaseEventArg arg) => ((object)null).InvokeEvent(arg);
-
         [Fact]
         public void PauseResumeAndRestart()
         {
             Enter(1);
             Host.Run(185);
-            Raise(new GamingEventArgs.GamePauseArg());
-            Raise(new GamingEventArgs.GamePauseArg());
+            Program.Raise(new GamingEventArgs.GamePauseArg());
+            Program.Raise(new GamingEventArgs.GamePauseArg());
             Assert.Equal(PhaseType.Pausing, Phase);
             Assert.Equal(PhaseType.ReceivingInput, Game<IRound>().pausedPhase);
             UIManager.GetUIComponent<GameSkillView_UGUI>()._isEnergStorageComplete = true;
-            Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
+            Program.Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.True(UIManager.GetUIComponent<GameSkillView_UGUI>().skillReady.activeSelf);
 
@@ -230,7 +228,7 @@ namespace Hex4.Tests
             Game<ResumeGameSafelySignal>().Dispatch();
             Assert.Equal(PhaseType.RenderRefilling, Phase);
             Host.Run(2);
-            Raise(new GamingEventArgs.GamePauseArg());
+            Program.Raise(new GamingEventArgs.GamePauseArg());
             Game<ResumeGameSafelySignal>().Dispatch();
             Assert.Equal(PhaseType.ReceivingInput, Phase);
 
@@ -253,7 +251,7 @@ namespace Hex4.Tests
             Host.Run(185);
             var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;
             var returned = Program.Record<GameDataEventArgs.ReturnAllProp>();
-            Raise(new GamingEventArgs.QuitLevelArg { isAutoStartNextLevel = true });
+            Program.Raise(new GamingEventArgs.QuitLevelArg { isAutoStartNextLevel = true });
             var log = server.sentLogs.Last();
             Assert.Equal("level_info", log.Key);
             Assert.Equal("2", log.Value[0]);
@@ -273,7 +271,7 @@ namespace Hex4.Tests
             UIManager.CloseUI<MapLevelStartView_UGUI>();
             StartLevel(2);
             Host.Run(185);
-            Raise(new GamingEventArgs.RestartGameArg());
+            Program.Raise(new GamingEventArgs.RestartGameArg());
             Assert.Null(UIManager.GetUIComponent<GameHudView_UGUI>());
             Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
             Host.Run(40);
@@ -337,7 +335,7 @@ namespace Hex4.Tests
 
             // Meeting the objective with the last move wins.
             UIManager.CloseUI<ContinueView_UGUI>();
-            Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 1 });
+            Program.Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 1 });
             Game<IScore>().AddScore(600, 0);
             Drag(AMove());
             Host.Run(2);
@@ -358,7 +356,7 @@ namespace Hex4.Tests
             Program.Get<SaveUserSignal>().AddListener(saves.Add);
             UIManager.OpenUI<ContinueView_UGUI>();
             Game<IGamePhases>().Enter(PhaseType.Losing);
-            Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
+            Program.Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
             Assert.Equal(100, user.currency);
             Assert.False(user.isFirstBuyStepInLevel);
             Assert.Equal(5, Game<IRound>().maxMoves);
@@ -368,7 +366,7 @@ namespace Hex4.Tests
             Assert.Null(UIManager.GetUIComponent<ContinueView_UGUI>());
             Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.reviveTimes);
 
-            Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
+            Program.Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
             Assert.Equal(90, user.currency);
             Assert.Equal(1, user.currentBuyStepTimes);
             Assert.Equal(new[] { false, false }, saves);
@@ -381,15 +379,15 @@ namespace Hex4.Tests
             Enter(1);
             Host.Run(185);
             var results = Program.Record<GamingEventArgs.InnerLevelCompleteUsePropArg>();
-            Raise(new GamingEventArgs.GamePauseArg());
-            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Program.Raise(new GamingEventArgs.GamePauseArg());
+            Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
             Assert.False(results.Single().isSuccess);
-            Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
+            Program.Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
 
-            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
             Assert.Equal(PhaseType.ActivatingBoost, Phase);
             var gem = Item(30);
-            Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
+            Program.Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
             Assert.NotNull(UIManager.GetUIComponent<BoostEffectView_UGUI>());
             Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.propInfo[4]);
             // The effect view ends: the prop takes the cell's gem, and the board goes on to the next move.
@@ -404,15 +402,15 @@ namespace Hex4.Tests
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.Equal(0, Game<IRound>().moves);
 
-            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
-            Raise(new GamingEventArgs.InnerLevelCancelUsePropArg());
+            Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Program.Raise(new GamingEventArgs.InnerLevelCancelUsePropArg());
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.Equal(2, Game<IHint>().hintedItems.Count);
 
             // Confirmed without a cell, it goes on a random one.
             score = Game<IScore>().amount;
-            Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
-            Raise(new GamingEventArgs.InnterLevelComfirmAutoUsePropArg());
+            Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
+            Program.Raise(new GamingEventArgs.InnterLevelComfirmAutoUsePropArg());
             Assert.True(Game<IScore>().amount > score);
             Host.Run(2);
             Assert.Equal(PhaseType.ReceivingInput, Phase);
@@ -427,19 +425,19 @@ namespace Hex4.Tests
             var results = Program.Record<GamingEventArgs.CompleteReleaseSkillArg>();
             var backgrounds = new List<float>();
             Game<SetBackgroundColorSignal>().AddListener(c => backgrounds.Add(c.r));
-            Raise(new GamingEventArgs.ReleaseSkillArg());
+            Program.Raise(new GamingEventArgs.ReleaseSkillArg());
             Assert.Equal(CompanionState.Activated, Game<ICompanion>().state);
             Assert.Equal(PhaseType.ActivatingCompanion, Phase);
             Assert.Equal(1, Game<IRoundStats>().skillUseTime);
             Assert.Empty(Game<IHint>().hintedItems);
-            Raise(new GamingEventArgs.CancelReleaseSkillArg());
+            Program.Raise(new GamingEventArgs.CancelReleaseSkillArg());
             Assert.Equal(CompanionState.Ready, Game<ICompanion>().state);
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.Equal(new[] { 1f }, backgrounds);
 
             // Fired with no cell chosen: after the 3 s head animation a bomb goes on a random gem's cell.
-            Raise(new GamingEventArgs.ReleaseSkillArg());
-            Raise(new GamingEventArgs.ComfirmAutoReleaseSkillArg { index = -1 });
+            Program.Raise(new GamingEventArgs.ReleaseSkillArg());
+            Program.Raise(new GamingEventArgs.ComfirmAutoReleaseSkillArg { index = -1 });
             Host.Run(170);
             Assert.Equal(0, Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.RoundBomb));
             Host.Run(20);
@@ -448,7 +446,7 @@ namespace Hex4.Tests
             Assert.Equal(PhaseType.ReceivingInput, Phase);
 
             Game<IGamePhases>().Enter(PhaseType.RenderRefilling);
-            Raise(new GamingEventArgs.ReleaseSkillArg());
+            Program.Raise(new GamingEventArgs.ReleaseSkillArg());
             Assert.False(results.Single().isSuccess);
             Program.NoExceptions();
         }
@@ -498,7 +496,7 @@ namespace Hex4.Tests
         {
             Enter(1);
             Host.Run(60 * 8);
-            Raise(new GamingEventArgs.OnAnyInputArg());
+            Program.Raise(new GamingEventArgs.OnAnyInputArg());
             // The input at 8 s puts the 10 s count back: the voice plays 10 s after it, not at 10 s.
             int playedAt = -1;
             for (int frame = 0; frame < 60 * 12 && playedAt < 0; frame++) {

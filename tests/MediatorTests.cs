@@ -21,11 +21,6 @@ namespace Hex4.Tests
     /// </summary>
     public class MediatorTests
     {
-        private static PopupMessageView_UGUI Popup()
-        {
-            return UIManager.GetUIComponent<PopupMessageView_UGUI>();
-        }
-
         [Fact]
         public void RenameIsSavedAndRefreshedOnceEvenAfterARestart()
         {
@@ -79,7 +74,7 @@ namespace Hex4.Tests
             Assert.Single(views);
             Assert.Empty(pitaya.allFriends);
             Assert.Equal(UIEventArgs.FriendSearchDataArg.SearchResult.SearchFail, Assert.Single(searches).searchResult);
-            Assert.Null(Popup());
+            Assert.Null(Program.Popup());
         }
 
         [Fact]
@@ -90,17 +85,17 @@ namespace Hex4.Tests
             var achievements = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
 
             new object().InvokeEvent(new GameDataEventArgs.AddFriendArg { inviteCode = "" });
-            Assert.Null(Popup());
+            Assert.Null(Program.Popup());
             new object().InvokeEvent(new GameDataEventArgs.AddFriendArg { inviteCode = "K7Q2", name = "Bo" });
-            Assert.Equal("connection_error", Popup().textContent.text);
+            Assert.Equal("connection_error", Program.Popup().textContent.text);
             Assert.Empty(results);
             Assert.Empty(achievements);
-            Popup().OnClickClose();
+            Program.Popup().OnClickClose();
 
             new object().InvokeEvent(new GameDataEventArgs.PrepareDeleteFriendArg { friendID = "u1" });
-            Assert.Equal("delete_friend_tips", Popup().textContent.text);
-            Popup().OnClickConfirm();
-            Assert.Equal("connection_error", Popup().textContent.text);
+            Assert.Equal("delete_friend_tips", Program.Popup().textContent.text);
+            Program.Popup().OnClickConfirm();
+            Assert.Equal("connection_error", Program.Popup().textContent.text);
             Program.NoExceptions();
         }
 
@@ -113,7 +108,7 @@ namespace Hex4.Tests
             var achievements = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
 
             new object().InvokeEvent(new GameDataEventArgs.GiveFriendEnergyArg { friendID = "u1" });
-            Assert.Equal("connection_error", Popup().textContent.text);
+            Assert.Equal("connection_error", Program.Popup().textContent.text);
             Assert.Equal(0, user.friendPoint);
             Assert.Empty(given);
             Assert.Empty(achievements);

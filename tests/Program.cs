@@ -48,6 +48,19 @@ namespace Hex4.Tests
             return list;
         }
 
+        public static PopupMessageView_UGUI Popup()
+        {
+            return calmefen.UIManager.GetUIComponent<PopupMessageView_UGUI>();
+        }
+
+        /// <summary>
+        /// Raises the event as its sender in the game would.
+        /// </summary>
+        public static void Raise(BaseEventArg arg)
+        {
+            EventManager.InvokeEvent(null, arg);
+        }
+
         public static void NoExceptions()
         {
             Assert.Empty(FrameDriver.Exceptions);

@@ -29,11 +29,6 @@ namespace Hex4.Tests
             return list.GetComponentsInChildren<T>().ToList();
         }
 
-        private static PopupMessageView_UGUI Popup()
-        {
-            return UIManager.GetUIComponent<PopupMessageView_UGUI>();
-        }
-
         private static void OpenSaleShopActivity()
         {
             ((PitayaService)ModelInstance.Instance.pitayaService).activityArray = JSON.Deserialize("[{\"id\":6,\"enabled\":true}]");
@@ -115,9 +110,9 @@ namespace Hex4.Tests
 
             Rows<CoinItem>(shop.coinList)[0].BuyGoods();
             Host.Run(2);
-            Assert.Equal("buy_tips_desc", Popup().textContent.text);
-            Popup().OnClickConfirm();
-            Assert.Null(Popup());
+            Assert.Equal("buy_tips_desc", Program.Popup().textContent.text);
+            Program.Popup().OnClickConfirm();
+            Assert.Null(Program.Popup());
             Assert.Empty(starts);
             Host.Run(40);
             Assert.Equal(201, Assert.Single(starts).shopItemInfo.id);
@@ -129,7 +124,7 @@ namespace Hex4.Tests
             OpenShop(OpenShopViewArg.OpenType.Heart);
             Rows<HeartItem>(shop.heartList)[2].BuyGoods();
             Host.Run(2);
-            Popup().OnClickConfirm();
+            Program.Popup().OnClickConfirm();
             Host.Run(40);
             Assert.Equal(303, starts[1].shopItemInfo.id);
             // Bought hearts may go over the max of 5.
@@ -141,8 +136,8 @@ namespace Hex4.Tests
             user.currency = 40;
             Rows<HeartItem>(shop.heartList)[3].BuyGoods();
             Host.Run(2);
-            Assert.Equal("shop_buyinfiniteheart_popup", Popup().textContent.text);
-            Popup().OnClickClose();
+            Assert.Equal("shop_buyinfiniteheart_popup", Program.Popup().textContent.text);
+            Program.Popup().OnClickClose();
             Host.Run(40);
             Assert.Equal(2, starts.Count);
             Assert.False(ends[2].succeeded);
@@ -152,7 +147,7 @@ namespace Hex4.Tests
             user.currency = 5;
             Rows<HeartItem>(shop.heartList)[2].BuyGoods();
             Host.Run(2);
-            Assert.Null(Popup());
+            Assert.Null(Program.Popup());
             Assert.True(UIManager.GetUIComponent<NotEnoughView_UGUI>().ruby_icon.activeSelf);
             Assert.Equal(2, starts.Count);
             Program.NoExceptions();
@@ -172,19 +167,19 @@ namespace Hex4.Tests
             Rows<GemItem>(shop.gemList)[1].BuyGoods();
             Host.Run(2);
             Assert.Equal(101, Assert.Single(starts).shopItemInfo.id);
-            Assert.Equal("purchase_fail", Popup().textContent.text);
+            Assert.Equal("purchase_fail", Program.Popup().textContent.text);
             Assert.Empty(delivered);
             Assert.Equal(0, user.currency);
-            Popup().OnClickConfirm();
+            Program.Popup().OnClickConfirm();
 
             OpenShop(OpenShopViewArg.OpenType.SalSales);
             var sale = Rows<SalesItem>(shop.salesList)[1];
             sale.OnClickBuy();
             Host.Run(2);
-            Assert.Equal("purchase_fail", Popup().textContent.text);
+            Assert.Equal("purchase_fail", Program.Popup().textContent.text);
             Assert.Empty(user.saleShopItemBuyCount);
             Assert.False(sale.panelSoldout.activeSelf);
-            Popup().OnClickConfirm();
+            Program.Popup().OnClickConfirm();
 
             try {
                 Kikilala.IAPService.paid = true;

@@ -172,7 +172,6 @@ namespace Alsanor.Hex4
             mediator.OnRegister();
 
             board.Create();
-            var visible = new List<int>();
             for (int i = 0; i < board.count; i++)
             {
                 string field = level.GetFromLayer("fields", "types", board.GetGridX(i), board.GetGridY(i) + board.scrollOffset);
