@@ -1,12 +1,15 @@
 using System;
+using System.Reflection;
+using Alsanor.Environment;
+using DG.Tweening;
 using Spine;
 using Spine.Unity;
-using Alsanor.Environment;
+using UnityEngine;
 
 /// <summary>
 /// Helpers the views and commands share.
 /// </summary>
-public static partial class GlobalGameFunction
+public static class GlobalGameFunction
 {
     /// <summary>
     /// True when the running app version is below the given one; an empty version is never above it.
@@ -35,6 +38,78 @@ public static partial class GlobalGameFunction
             return null;
         }
         return skeleton.state.SetAnimation(0, animationName, loop);
+    }
+
+    /// <summary>
+    /// Plays a Spine animation on track 0, or returns null when the skeleton has no state yet.
+    /// </summary>
+    public static TrackEntry PlaySpineAnimationSafe(SkeletonGraphic skeleton, string animationName, bool loop)
+    {
+        if (skeleton == null || skeleton.AnimationState == null) {
+            return null;
+        }
+        return skeleton.AnimationState.SetAnimation(0, animationName, loop);
+    }
+
+    const int OVERLAY_SORTING_ORDER = 100;
+
+    /// <summary>
+    /// Plays a Spine animation once on track 0.
+    /// </summary>
+    public static TrackEntry PlaySpineAnimationSafe(SkeletonGraphic skeleton, string animationName)
+    {
+        return PlaySpineAnimationSafe(skeleton, animationName, false);
+    }
+
+    /// <summary>
+    /// Draws the object above the other views (its own sorted Canvas), or back in its place.
+    /// </summary>
+    public static void SetUIOverlaySorting(GameObject target, bool overlay)
+    {
+        var canvas = target.GetComponent<Canvas>();
+        if (canvas == null) canvas = target.AddComponent<Canvas>();
+        canvas.overrideSorting = overlay;
+        canvas.sortingOrder = overlay ? OVERLAY_SORTING_ORDER : 0;
+    }
+
+    const float VIEW_ANIMATION_TIME = 0.2f;
+
+    /// <summary>
+    /// Shrinks the view away, then calls its SmallViewClose.
+    /// </summary>
+    public static void PlaySmallViewCloseAnimation(GameObject view)
+    {
+        PlayViewCloseAnimation(view, "SmallViewClose");
+    }
+
+    /// <summary>
+    /// Shrinks the view away, then calls its LargeViewClose.
+    /// </summary>
+    public static void PlayLargeViewCloseAnimation(GameObject view)
+    {
+        PlayViewCloseAnimation(view, "LargeViewClose");
+    }
+
+    /// <summary>
+    /// Grows the view from nothing to its size.
+    /// </summary>
+    public static void PlayLargeViewOpenAnimation(GameObject view)
+    {
+        view.transform.localScale = Vector3.zero;
+        view.transform.DOScale(Vector3.one, VIEW_ANIMATION_TIME);
+    }
+
+    private static void PlayViewCloseAnimation(GameObject view, string closeMethod)
+    {
+        view.transform.DOScale(Vector3.zero, VIEW_ANIMATION_TIME).OnComplete(() => {
+            view.transform.localScale = Vector3.one;
+            foreach (var script in view.GetComponents<MonoBehaviour>()) {
+                MethodInfo method = script.GetType().GetMethod(closeMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                if (method != null) {
+                    method.Invoke(script, null);
+                }
+            }
+        });
     }
 }
 
