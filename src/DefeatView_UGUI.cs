@@ -68,6 +68,8 @@ public class DefeatView_UGUI : MonoBehaviour {
         UIEventArgs.TaskRefshArg a = new UIEventArgs.TaskRefshArg();
         a.isWin = false;
         this.InvokeEvent(a);
+        // The level is finally lost: its start items stay used.
+        this.InvokeEvent(new GameDataEventArgs.ClearPropData());
     }
 
     /* 隐藏界面直接关闭，优先选择默认的取消关闭按钮 */

@@ -16,9 +16,10 @@ public class LevelItemEvent : MonoBehaviour {
             int levelIndex = -1;
             int.TryParse(transform.name, out levelIndex);
 
-            // A level opens when it is at or below the highest level the player can play; with
-            // nothing played yet, only level 1 opens.
-            if (ModelInstance.Instance.user.maxWillClearLevelID >= levelIndex || (ModelInstance.Instance.user.maxWillClearLevelID == 0 && levelIndex == 1)) {
+            // A level opens when it is at or below the highest level the player can play (an event
+            // level by its event map's progress); with nothing played yet, only level 1 opens.
+            int maxLevel = LevelType.IsEventLevel(levelIndex) ? ModelInstance.Instance.user.GetMaxEventLevelIndex(ModelInstance.Instance.levelListService.currentEventID) + 1 : ModelInstance.Instance.user.maxWillClearLevelID;
+            if (maxLevel >= levelIndex || (ModelInstance.Instance.user.maxWillClearLevelID == 0 && levelIndex == 1)) {
                 ModelInstance.Instance.levelListService.currentLevelIndex = levelIndex;
 
                 // Event levels get a title counted from the first level of event map 1.

@@ -309,14 +309,16 @@ namespace Hex4.Tests
             Assert.Equal(Game<IScore>().amount, user.GetLevelData(1).score);
             Assert.Equal(stars, user.GetLevelData(1).star);
             Assert.Equal(stars, ModelInstance.Instance.uiState.levelInfo.starsCount);
-            Assert.Equal(4, user.energy);
+            // Entering took one energy of the 3; the first clear gives it back.
+            Assert.Equal(3, user.energy);
             Assert.Equal(1, user.newLevelIndex);
             Assert.Equal(2, user.maxWillClearLevelID);
             Assert.Equal(RoundStats.Result.Won, Game<IRoundStats>().result);
             Assert.NotNull(UIManager.GetUIComponent<VictoryView_UGUI>());
             Assert.Equal(stars, refreshes.First(r => r.achievementType == Achievement.Achievement_Type.Achievement_Type_Star).num);
-            Assert.Equal(4, refreshes.Count);
-            Assert.Single(saves);
+            // The decided level also counts its start items (none here) for the boost achievement.
+            Assert.Equal(5, refreshes.Count);
+            Assert.Equal(2, saves.Count);
             Program.NoExceptions();
         }
 

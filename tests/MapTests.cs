@@ -285,7 +285,7 @@ namespace Hex4.Tests
         /// <summary>
         /// The server's activity list opens both event maps: map 1 with levels 1001-1003, map 2 from 1004.
         /// </summary>
-        static void OpenEventMaps()
+        internal static void OpenEventMaps()
         {
             ModelInstance.Instance.acitivtyConfigService.Update(Alsanor.Foundation.Json.JSON.Deserialize(
                 "[{\"id\":1,\"start_time\":\"2000-01-01\",\"end_time\":\"2100-01-01\",\"enabled\":true,\"extra\":\"1,1001,1003\"}," +
@@ -307,7 +307,7 @@ namespace Hex4.Tests
             return (user, map, UIManager.GetUIComponent<MapLevelStartView_UGUI>());
         }
 
-        static Transform Level(MapScreenView_UGUI map, int id)
+        internal static Transform Level(MapScreenView_UGUI map, int id)
         {
             return map.mapListView.GetComponentsInChildren<LevelItemEvent>(true).Select(l => l.transform)
                 .FirstOrDefault(t => t.name == id.ToString() && t.gameObject.activeInHierarchy);

@@ -17,19 +17,19 @@ namespace Hex4.Tests
     /// </summary>
     public class ShopTests
     {
-        private static GameShopView_UGUI OpenShop(OpenShopViewArg.OpenType type)
+        internal static GameShopView_UGUI OpenShop(OpenShopViewArg.OpenType type)
         {
             var shop = UIManager.OpenUI<GameShopView_UGUI>(new OpenShopViewArg { _type = type });
             Host.Run(60);
             return shop;
         }
 
-        private static List<T> Rows<T>(MonoBehaviour list) where T : Component
+        internal static List<T> Rows<T>(MonoBehaviour list) where T : Component
         {
             return list.GetComponentsInChildren<T>().ToList();
         }
 
-        private static void OpenSaleShopActivity()
+        internal static void OpenSaleShopActivity()
         {
             ((PitayaService)ModelInstance.Instance.pitayaService).activityArray = JSON.Deserialize("[{\"id\":6,\"enabled\":true}]");
             Program.Get<RefreshFromConfigSignal>().Dispatch();

@@ -270,6 +270,8 @@ public class BuyUsePropMediator_UGUI : IMediator_UGUI
         EventManager.AddEvent<GamingEventArgs.InnerLevelCompleteUsePropArg>(this, InnerLevelUsePro, false);
 		EventManager.AddEvent<GameDataEventArgs.ShopBuyGoodsStartArg>(this, BuyShopGoodsStartCallBack, false);
 		EventManager.AddEvent<GameDataEventArgs.ShopBuyGoodsArg>(this, BuyShopGoodsCallBack, false);
+		// The store's failure ends the purchase unbought.
+		EventManager.AddEvent<GameDataEventArgs.ShopGoodsPurchaseFailArg>(this, (sender, arg) => EventManager.InvokeEvent(this, new GameDataEventArgs.ShopBuyGoodsEndArg() { succeeded = false }), false);
     }
         
 

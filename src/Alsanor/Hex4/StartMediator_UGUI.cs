@@ -11,7 +11,7 @@ namespace Alsanor.Hex4{
 	public class StartMediator_UGUI : IMediator_UGUI
 	{
 		/// <summary>
-		/// Item IDs bought with stars or coins for the next level; refunds give back the price and
+		/// Item IDs bought with gems or coins for the next level; refunds give back the price and
 		/// take back the item.
 		/// </summary>
 		private List<int> useCurrencyPropData = new List<int>();
@@ -82,9 +82,9 @@ namespace Alsanor.Hex4{
 				for(int i=0;i<this.useCurrencyPropData.Count;i++) {
 					//返还星星或者金币
 					IItem item = ModelInstance.Instance.itemConfig.GetItemByID(this.useCurrencyPropData[i]);
-					// Star and coin items are checked separately; an item of another cost type
+					// Gem and coin items are checked separately; an item of another cost type
 					// refunds nothing but still loses one count.
-					if(item.costtype == CostType.Star) {
+					if(item.costtype == CostType.Gem) {
 						//星星
 						this.user.HandleCurrency(item.price, false, "prop" + item.id);
 					}	
@@ -105,7 +105,7 @@ namespace Alsanor.Hex4{
 				int propID = eventArg.propID;
 				//返还星星或者金币
 				IItem item = ModelInstance.Instance.itemConfig.GetItemByID(propID);
-				if(item.costtype == CostType.Star) {
+				if(item.costtype == CostType.Gem) {
 					//星星
 					this.user.HandleCurrency(item.price, false, "prop" + item.id);
 				}	
@@ -145,7 +145,7 @@ namespace Alsanor.Hex4{
 			for(int i=0;i<this.useCurrencyPropData.Count;i++) {
 				//返还星星或者金币
 				IItem item = ModelInstance.Instance.itemConfig.GetItemByID(this.useCurrencyPropData[i]);
-				if(item.costtype == CostType.Star) {
+				if(item.costtype == CostType.Gem) {
 					//星星
 					this.user.HandleCurrency(item.price, false, "prop" + item.id);
 				}	
@@ -259,12 +259,14 @@ namespace Alsanor.Hex4{
 		}
 
 		/// <summary>
-		/// Hides the map screens and marks energy as not yet deducted for this level.
+		/// Takes the level's energy and hides the map screens.
 		/// </summary>
 		void StartGameEnergySystem(UIEventArgs.StartLevelArg startLevelArg){
 			ICustomLevel customLevel = customLevelDic.GetItemByLevel(levelList.currentLevelIndex);
 			ILevel level = levelList.level;
 			var requiredEnergy = GetRequiredEnergy();
+			// The top bar's heart count follows on the energy clock's next tick.
+			user.energy -= requiredEnergy;
             //隐藏地图界面
             UIManager.HideUI<MapScreenView_UGUI>();
             UIManager.HideUI<MapLevelStartView_UGUI>();

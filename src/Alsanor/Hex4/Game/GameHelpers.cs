@@ -151,7 +151,8 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// The match is over: its result is kept, a won main level opens the next one, and the player is saved.
+    /// The match is over: its result is kept, the start items count as used, a won main level opens the
+    /// next one, and the player is saved.
     /// </summary>
     public class HandleMatchEnd : Command
     {
@@ -164,6 +165,7 @@ namespace Alsanor.Hex4
         public override void Execute()
         {
             roundStats.result = result;
+            this.InvokeEvent(new GameDataEventArgs.ClearPropData());
             int level = levelList.currentLevelIndex;
             if (result == RoundStats.Result.Won && LevelType.GetLevelType(level) == LevelType.TypeID.Normal && level >= user.maxWillClearLevelID)
             {
