@@ -281,6 +281,7 @@ public class GameTaskShareView_UGUI : MonoBehaviour
                         Alsanor.Hex4.ModelInstance.Instance.user.AddLocalMail("album_share", -1, string.Empty, string.Empty);
                         Alsanor.Hex4.ModelInstance.Instance.user.completeSharedPuzzleTaskIDList.Add(taskopenArg.currentTaskId);
                         Alsanor.Hex4.ModelInstance.Instance.saveUser.Dispatch(false);
+                        EventManagerExtensionsClass.InvokeEvent(this, new UIEventArgs.RefreshUnReadMailCountInMapScreen());
                     }
                 }
                 break;

@@ -36,7 +36,7 @@ namespace Hex4.Tests
         /// <summary>
         /// A player past the terms and the opening movie, saved, so the next start starts the game at once.
         /// </summary>
-        private static IUser ReturningPlayer()
+        internal static IUser ReturningPlayer()
         {
             Program.Start();
             var user = ModelInstance.Instance.user;
@@ -69,7 +69,8 @@ namespace Hex4.Tests
             Assert.Equal(5, user.achievementDatas[2].progressNum);
             Assert.Equal("1", UIManager.GetUIComponent<MapScreenView_UGUI>().achievementGetNum.text);
 
-            // The same day again: nothing is counted or given twice.
+            // The bonus claimed, the same day again: nothing is counted or given twice.
+            UIManager.GetUIComponent<LoginBonusView_UGUI>().OnClickGet();
             user = StartAgainWithLoginBonus();
             Assert.Equal(5, user.totalLoginDay);
             Assert.False(user.isNewDay);

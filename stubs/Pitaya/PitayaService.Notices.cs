@@ -1,5 +1,5 @@
 // Stand-in for the game server's notices (Pitaya.Services): the notices it was given in this run, matched to this
-// device as the notice request does; none otherwise. It holds no picture files.
+// device as the notice request does; none otherwise. It holds no picture files: a notice's picture is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -67,11 +67,11 @@ namespace Pitaya.Services
         }
 
         /// <summary>
-        /// Would download a picture the server hosts; it hosts none here, so none loads and onLoaded is not called.
+        /// Would download a picture the server hosts; it hosts none here, so a blank placeholder named after it loads.
         /// </summary>
         public void loadTextureFile(string folder, string fileName, Action<Sprite> onLoaded, bool cache)
         {
-            Log.Warning("Pitaya: no picture " + folder + fileName);
+            onLoaded(Resources.Load<Sprite>(folder + fileName));
         }
     }
 }

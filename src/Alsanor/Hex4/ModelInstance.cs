@@ -20,6 +20,7 @@ namespace Alsanor.Hex4
         [Inject] public ManagedViewEventSignal managedViewEvent { get; set; }
         [Inject] public IUIState uiState { get; set; }
         [Inject] public IActivityConfig acitivtyConfigService { get; set; }
+        [Inject] public ILoginActivityConfigList loginActivityConfig { get; set; }
         [Inject] public IItemConfig itemConfig { get; set; }
         [Inject] public ILevelList levelListService { get; set; }
         [Inject] public IThemeLevelList themeLevelList { get; set; }

@@ -202,6 +202,7 @@ namespace Alsanor.Hex4{
 				ModelInstance.Instance.user.AddLocalMail (task.mailIds [i]);
 			}
 			saveSingle.Dispatch (false);
+			EventManagerExtensionsClass.InvokeEvent (this, new UIEventArgs.RefreshUnReadMailCountInMapScreen ());
 		}
 
 		private void ShareTask(object sender, calmefen.Base.BaseEventArg arg){

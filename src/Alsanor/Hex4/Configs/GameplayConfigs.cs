@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Alsanor.Hex4
 {
     /// <summary>
@@ -38,10 +41,18 @@ namespace Alsanor.Hex4
     /// </summary>
     public interface ILoginActivityConfigList : IUpdateable
     {
+        /// <summary>
+        /// The reward of each bonus day, in day order.
+        /// </summary>
+        List<RewardConfig.RewardInfo> GetDayRewards();
     }
 
     public class LoginActivityConfigList : ConfigEntries, ILoginActivityConfigList
     {
+        public List<RewardConfig.RewardInfo> GetDayRewards()
+        {
+            return entries.OrderBy(day => day.Key).Select(day => RewardConfig.GetRewardInfoByID(day.Value.GetInt("reward_id", 0))).ToList();
+        }
     }
 
     /// <summary>

@@ -17,7 +17,10 @@ namespace Alsanor.Hex4
     public partial class User
     {
         public bool isNewDay { get; set; }
-        public bool isFirstLoginBonus { get; set; }
+        /// <summary>
+        /// A new player's first login bonus is still to be shown.
+        /// </summary>
+        public bool isFirstLoginBonus { get; set; } = true;
         public List<int> allGetEventRewardIds { get; set; } = new List<int>();
         public List<string> sceneIds { get; set; } = new List<string>();
     }
