@@ -99,15 +99,23 @@ public static class GlobalGameFunction
         view.transform.DOScale(Vector3.one, VIEW_ANIMATION_TIME);
     }
 
+    /// <summary>
+    /// Once shrunk, the view's components get the close call; a panel with no such component is hidden.
+    /// </summary>
     private static void PlayViewCloseAnimation(GameObject view, string closeMethod)
     {
         view.transform.DOScale(Vector3.zero, VIEW_ANIMATION_TIME).OnComplete(() => {
             view.transform.localScale = Vector3.one;
+            bool closed = false;
             foreach (var script in view.GetComponents<MonoBehaviour>()) {
                 MethodInfo method = script.GetType().GetMethod(closeMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
                 if (method != null) {
                     method.Invoke(script, null);
+                    closed = true;
                 }
+            }
+            if (!closed) {
+                view.SetActive(false);
             }
         });
     }

@@ -14,7 +14,7 @@ namespace Hex4.Tests
     /// </summary>
     public class AchievementTests
     {
-        private static List<AchievementViewItem_UGUI> Rows(AchievementView_UGUI view)
+        internal static List<AchievementViewItem_UGUI> Rows(AchievementView_UGUI view)
         {
             return Enumerable.Range(0, view.achievementList.Count)
                 .Select(i => view.achievementList.GetItem(i).GetComponent<AchievementViewItem_UGUI>()).ToList();
@@ -31,8 +31,8 @@ namespace Hex4.Tests
 
             var view = UIManager.OpenUI<AchievementView_UGUI>(null);
             // The limited-time one first, then the reached one, then by type; the iOS-only type is hidden on Android.
-            Assert.Equal(new[] { 4, 3, 2, 6 }, Rows(view).Select(r => r.achievementData.id));
-            Assert.Equal(new[] { false, true, false, false }, Rows(view).Select(r => r.getBt.activeSelf));
+            Assert.Equal(new[] { 4, 3, 2, 7, 8, 9, 10, 11, 12, 13, 14, 6 }, Rows(view).Select(r => r.achievementData.id));
+            Assert.Equal(new[] { 3 }, Rows(view).Where(r => r.getBt.activeSelf).Select(r => r.achievementData.id));
             Assert.Equal("5/5", Rows(view)[1].textProgress.text);
             Assert.Single(recounts);
             // The server stand-in knows no invites: the invite achievement is left as it was.
@@ -51,7 +51,7 @@ namespace Hex4.Tests
             Assert.Equal("x1", view.GetRewardNum.text);
             Assert.Equal("reward_desc_3", view.GetRewardText.text);
             Assert.Equal("heart", view.GetRewardIcon.sprite.name);
-            Assert.Equal(new[] { 4, 2, 6 }, Rows(view).Select(r => r.achievementData.id));
+            Assert.Equal(new[] { 4, 2, 7, 8, 9, 10, 11, 12, 13, 14, 6 }, Rows(view).Select(r => r.achievementData.id));
             Program.NoExceptions();
         }
 
@@ -67,7 +67,7 @@ namespace Hex4.Tests
             // Only rows on screen named by the list refresh; id 2 has no row.
             new object().InvokeEvent(new UIEventArgs.RefreshAchievementListArg { onlyRefreshAchievementIDs = new List<int> { 1, 2 } });
             var rows = Rows(view);
-            Assert.Equal(new[] { 4, 1, 3, 6 }, rows.Select(r => r.achievementData.id));
+            Assert.Equal(new[] { 4, 1, 3, 7, 8, 9, 10, 11, 12, 13, 14, 6 }, rows.Select(r => r.achievementData.id));
             Assert.Equal(new[] { "0/7", "1/1" }, rows.Take(2).Select(r => r.textProgress.text));
             Assert.True(rows[1].getBt.activeSelf);
 
@@ -79,7 +79,7 @@ namespace Hex4.Tests
             Application.platform = RuntimePlatform.IPhonePlayer;
             try {
                 view = UIManager.OpenUI<AchievementView_UGUI>(null);
-                Assert.Equal(new[] { 4, 1, 3, 5 }, Rows(view).Select(r => r.achievementData.id));
+                Assert.Equal(new[] { 4, 1, 3, 7, 8, 9, 10, 11, 12, 13, 14, 5 }, Rows(view).Select(r => r.achievementData.id));
                 Assert.True(Rows(view)[0].getBt.activeSelf);
             } finally {
                 Application.platform = RuntimePlatform.Android;

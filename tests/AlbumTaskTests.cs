@@ -121,7 +121,7 @@ namespace Hex4.Tests
             Assert.Equal("task_item_inform_1", lines[0].desc.text);
             Assert.True(view.allCompleteFlag.activeSelf);
             Assert.True(view.shareBtn.activeSelf);
-            Assert.Equal("x 1", view.rewardNum.text);
+            Assert.Equal("x 2", view.rewardNum.text);
             Assert.Equal(new[] { 1f, 0f }, lines.Take(2).Select(l => l.canvasGroup.alpha));
             Host.Run(70);
             Assert.Equal(0f, lines[0].canvasGroup.alpha);

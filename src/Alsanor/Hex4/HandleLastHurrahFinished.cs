@@ -66,6 +66,11 @@ namespace Alsanor.Hex4
 				}
 
 				openViewArg.firstClearedRewardCount = curCustomLevel.first_award;
+				// A picture book that names this level as its unlock level opens in the story.
+				if (PictureBookConfig.GetAllPictureBookInfo().Exists(p => p.books.Exists(b => b.unlockLevelID == levelList.currentLevelIndex)))
+				{
+					user.pictureBookUnlockList.Add(levelList.currentLevelIndex);
+				}
 			}
 			else if (stars > curLevelData.star)
 			{

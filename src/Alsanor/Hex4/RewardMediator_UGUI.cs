@@ -30,6 +30,7 @@ namespace Alsanor.Hex4
             if (argTemp.callBack != null)
             {
                 argTemp.callBack();
+                saveUser.Dispatch(false);
             }
         }
 
@@ -63,6 +64,13 @@ namespace Alsanor.Hex4
                         user.unlimitRecoverTime = GlobalUtility.GetCurDateTimeToStamp();
                     }
                     user.unlimitEnergyTime += count * 3600;
+                    break;
+                case RewardConfig.RewardType.HeadIcon:
+                    // The reward's amount is the avatar's id; an avatar is owned once.
+                    if (!user.HasGotAvatar(count))
+                    {
+                        user.avatarIds.Add(count);
+                    }
                     break;
                 default:
                     Log.Error("RewardMediator_UGUI Pay error: unsupport type=" + type);
