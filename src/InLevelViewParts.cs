@@ -57,6 +57,15 @@ public class TapWhitespaceAnimation : MonoBehaviour
 /// </summary>
 public class GlobalGameInput_UGUI : MonoBehaviour
 {
+    /// <summary>
+    /// The Android back key (Escape) asks the top view to step back.
+    /// </summary>
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
+            calmefen.UIManager.BackRequest();
+        }
+    }
 }
 
 /// <summary>
@@ -74,11 +83,4 @@ public class TutorialHandView_UGUI : MonoBehaviour
 {
     public GameObject hand_1;
     public GameObject hand_2;
-}
-
-/// <summary>
-/// The options screen of the menu.
-/// </summary>
-public class OptionView_UGUI : MonoBehaviour
-{
 }

@@ -28,7 +28,8 @@ public class LoadingView_UGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// A first visit plays the opening movie, whose end starts the game; otherwise the game starts at once.
+    /// A first visit plays the opening movie, whose end starts the game; otherwise the game starts at once, with the
+    /// map's music as after the movie.
     /// </summary>
     private void OnTermsClose(object sender, BaseEventArg arg)
     {
@@ -37,6 +38,7 @@ public class LoadingView_UGUI : MonoBehaviour
             UIManager.OpenUI<ShowOpeningMovie_UGUI>(new UIEventArgs.OpeningMovieViewArg { isFirstOpen = true });
             return;
         }
+        Alsanor.Hex4.ModelInstance.Instance.audioService.Crossfade(Alsanor.Hex4.MusicStreamId.WorldMap);
         this.InvokeEvent(new UIEventArgs.StartGameArg());
     }
 

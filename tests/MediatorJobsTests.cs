@@ -36,7 +36,7 @@ namespace Hex4.Tests
         /// <summary>
         /// A player past the terms and the opening movie, saved, so the next start starts the game at once.
         /// </summary>
-        private static IUser ReturningPlayer()
+        internal static IUser ReturningPlayer()
         {
             Program.Start();
             var user = ModelInstance.Instance.user;

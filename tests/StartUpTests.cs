@@ -84,9 +84,7 @@ namespace Hex4.Tests
             Program.Get<RefreshUserSignal>().Dispatch(answer);
             Assert.False(answer.value);
 
-            user.coin = 40;
-            Program.Get<SaveUserSignal>().Dispatch(false);
-            user.coin = 0;
+            PitayaService.Instance.SaveFromOtherDevice(new User { coin = 40 }.ExportLocal());
             ModelInstance.Instance.pitayaService.ReadFromPlayer();
             Program.Get<RefreshUserSignal>().Dispatch(answer);
             Assert.True(answer.value);

@@ -19,5 +19,10 @@ namespace calmefen
                 GetComponent<Text>().text = calmefen.Base.Localization.GetText(value);
             }
         }
+
+        void OnEnable()
+        {
+            languageKey = _languageKey;
+        }
     }
 }

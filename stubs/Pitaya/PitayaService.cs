@@ -19,6 +19,8 @@ namespace Pitaya.Services
     {
         private IUser user;
         private JSONNode bucket;
+        /// <summary>Whether the bucket is newer than the player's data: only a save that this device did not make is.</summary>
+        private bool bucketIsNewer;
 
         /// <summary>The live activities; only what this run was given.</summary>
         public JSONNode activityArray { get; set; }
@@ -34,14 +36,24 @@ namespace Pitaya.Services
         public void WriteToBucket()
         {
             bucket = user.ExportLocal();
+            bucketIsNewer = false;
         }
 
         /// <summary>
-        /// Hands the server's copy, when it holds one, to the user data service as newer data.
+        /// This player's save from another device reaches the server: newer than what this device holds.
+        /// </summary>
+        public void SaveFromOtherDevice(JSONNode data)
+        {
+            bucket = data;
+            bucketIsNewer = true;
+        }
+
+        /// <summary>
+        /// Hands the server's copy, when it is newer than the player's, to the user data service as newer data.
         /// </summary>
         public void ReadFromPlayer()
         {
-            if (bucket != null) {
+            if (bucketIsNewer) {
                 GetComponent<UserDataService>().data = bucket;
             }
         }

@@ -46,7 +46,7 @@ namespace UnityEngine
 
         // Destroys every object (their OnDisable/OnDestroy run), drops prefab templates and cached assets, registered
         // and loaded scenes, coroutines, Invoke timers, the PlayerPrefs cache (reloaded from its file on next use),
-        // Time, and the Application/Screen settings, so that each test starts clean.
+        // Time, the Application/Screen settings and the keys pressed, so that each test starts clean.
         public static void Reset()
         {
             if (s_InFrame) throw new InvalidOperationException("FrameDriver.Reset called from inside a frame.");
@@ -60,6 +60,7 @@ namespace UnityEngine
             Time.Reset();
             Application.Reset();
             Screen.Reset();
+            Input.Reset();
             SceneRuntime.exceptions.Clear();
         }
     }

@@ -16,11 +16,12 @@ namespace UnityEngine
     //  - GameObject: a child GameObject named after the field; other assets (Sprite, Material...): a blank instance;
     //  - a GameObject or Transform field that "<path>.prefab.json" gives a class name (e.g. {"itemModel": "CoinItem"}): a
     //    child holding that component, filled as a prefab of its own (with "<dir>/<Class>.prefab.json");
-    //  - a component field whose class is on the object or a parent: that component (a row's link to its view);
+    //  - a component field whose class is on the object or a parent: that component (a row's link to its view); one that
+    //    the file gives a name (e.g. {"m_Group": "ToggleGroup"}): that component on the prefab's part of that name;
     //  - a key of the file that names no field: a blank child of that name (one the code finds by name);
     //  - arrays and List<T>: the length that "<path>.prefab.json" gives for the field name (e.g. {"itemSlots": 4}),
     //    else empty; elements are filled as above, children named "field[i]", or by the names the file lists for the
-    //    field (e.g. {"toggles": ["on", "off"]}). A JSON object under a field name configures that child component's
+    //    field (e.g. {"toggles": ["on", "off"]}) or gives the element (e.g. {"toggles": [{"name": "on"}]}). A JSON object under a field name configures that child component's
     //    fields the same way;
     //  - a string field gets the string the file gives it (e.g. {"startingAnimation": "play"}), else a null one becomes
     //    ""; null [Serializable] classes become new instances (as Unity's serializer does).
@@ -172,7 +173,7 @@ namespace UnityEngine
                     for (int i = have; i < length; i++)
                         items.Add(engine ? Default(elem) : parts && sub.Value[i].ValueKind == JsonValueKind.String
                             ? Make(elem, sub.Value[i].GetString(), owner, null, depth)
-                            : Make(elem, f.Name + "[" + i + "]", owner, parts ? sub.Value[i] : null, depth));
+                            : Make(elem, parts && sub.Value[i].TryGetProperty("name", out var n) ? n.GetString() : f.Name + "[" + i + "]", owner, parts ? sub.Value[i] : null, depth));
                     if (ft.IsArray)
                     {
                         var array = Array.CreateInstance(elem, items.Count);
@@ -204,7 +205,7 @@ namespace UnityEngine
             }
             if (target == owner && config.HasValue && config.Value.ValueKind == JsonValueKind.Object)
                 foreach (var p in config.Value.EnumerateObject())
-                    if (!names.Contains(p.Name) && p.Name != "components" && p.Name != "children" && p.Name != "tag") Child(owner, p.Name);
+                    if (!names.Contains(p.Name) && p.Name != "components" && p.Name != "children" && p.Name != "tag" && p.Name != "name") Child(owner, p.Name);
         }
 
         private static object Default(Type t) => t.IsValueType ? Activator.CreateInstance(t) : null;
@@ -216,6 +217,11 @@ namespace UnityEngine
                 var held = SceneRuntime.AddComponent(Child(owner, name), FindComponentType(config.Value.GetString()), false);
                 Fill(held, held, Config(s_Dir + "/" + held.GetType().Name), 0);
                 return type == typeof(GameObject) ? held.m_GameObject : held.m_GameObject.m_Transform;
+            }
+            if (typeof(Component).IsAssignableFrom(type) && config?.ValueKind == JsonValueKind.String)
+            {
+                foreach (var g in GameObject.Descendants(owner.m_GameObject.m_Transform.root.m_GameObject, true))
+                    if (g.name == config.Value.GetString() && g.GetComponent(type) != null) return g.GetComponent(type);
             }
             if (typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) && !ObjectCloner.IsEngineType(type))
             {

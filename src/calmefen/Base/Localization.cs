@@ -90,10 +90,13 @@ namespace calmefen.Base
         }
 
         /// <summary>
-        /// Texts on screen are read through GetText when shown; there is no cached text to refresh.
+        /// The texts shown by the scene's localization components take the current language.
         /// </summary>
         public static void RealoadAllLocalizationComponentsInScene()
         {
+            foreach (var component in Object.FindObjectsOfType<calmefen.LocalizationComponent>()) {
+                component.languageKey = component.languageKey;
+            }
         }
     }
 }

@@ -79,6 +79,7 @@ namespace Alsanor.Hex4
         /// </summary>
         public void Play(AudioId id, float volume = 1f, bool exclusive = false)
         {
+            FollowUserSwitches();
             AudioManager.PlayAudio(SOUND_PATH + id, false, volume);
         }
 
@@ -87,11 +88,13 @@ namespace Alsanor.Hex4
         /// </summary>
         public void PlayVoice(VoiceId id, float volume = 1f, bool exclusive = false)
         {
+            FollowUserSwitches();
             AudioManager.PlayAudio(VOICE_PATH + id, false, volume);
         }
 
         public void Crossfade(MusicStreamId music)
         {
+            FollowUserSwitches();
             StopMusic();
             cucurrentBgm = music;
             this.music = AudioManager.PlayAudio(MUSIC_PATH + music, true);
@@ -110,6 +113,7 @@ namespace Alsanor.Hex4
         /// </summary>
         public void GoonPlayMusic()
         {
+            FollowUserSwitches();
             if (cucurrentBgm != MusicStreamId.None && !IsMusicPlaying()) {
                 music = AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
             }
@@ -123,6 +127,14 @@ namespace Alsanor.Hex4
         public MusicStreamId GetCurrentMusicStreamID()
         {
             return cucurrentBgm;
+        }
+
+        /// <summary>
+        /// The player's switches change at any time (settings, pause); the manager plays by them.
+        /// </summary>
+        private void FollowUserSwitches()
+        {
+            SetUserPreferences(ModelInstance.Instance.user.isBgmOn, ModelInstance.Instance.user.isSeOn);
         }
 
         public void SetUserPreferences(bool music, bool sound)
