@@ -21,8 +21,8 @@ namespace UnityEngine
     //  - a key of the file that names no field: a blank child of that name (one the code finds by name);
     //  - arrays and List<T>: the length that "<path>.prefab.json" gives for the field name (e.g. {"itemSlots": 4}),
     //    else empty; elements are filled as above, children named "field[i]", or by the names the file lists for the
-    //    field (e.g. {"toggles": ["on", "off"]}) or gives the element (e.g. {"toggles": [{"name": "on"}]}). A JSON object under a field name configures that child component's
-    //    fields the same way;
+    //    field (e.g. {"toggles": ["on", "off"]}) or gives the element (e.g. {"toggles": [{"name": "on"}]}). A JSON
+    //    object under a field name configures that child component's fields the same way;
     //  - a string field gets the string the file gives it (e.g. {"startingAnimation": "play"}), else a null one becomes
     //    ""; null [Serializable] classes become new instances (as Unity's serializer does).
     // A JSON object for the prefab, a field's child or a list element (a list may be given as an array of such objects)
