@@ -3,8 +3,8 @@ using Alsanor.Hex4;
 using UnityEngine;
 
 /// <summary>
-/// The companion's skill button in a level: its icon and the ready marker; and the level's pause and prop
-/// buttons.
+/// The companion's skill button in a level: its icon and the ready marker; the level's pause and prop
+/// buttons; and the buttons that confirm an armed skill or prop on a cell the game picks, or cancel it.
 /// </summary>
 public class GameSkillView_UGUI : MonoBehaviour
 {
@@ -15,6 +15,49 @@ public class GameSkillView_UGUI : MonoBehaviour
     public void OnUIInit(calmefen.Base.BaseEventArg arg)
     {
         gameObject.AddEvent<UIViewArgs.ClosePauseViewWithQuitLevel>((sender, e) => this.InvokeEvent(new GamingEventArgs.QuitLevelArg()));
+        gameObject.AddEvent<GamingEventArgs.EnergyStorageArg>((sender, e) => SetSkillReady(true));
+        SetSkillReady(false);
+    }
+
+    /// <summary>
+    /// The companion's skill is armed: a cell, or the confirm button, fires it.
+    /// </summary>
+    public void OnClickSkill()
+    {
+        this.InvokeEvent(new GamingEventArgs.ReleaseSkillArg());
+    }
+
+    /// <summary>
+    /// The armed skill fires on a cell the game picks, and is no longer ready.
+    /// </summary>
+    public void OnClickSkillConfirm()
+    {
+        this.InvokeEvent(new GamingEventArgs.ComfirmAutoReleaseSkillArg());
+        SetSkillReady(false);
+    }
+
+    public void OnClickSkillCancel()
+    {
+        this.InvokeEvent(new GamingEventArgs.CancelReleaseSkillArg());
+    }
+
+    /// <summary>
+    /// The armed prop goes on a cell the game picks.
+    /// </summary>
+    public void OnClickPropConfirm()
+    {
+        this.InvokeEvent(new GamingEventArgs.InnterLevelComfirmAutoUsePropArg());
+    }
+
+    public void OnClickPropCancel()
+    {
+        this.InvokeEvent(new GamingEventArgs.InnerLevelCancelUsePropArg());
+    }
+
+    void SetSkillReady(bool ready)
+    {
+        _isEnergStorageComplete = ready;
+        skillReady.SetActive(ready);
     }
 
     /// <summary>

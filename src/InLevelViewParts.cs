@@ -53,10 +53,52 @@ public class TapWhitespaceAnimation : MonoBehaviour
 }
 
 /// <summary>
-/// Turns screen touches into the board's input; disabled, the board takes none.
+/// Turns screen touches into the board's input; disabled, the board takes none. Which cell a touch is on is the
+/// engine's to say: its pointer callbacks call OnCellDown, OnCellEnter and OnCellUp with the cell's index.
 /// </summary>
 public class GlobalGameInput_UGUI : MonoBehaviour
 {
+    int _touchIndex = -1;
+    int _dragIndex = -1;
+
+    /// <summary>
+    /// A touch goes down on a cell.
+    /// </summary>
+    public void OnCellDown(int index)
+    {
+        _touchIndex = index;
+        _dragIndex = -1;
+    }
+
+    /// <summary>
+    /// The touch moves on to another cell: a drag from the first cell starts, and reaches this one.
+    /// </summary>
+    public void OnCellEnter(int index)
+    {
+        if (_touchIndex < 0 || index == _touchIndex) return;
+        if (_dragIndex < 0) Raise(new GamingEventArgs.BoardDragStartEventArg { startIndex = _touchIndex });
+        _dragIndex = index;
+        Raise(new GamingEventArgs.BoardDragEventArg { startIndex = _touchIndex, endIndex = index });
+    }
+
+    /// <summary>
+    /// The touch is lifted: a drag ends on the last cell it reached; a touch that did not move taps its cell.
+    /// </summary>
+    public void OnCellUp()
+    {
+        if (_dragIndex >= 0) Raise(new GamingEventArgs.BoardDragEndEventArg { startIndex = _touchIndex, endIndex = _dragIndex });
+        else if (_touchIndex >= 0) Raise(new GamingEventArgs.BoardTapEventArg { index = _touchIndex });
+        _touchIndex = _dragIndex = -1;
+    }
+
+    /// <summary>
+    /// Only while enabled and the level's board accepts input.
+    /// </summary>
+    void Raise(calmefen.Base.BaseEventArg arg)
+    {
+        var board = Alsanor.Hex4.GameMediator_UGUI.Instance.boardView;
+        if (enabled && board != null && board.acceptingInput) this.InvokeEvent(arg);
+    }
 }
 
 /// <summary>

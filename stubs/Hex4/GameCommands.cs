@@ -222,7 +222,7 @@ namespace Alsanor.Hex4
     public class BoostActivateMagnetoCompanion : NoLogic { } public class BoostActivateSnakeCompanion : NoLogic { }
     public class BoostActivateCompanionCharge : NoLogic { } public class PassiveSkillModifyItem : NoLogic { }
     public class CancelGame : NoLogic { } public class RemoveGame : NoLogic { } public class AddMoves : NoLogic { }
-    public class ClearFinishedClimbers : NoLogic { } public class CalculateObjectiveHitpoints : NoLogic { }
+    public class ClearFinishedClimbers : NoLogic { }
 
     public class UnbindCrossContextSignal : Signal { } public class SerializeBoardSignal : Signal { }
     public class UpdateRoundStatsSignal : Signal { } public class AddTouchesSignal : Signal { }

@@ -1,7 +1,8 @@
 // Stands in for the game's match rules, which this source does not hold: which swaps match, what a swap,
 // a bomb, a refill, a reshuffle, cream spreading, a prop and the companion's skill do. It answers from
 // the board's real contents: three or more gems of one colour in a line on one of the hex axes match; a
-// bomb clears its cell and the six around it; a refill puts new gems into emptied cells.
+// bomb clears its cell and the six around it; an item with hitpoints left over loses one a hit; a refill
+// puts new gems into emptied cells.
 using System.Collections.Generic;
 using System.Linq;
 using Entitas;
@@ -22,6 +23,7 @@ namespace Alsanor.Hex4
         [Inject] public RemoveAndScoreItemHelper removeAndScore { get; set; }
         [Inject] public DissolveItemHelper dissolve { get; set; }
         [Inject] public ResetHintHelper resetHint { get; set; }
+        [Inject] public CalculateObjectiveHitpointsSignal calculateObjectiveHitpoints { get; set; }
 
         public static bool IsNeighbor(IBoard board, int a, int b)
         {
@@ -146,12 +148,20 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// Takes an item off, scores it and counts it for the objectives.
+        /// Takes an item off, scores it and counts it for the objectives; one with hitpoints left over loses
+        /// one instead, and the objectives count the hit.
         /// </summary>
         public void Remove(Entity item)
         {
             var pos = item.GetComponent<BoardPosition>(CId.BoardPosition);
             if (pos == null || board.GetItemAt(LayerId.Items, pos.index) != item) return;
+            var hitpoints = item.GetComponent<Hitpoints>(CId.Hitpoints);
+            if (hitpoints != null && hitpoints.amount > 1)
+            {
+                hitpoints.amount--;
+                calculateObjectiveHitpoints.Dispatch();
+                return;
+            }
             removeAndScore.Execute(item, new RemoveAndScoreItemHelper.Options());
             var value = item.GetComponent<ScoringValue>(CId.ScoringValue);
             if (value != null) score.AddScore(value.amount * Mathf.Clamp(item.GetComponent<ToBeScored>(CId.ToBeScored).amount, 1, 2), pos.index);

@@ -41,7 +41,6 @@ namespace Alsanor.Hex4
                 .To<BindServices>()
                 .To<InitUser>()
                 .To<InjectMediators_UGUI>()
-                .To<BindGameScreen>()
                 .To<InitialSyncData>()
                 .To<InjectCommand_UGUI>();
 

@@ -49,6 +49,7 @@ namespace Alsanor.Hex4
         [Inject] public IEventShopItemList eventShopItemList { set; get; }
         [Inject] public HandleWinSignal handleWinSignal { set; get; }
         [Inject] public IRound round { set; get; }
+        [Inject] public IScore score { set; get; }
         [Inject] public IRoundStats roundStats { set; get; }
         [Inject] public IGamePhases gamePhases { set; get; }
         [Inject] public PlayUIAnimationSignal playUIAnimationSignal { set; get; }
@@ -196,6 +197,7 @@ namespace Alsanor.Hex4
             int index = board.GetRandHitableIndex();
             boost.HandleInput(index);
             AddBoostTrack();
+            EventManagerExtensionsClass.InvokeEvent(this, new GamingEventArgs.InnerLevelCompleteUsePropArg{propId = _currentUseProp.propId, isSuccess = true});
 
 
         }
@@ -346,6 +348,7 @@ namespace Alsanor.Hex4
             endArg.boost.HandleInput(endArg.index);
             endArg.signal.Dispatch();
             AddBoostTrack();
+            EventManagerExtensionsClass.InvokeEvent(this, new GamingEventArgs.InnerLevelCompleteUsePropArg{propId = _currentUseProp.propId, isSuccess = true});
         }
 
         private bool CanPlaceSpecial(int index)
@@ -427,6 +430,11 @@ namespace Alsanor.Hex4
         private void TrackEventQuit()
         {
             IUIState uiState = ModelInstance.Instance.uiState;
+            // What was played: the score, the moves used and those left over.
+            uiState.levelInfo.score = score.amount;
+            uiState.levelInfo.usedMoves = round.moves;
+            uiState.levelInfo.overMoves = round.GetLeftMoves();
+            uiState.levelInfo.progress = round.progress;
             List<object> attrs = new List<object>
             {
                 ModelInstance.Instance.levelListService.currentLevelIndex.ToString(),

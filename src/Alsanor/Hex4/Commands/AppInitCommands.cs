@@ -87,12 +87,34 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Binds the commands the views' signals run.
+    /// Binds the commands the views' signals run: the "Game" screen's. A level is entered when the level start
+    /// screen starts it (StartLevelArg) and when a restart asks for it again ("!Restart", "!MiniRestart",
+    /// "!StartEventLevel"). Entering makes, on the next frame, the object tagged "Game" whose view holds the
+    /// level's context.
     /// </summary>
     public class InjectCommand_UGUI : Command
     {
+        [Inject] public ManagedViewEventSignal managedViewEvent { get; set; }
+
         public override void Execute()
         {
+            EventManagerExtensionsClass.AddEvent<UIEventArgs.StartLevelArg>(this, (sender, arg) => EnterLevel());
+            managedViewEvent.AddListener(id => {
+                if (id == "!Restart" || id == "!MiniRestart" || id == "!StartEventLevel") EnterLevel();
+            });
+        }
+
+        /// <summary>
+        /// Deferred a frame, as a scene load is, so the start event's other handlers (the chosen start
+        /// items) have run first.
+        /// </summary>
+        static void EnterLevel()
+        {
+            Loom.QueueOnMainThread(() => {
+                var old = UnityEngine.GameObject.FindGameObjectWithTag("Game");
+                if (old != null) UnityEngine.Object.DestroyImmediate(old);
+                new UnityEngine.GameObject("Game") { tag = "Game" }.AddComponent<GameContextView>();
+            });
         }
     }
 }

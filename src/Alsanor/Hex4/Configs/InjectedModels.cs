@@ -66,10 +66,13 @@ namespace Alsanor.Hex4
     public class PassiveSkillDataPerRound : IPassiveSkillDataPerRound
     {
         /// <summary>
-        /// No passive skill is configured, so nothing is added to the score.
+        /// The chosen AddScore start items add their percent of the round's score, unmultiplied.
         /// </summary>
         public void AddScore(IScore score)
         {
+            int bonus = GameMediator_UGUI.Instance.GetStartItemEffect_AddScore(score.amount);
+            score.SetMultiplier(1);
+            score.AddScore(bonus, -1);
         }
     }
 }

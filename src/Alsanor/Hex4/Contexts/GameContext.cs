@@ -8,37 +8,6 @@ using UnityEngine;
 namespace Alsanor.Hex4
 {
     /// <summary>
-    /// The "Game" screen: a level is entered when the level start screen starts it (StartLevelArg) and
-    /// when a restart asks for it again ("!Restart", "!MiniRestart", "!StartEventLevel"). Entering makes,
-    /// on the next frame, the object tagged "Game" whose view holds the level's context.
-    /// </summary>
-    public class BindGameScreen : Command
-    {
-        [Inject] public ManagedViewEventSignal managedViewEvent { get; set; }
-
-        public override void Execute()
-        {
-            EventManagerExtensionsClass.AddEvent<UIEventArgs.StartLevelArg>(this, (sender, arg) => EnterLevel());
-            managedViewEvent.AddListener(id => {
-                if (id == "!Restart" || id == "!MiniRestart" || id == "!StartEventLevel") EnterLevel();
-            });
-        }
-
-        /// <summary>
-        /// Deferred a frame, as a scene load is, so the start event's other handlers (the chosen start
-        /// items) have run first.
-        /// </summary>
-        static void EnterLevel()
-        {
-            Loom.QueueOnMainThread(() => {
-                var old = GameObject.FindGameObjectWithTag("Game");
-                if (old != null) Object.DestroyImmediate(old);
-                new GameObject("Game") { tag = "Game" }.AddComponent<GameContextView>();
-            });
-        }
-    }
-
-    /// <summary>
     /// The level's root object, holding the board and its themed background: it makes the game context,
     /// runs its phases each frame and, destroyed (RemoveGame), takes the context down.
     /// </summary>
@@ -57,6 +26,7 @@ namespace Alsanor.Hex4
             background.transform.SetParent(transform, false);
             background.AddComponent<BoardBackground>().spriteRanderer = background.AddComponent<SpriteRenderer>();
             background.SetActive(true);
+            EventManagerExtensionsClass.InvokeEvent(this, new UIViewArgs.SetBoardBackgroundArg());
             context = new GameContext(this);
         }
 
@@ -222,7 +192,7 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// Touches are raised by the host as board events; nothing is needed per cell.
+        /// The engine tells GlobalGameInput_UGUI which cell a touch is on; nothing is needed per cell here.
         /// </summary>
         public void AddTouchCollider(int index)
         {

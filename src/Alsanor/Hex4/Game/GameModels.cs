@@ -119,9 +119,14 @@ namespace Alsanor.Hex4
         public int amount { get; private set; }
 
         /// <summary>
-        /// Points scored at a board index, times the multiplier in force.
+        /// Points scored at a board index, times the multiplier in force; the level's first points are told
+        /// (LevelFirstScore).
         /// </summary>
-        public void AddScore(int amount, int index) { this.amount += amount * multiplier; }
+        public void AddScore(int amount, int index)
+        {
+            if (this.amount == 0 && amount > 0) EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.LevelFirstScore());
+            this.amount += amount * multiplier;
+        }
 
         public void SetMultiplier(int multiplier) { this.multiplier = multiplier; }
     }
@@ -395,13 +400,16 @@ namespace Alsanor.Hex4
         public float charge { get; set; }
 
         /// <summary>
-        /// Only a charging companion takes charge; a full charge makes it ready.
+        /// Only a charging companion takes charge; a full charge makes it ready, and the skill's energy is
+        /// stored (the game mediator's EnergyStorageArg).
         /// </summary>
         public void Charge(float amount, Entity source)
         {
             if (state != CompanionState.Charging) return;
             charge = System.Math.Min(requiredCharge, charge + amount);
-            if (charge >= requiredCharge) state = CompanionState.Ready;
+            if (charge < requiredCharge) return;
+            state = CompanionState.Ready;
+            EventManagerExtensionsClass.InvokeEvent(this, GameMediator_UGUI.Instance.energyStorageArgCach);
         }
     }
 
