@@ -27,6 +27,9 @@ namespace Hex4.Example
             calmefen.UIManager.Clear();
             // The task mediator's static table of checks, which a new process starts with empty.
             ((System.Collections.IDictionary)typeof(TaskMediator_UGUI).GetField("funcDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+            // The input lock and the level's mediator, which a new process starts without.
+            typeof(BlockInput).GetField("unlockTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(BlockInput.Instance, 0f);
+            typeof(GameMediator_UGUI).GetField("_instnace", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             SceneManager.Register("Splash", BuildSplash);
             SceneManager.Register("Loading", BuildLoading);
             SceneManager.Register("Main", BuildMain);

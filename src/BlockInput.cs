@@ -10,12 +10,8 @@ public class BlockInput
     public static readonly BlockInput Instance = new BlockInput();
 
     private float unlockTime;
-    private int lockFrame;
 
-    /// <summary>
-    /// A lock taken in an earlier run of the frame loop (whose frames counted higher) has ended.
-    /// </summary>
-    public bool isLocked { get { return Time.frameCount >= lockFrame && Time.time < unlockTime; } }
+    public bool isLocked { get { return Time.time < unlockTime; } }
 
     /// <summary>
     /// Input stays blocked for the given seconds, or longer when an earlier lock lasts longer.
@@ -23,7 +19,6 @@ public class BlockInput
     public void LockUI(float seconds)
     {
         unlockTime = Mathf.Max(isLocked ? unlockTime : 0f, Time.time + seconds);
-        lockFrame = Time.frameCount;
         EventSystem eventSystem = EventSystem.current;
         if (eventSystem != null) {
             eventSystem.enabled = false;

@@ -111,9 +111,12 @@ namespace Alsanor.Hex4
             return null;
         }
 
+        /// <summary>
+        /// The theme a level is played in: a level past every theme (an event level) is played in the last one.
+        /// </summary>
         public IThemeLevel getThemeByLevel(int levelID)
         {
-            return GetThemeByLevelID(levelID);
+            return GetThemeByLevelID(levelID) ?? _themeLevels[_themeLevels.Count - 1];
         }
 
         /// <summary>
