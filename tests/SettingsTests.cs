@@ -132,7 +132,7 @@ namespace Hex4.Tests
             view.searchInput.text = "P-3";
             view.OnClickSearch();
             Assert.False(view.searchedItem.gameObject.activeSelf);
-            Assert.Equal("friend_search_fail", view.resultTx.text);
+            Assert.Equal(calmefen.Base.Localization.GetText("friend_search_fail"), view.resultTx.text);
             view.searchInput.text = "P-2";
             view.OnClickSearch();
             Assert.True(view.searchedItem.gameObject.activeSelf);
@@ -140,12 +140,12 @@ namespace Hex4.Tests
             Assert.Equal("6", view.searchedItem.starTx.text);
 
             view.searchedItem.OnClickAdd();
-            Assert.Equal("friend_add_Success", view.resultTx.text);
+            Assert.Equal(calmefen.Base.Localization.GetText("friend_add_Success"), view.resultTx.text);
             var row = view.friendList.GetItem(0).GetComponent<FriendItem_UGUI>();
             Assert.Equal(new[] { "Kiki", "6", "2" }, new[] { row.nameTx.text, row.starTx.text, row.levelTx.text });
             view.OnClickSearch();
             view.searchedItem.OnClickAdd();
-            Assert.Equal("friend_add_Has_Added", view.resultTx.text);
+            Assert.Equal(calmefen.Base.Localization.GetText("friend_add_Has_Added"), view.resultTx.text);
 
             row.OnClickGiveHeart();
             Assert.Equal("10", view.friendPointTx.text);
