@@ -23,9 +23,6 @@ namespace Hex4.Tests
             var view = UIManager.OpenUI<Language_UGUI>();
             Assert.Equal(new[] { "english" }, view.allToggles.Where(t => t.isOn).Select(t => t.name));
 
-            // The prefab puts the toggles in its group.
-            var group = view.ToggleGroup.GetComponent<ToggleGroup>();
-            view.allToggles.ForEach(t => t.group = group);
             var asked = Program.Record<GameDataEventArgs.SettingLanguageArg>();
             view.allToggles.First(t => t.name == "japanese").isOn = true;
             view.OnOkClick();
@@ -36,8 +33,6 @@ namespace Hex4.Tests
             calmefen.Base.Localization.SetCurrentLanguage(SystemLanguage.ChineseSimplified);
             view = UIManager.OpenUI<Language_UGUI>();
             Assert.DoesNotContain(view.allToggles, t => t.isOn);
-            group = view.ToggleGroup.GetComponent<ToggleGroup>();
-            view.allToggles.ForEach(t => t.group = group);
             view.OnOkClick();
             Host.Run(30);
             Assert.Single(asked);
