@@ -85,7 +85,7 @@ public class HeartListView : MonoBehaviour
             //获取更多体力
             if (_itemInfo.reward_type == RewardConfig.RewardType.FriendHeart)
             {
-                calmefen.UIManager.OpenUI<FriendAskHeartView_UGUI>();
+                calmefen.UIManager.OpenUI<FriendView_UGUI>();
             }
             else if (_itemInfo.reward_type == RewardConfig.RewardType.ADHeart)
             {

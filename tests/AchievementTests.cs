@@ -35,8 +35,9 @@ namespace Hex4.Tests
             Assert.Equal(new[] { 3 }, Rows(view).Where(r => r.getBt.activeSelf).Select(r => r.achievementData.id));
             Assert.Equal("5/5", Rows(view)[1].textProgress.text);
             Assert.Single(recounts);
-            // The server stand-in knows no invites: the invite achievement is left as it was.
-            Assert.DoesNotContain(4, user.achievementDatas.Keys);
+            // No player joined by this player's invite code: the invite row shows 0.
+            Assert.Equal("0/7", Rows(view)[0].textProgress.text);
+            Program.NoErrors();
             Assert.False(view.GetRewardPanel.activeSelf);
 
             var claims = Program.Record<GameDataEventArgs.AchievementGetArg>();

@@ -248,13 +248,13 @@ namespace Hex4.Tests
             Assert.NotNull(UIManager.GetUIComponent<AvatarView_UGUI>());
             Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
 
-            user.maxWillClearLevelID = 2;
+            user.maxWillClearLevelID = 5;
             var item = map.mapListView.GetComponentInChildren<MapItemEvent>();
             user.pictureBookUnlockList.Add(5);
             item.ClickBookEvent(5);
             Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
             UIManager.CloseUI<PopupMessageView_UGUI>();
-            user.maxWillClearLevelID = 3;
+            user.maxWillClearLevelID = 6;
             item.ClickBookEvent(10);
             Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
             item.ClickBookEvent(5);

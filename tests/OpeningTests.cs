@@ -46,6 +46,7 @@ namespace Hex4.Tests
             Assert.Equal(MusicStreamId.WorldMap, ModelInstance.Instance.audioService.cucurrentBgm);
             Assert.Equal(30, Application.targetFrameRate);
             Program.NoExceptions();
+            Program.NoErrors();
         }
 
         [Fact]

@@ -21,6 +21,11 @@ namespace Hex4.Tests
         public static string dataPath;
 
         /// <summary>
+        /// What the program wrote to the console since its last start.
+        /// </summary>
+        public static StringWriter log;
+
+        /// <summary>
         /// A fresh start in a new data folder; with keepData, the next start of the same player.
         /// </summary>
         public static void Start(bool keepData = false, int frames = START_FRAMES)
@@ -29,6 +34,7 @@ namespace Hex4.Tests
                 dataPath = Path.Combine(Path.GetTempPath(), "hex4-test-" + Guid.NewGuid().ToString("N"));
             }
             Environment.SetEnvironmentVariable("HEX4_DATA", dataPath);
+            Console.SetOut(log = new StringWriter());
             Host.Start();
             Host.Run(frames);
         }
@@ -64,6 +70,11 @@ namespace Hex4.Tests
         public static void NoExceptions()
         {
             Assert.Empty(FrameDriver.Exceptions);
+        }
+
+        public static void NoErrors()
+        {
+            Assert.DoesNotContain("[Error]", log.ToString());
         }
     }
 }

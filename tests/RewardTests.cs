@@ -99,27 +99,34 @@ namespace Hex4.Tests
         }
 
         [Fact]
-        public void ClearingLevel5UnlocksItsPictureBookAndTheStoryOpensFromTheMenuAndTheMapsBook()
+        public void EachFirstClearUpToLevel5LocksTheStoryUntilLevel5UnlocksItsBookThenTheMenuAndTheMapsBookOpenIt()
         {
-            Enter(5);
-            Host.Run(185);
-            Game<IScore>().AddScore(1000, 0);
-            Drag(AMove());
-            Host.Run(200);
+            Program.Start();
+            for (int level = 1; level <= 5; level++) {
+                UnityEngine.Random.InitState(7);
+                StartLevel(level);
+                Host.Run(185);
+                Game<IScore>().AddScore(1000, 0);
+                Drag(AMove());
+                Host.Run(200);
 
-            Program.Start(keepData: true);
-            var map = UIManager.OpenUI<MapScreenView_UGUI>();
-            map.OnClickMenuBt();
-            UIManager.GetUIComponent<GameMenuView_UGUI>().OnClickStoryBt();
-            var story = UIManager.GetUIComponent<StoryView_UGUI>();
-            var list = story.panelCatalogs.transform.Cast<UnityEngine.Transform>().Single().GetComponentInChildren<ListView>();
+                Program.Start(keepData: true);
+                Assert.Equal(level + 1, ModelInstance.Instance.user.maxWillClearLevelID);
+                UIManager.OpenUI<MapScreenView_UGUI>().OnClickMenuBt();
+                UIManager.GetUIComponent<GameMenuView_UGUI>().OnClickStoryBt();
+                var story = UIManager.GetUIComponent<StoryView_UGUI>();
+                Assert.Equal(level < 5, Program.Popup() != null);
+                Assert.Equal(level < 5, story == null);
+                Program.NoExceptions();
+            }
+            var list = UIManager.GetUIComponent<StoryView_UGUI>().panelCatalogs.transform.Cast<UnityEngine.Transform>().Single().GetComponentInChildren<ListView>();
             Assert.Equal(2, list.Count);
             Assert.NotNull(list.GetItem(1).GetComponent<StoryCatalogItemView_UGUI>());
-            story.OnClickCloseButton();
+            UIManager.GetUIComponent<StoryView_UGUI>().OnClickCloseButton();
             Host.Run(30);
             UIManager.CloseUI<GameMenuView_UGUI>();
 
-            map.mapListView.GetComponentInChildren<MapItemEvent>().ClickBookEvent(5);
+            UIManager.GetUIComponent<MapScreenView_UGUI>().mapListView.GetComponentInChildren<MapItemEvent>().ClickBookEvent(5);
             Assert.NotNull(UIManager.GetUIComponent<StoryView_UGUI>());
             Program.NoExceptions();
         }

@@ -68,6 +68,11 @@ namespace Hex4.Tests
             option.ClickSetMusic();
             Host.Run(1);
             Assert.Null(Music());
+            option.ClickSetMusic();
+            Assert.NotNull(Music());
+            option.ClickSetMusic();
+            Host.Run(1);
+            Assert.DoesNotContain("[Error] GetAudioInfo", Program.log.ToString());
 
             Program.Start(keepData: true);
             Assert.Null(Music());

@@ -270,5 +270,28 @@ namespace Hex4.Tests
             Assert.Equal(1, user.GetItemNum(8));
             Program.NoExceptions();
         }
+
+        [Fact]
+        public void AskingFriendsForHeartsFromTheHeartListAsksTheServersFriendsAndCloses()
+        {
+            Program.Start();
+            PitayaService.Instance.players["P-2"] = new Dictionary<string, string> {
+                ["user_name"] = "S2lraQ==", ["main_levels_data"] = "[]", ["event_levels_data"] = "{}", ["user_head"] = "1"
+            };
+            PitayaService.Instance.addFriendByCode("P-2", true, _ => { });
+            var shop = OpenShop(OpenShopViewArg.OpenType.Heart);
+            Rows<HeartItem>(shop.heartList)[0].BuyGoods();
+            Host.Run(1);
+            var friends = UIManager.GetUIComponent<FriendView_UGUI>();
+            Assert.Equal(1, friends.friendList.Count);
+            friends.OnClickAskHeart();
+            Assert.Contains("P-2", ModelInstance.Instance.user.friend_request_cd.Keys);
+
+            friends.OnClickClose();
+            Host.Run(30);
+            Assert.Null(UIManager.GetUIComponent<FriendView_UGUI>());
+            Assert.True(shop.gameObject.activeSelf);
+            Program.NoExceptions();
+        }
     }
 }

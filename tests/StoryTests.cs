@@ -77,6 +77,7 @@ namespace Hex4.Tests
             Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
             Assert.True(map.gameObject.activeSelf);
             Program.NoExceptions();
+            Program.NoErrors();
         }
     }
 }

@@ -1,6 +1,8 @@
-// Stand-in for the game server's invite and account calls (Pitaya.Services). This run has no account on a server:
-// no invites are known, so the invite count answers "not found", and there is no invite code to refresh.
+// Stand-in for the game server's invite and account calls (Pitaya.Services). The invite count is the number of players
+// held whose "icode" field is this player's invite code; this run has no account, so it has no code, no one joined by
+// it, and there is no invite code to refresh.
 using System;
+using System.Linq;
 
 namespace Pitaya.Services
 {
@@ -13,7 +15,8 @@ namespace Pitaya.Services
     {
         public void GetInviteFriendCount(Action<string> callBack)
         {
-            callBack(NOT_FOUND);
+            string code = GetInviteID();
+            callBack(Answer(200, players.Values.Count(p => code != "" && p.TryGetValue("icode", out var by) && by == code).ToString()));
         }
 
         public void RefreshInviteCodeAfterBind()

@@ -100,10 +100,13 @@ namespace Alsanor.Hex4
             this.music = AudioManager.PlayAudio(MUSIC_PATH + music, true);
         }
 
+        /// <summary>
+        /// Stops the music; its clip stays loaded, as the sounds' clips are, for the next play.
+        /// </summary>
         public void StopMusic()
         {
             if (IsMusicPlaying()) {
-                AudioManager.RemoveAudioSource(MUSIC_PATH + cucurrentBgm);
+                AudioManager.PauseAudio(MUSIC_PATH + cucurrentBgm);
             }
             music = null;
         }
