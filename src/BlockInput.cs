@@ -18,11 +18,11 @@ public class BlockInput
     /// </summary>
     public void LockUI(float seconds)
     {
-        unlockTime = Mathf.Max(isLocked ? unlockTime : 0f, Time.time + seconds);
+        unlockTime = Mathf.Max(unlockTime, Time.time + seconds);
         EventSystem eventSystem = EventSystem.current;
         if (eventSystem != null) {
             eventSystem.enabled = false;
-            WaitFor.Run(() => !isLocked, () => eventSystem.enabled = true);
+            InvokeS.Run(() => { if (!isLocked) eventSystem.enabled = true; }, seconds, eventSystem);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Alsanor.Hex4;
 using UnityEngine;
 
@@ -89,16 +88,12 @@ public class GameSkillView_UGUI : MonoBehaviour
 /// </summary>
 public class TutorialGameView_UGUI : MonoBehaviour
 {
-    public readonly List<GameTutorialConfig.GameTutorialInfo.TutorialStepInfo> steps = new List<GameTutorialConfig.GameTutorialInfo.TutorialStepInfo>();
-
     public void ShowTutorial(GameTutorialConfig.GameTutorialInfo.TutorialStepInfo step)
     {
-        steps.Add(step);
     }
 
     public void ClearTutorialSteps()
     {
-        steps.Clear();
     }
 }
 

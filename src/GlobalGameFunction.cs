@@ -41,9 +41,9 @@ public static class GlobalGameFunction
     }
 
     /// <summary>
-    /// Plays a Spine animation on track 0, or returns null when the skeleton has no state yet.
+    /// Plays a Spine animation on track 0 (once unless looped), or returns null when the skeleton has no state yet.
     /// </summary>
-    public static TrackEntry PlaySpineAnimationSafe(SkeletonGraphic skeleton, string animationName, bool loop)
+    public static TrackEntry PlaySpineAnimationSafe(SkeletonGraphic skeleton, string animationName, bool loop = false)
     {
         if (skeleton == null || skeleton.AnimationState == null) {
             return null;
@@ -52,14 +52,6 @@ public static class GlobalGameFunction
     }
 
     const int OVERLAY_SORTING_ORDER = 100;
-
-    /// <summary>
-    /// Plays a Spine animation once on track 0.
-    /// </summary>
-    public static TrackEntry PlaySpineAnimationSafe(SkeletonGraphic skeleton, string animationName)
-    {
-        return PlaySpineAnimationSafe(skeleton, animationName, false);
-    }
 
     /// <summary>
     /// Draws the object above the other views (its own sorted Canvas), or back in its place.

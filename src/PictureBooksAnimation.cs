@@ -90,6 +90,10 @@ public class PictureBooksAnimation : MonoBehaviour
             return;
         }
         string text = calmefen.Base.Localization.GetText(current.name);
+        if (typed >= text.Length)
+        {
+            return;
+        }
         typed = Mathf.Min(typed + textSpeed * Time.deltaTime, text.Length);
         textStory.text = text.Substring(0, (int)typed);
     }
