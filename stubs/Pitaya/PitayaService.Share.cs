@@ -8,7 +8,7 @@ namespace Pitaya.Services
 {
     public partial interface IPitayaService
     {
-        void SendLogInfo(string eventName, List<object> data, Action<string> callBack = null);
+        void SendLogInfo(string eventName, List<object> data, Action<string> callBack = null, bool immediately = false);
     }
 
     public partial class PitayaService
@@ -31,7 +31,7 @@ namespace Pitaya.Services
             return System.IO.Path.Combine(Application.persistentDataPath, "screenshot.jpg");
         }
 
-        public void SendLogInfo(string eventName, List<object> data, Action<string> callBack = null)
+        public void SendLogInfo(string eventName, List<object> data, Action<string> callBack = null, bool immediately = false)
         {
             sentLogs.Add(new KeyValuePair<string, List<object>>(eventName, data));
         }

@@ -1,2 +1,0 @@
-// Stands in for the Facebook SDK's namespace, which the game's context file imports without using it.
-namespace Facebook.Unity { }
