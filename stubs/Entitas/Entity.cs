@@ -34,8 +34,6 @@ namespace Entitas
         /// <summary>Makes sure the entity does not hold that component.</summary>
         public void PreventComponent(int id) => components.Remove(id);
 
-        public void RemoveComponent(int id) => components.Remove(id);
-
         public void RemoveAllComponents() => components.Clear();
 
         public override string ToString() => "Entity_" + creationIndex + "(" + string.Join(",", components.Keys) + ")";

@@ -19,7 +19,6 @@ namespace Alsanor.Hex4
         [Inject] public IBoss boss { get; set; }
         [Inject] public IScore score { get; set; }
         [Inject] public IItemFactory itemFactory { get; set; }
-        [Inject] public IFindPossibleMovesHelper findPossibleMoves { get; set; }
         [Inject] public RemoveAndScoreItemHelper removeAndScore { get; set; }
         [Inject] public DissolveItemHelper dissolve { get; set; }
         [Inject] public ResetHintHelper resetHint { get; set; }

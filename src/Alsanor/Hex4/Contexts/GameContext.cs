@@ -15,6 +15,7 @@ namespace Alsanor.Hex4
     {
         public BoardView boardView;
         public TutorialView tutorialView;
+        private IGamePhases phases;
 
         void Awake()
         {
@@ -28,11 +29,12 @@ namespace Alsanor.Hex4
             background.SetActive(true);
             EventManagerExtensionsClass.InvokeEvent(this, new UIViewArgs.SetBoardBackgroundArg());
             context = new GameContext(this);
+            phases = ((GameContext)context).injectionBinder.GetInstance<IGamePhases>();
         }
 
         void Update()
         {
-            (context as GameContext)?.injectionBinder.GetInstance<IGamePhases>().Update();
+            phases?.Update();
         }
     }
 
@@ -73,8 +75,7 @@ namespace Alsanor.Hex4
                 typeof(RemoveAndScoreItemHelper), typeof(DissolveItemHelper), typeof(GameStartedSignal), typeof(PostResumeGameSignal),
                 typeof(ShowTutorialStepSignal), typeof(HideTutorialSignal), typeof(SetBackgroundColorSignal),
                 typeof(PlayUIAnimationSignal), typeof(EscSignal), typeof(DelayScreenFlow), typeof(AddViewComponentSignal),
-                typeof(AddTouchColliderSignal), typeof(LockBoardTapAndDrag), typeof(BoostInputSignal), typeof(CheckToAddLifeSignal),
-                typeof(CheckToAddEnergySignal), typeof(CheckToRefillBoostsSignal) }) {
+                typeof(AddTouchColliderSignal), typeof(LockBoardTapAndDrag), typeof(BoostInputSignal) }) {
                 injectionBinder.Bind(t).ToSingleton();
             }
             commandBinder.Bind<TrackBoostSignalCrossContex>().To<TrackBoosts>();

@@ -89,12 +89,8 @@ namespace Alsanor.Hex4
         /// </summary>
         public int GetRandHitableIndex()
         {
-            var hitable = new List<int>();
-            foreach (var i in allIndices)
-            {
-                if (GetItemAt(LayerId.Items, i).HasComponent(CId.Hitable)) hitable.Add(i);
-            }
-            return hitable.Count == 0 ? -1 : hitable[Random.Range(0, hitable.Count)];
+            var found = FindRandomItemWithComponent(LayerId.Items, CId.Hitable);
+            return found.Count == 0 ? -1 : found.Keys.First();
         }
 
         public Dictionary<int, Entity> FindRandomItemWithComponent(LayerId layer, int componentId)

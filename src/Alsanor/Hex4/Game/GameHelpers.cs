@@ -13,7 +13,7 @@ namespace Alsanor.Hex4
 
         public void Execute()
         {
-            EventManagerExtensionsClass.InvokeEvent(this, new GamingEventArgs.UpdateMovesEventArg { leftMoves = round.maxMoves - round.moves });
+            EventManagerExtensionsClass.InvokeEvent(this, new GamingEventArgs.UpdateMovesEventArg { leftMoves = round.GetLeftMoves() });
         }
     }
 
