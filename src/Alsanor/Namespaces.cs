@@ -9,3 +9,10 @@ namespace Alsanor.Hex4.Analytics { }
 namespace Alsanor.Hex4.UISettings { }
 namespace Sumikko.Activity.Sidequest.Config { }
 namespace Level { }
+namespace Alsanor.Curves.Hex4 { }
+namespace Alsanor.Json { }
+namespace Alsanor.Hex4.Events { }
+namespace Alsanor.Hex4.Boosters { }
+namespace ItemSystem { }
+namespace Cave { }
+namespace GameData { }

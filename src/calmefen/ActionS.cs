@@ -111,16 +111,19 @@ namespace calmefen
 
         ActionS inner;
         ControlPoint p0, p1, p2;
+        float total;
 
         public static Accelerate Create(ActionS inner, ControlPoint p0, ControlPoint p1, ControlPoint p2, AccelerateMode mode)
         {
-            return new Accelerate { inner = inner, p0 = p0, p1 = p1, p2 = p2, Duration = inner.Duration };
+            var action = new Accelerate { inner = inner, p0 = p0, p1 = p1, p2 = p2, Duration = inner.Duration };
+            action.total = action.Distance(1);
+            return action;
         }
 
         protected internal override void Step(float t)
         {
             inner.Target = Target;
-            inner.Step(Distance(t) / Distance(1));
+            inner.Step(Distance(t) / total);
         }
 
         // The distance covered by time t at the speed through the three points.

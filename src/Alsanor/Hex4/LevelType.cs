@@ -17,7 +17,7 @@ namespace Alsanor.Hex4
 
         public static TypeID GetLevelType(int level)
         {
-            return level >= TREASURE_BASE_LEVEL ? TypeID.Treasure : level >= EVENT_BASE_LEVEL ? TypeID.Activity : TypeID.Normal;
+            return IsTreasureLevel(level) ? TypeID.Treasure : IsEventLevel(level) ? TypeID.Activity : TypeID.Normal;
         }
 
         public static bool IsEventLevel(int levelID)

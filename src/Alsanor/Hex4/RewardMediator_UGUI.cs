@@ -27,22 +27,20 @@ namespace Alsanor.Hex4
         {
             var argTemp = (GameDataEventArgs.RewardHandleArg)arg;
             Pay(argTemp.rewardInfo.rewardType, argTemp.rewardInfo.amount, false, true);
-            if (argTemp.callBack != null)
-            {
-                argTemp.callBack();
-                saveUser.Dispatch(false);
-            }
+            argTemp.callBack?.Invoke();
+            saveUser.Dispatch(false);
         }
 
         void OnBaseRewardHandle(object sender, BaseEventArg arg)
         {
             var argTemp = (GameDataEventArgs.BaseRewardHandleArg)arg;
             Pay(argTemp.rewardType, argTemp.rewardCount, argTemp.allowedOverEnergyLimit, argTemp.isFreeBuy);
+            saveUser.Dispatch(false);
         }
 
         /// <summary>
         /// Energy stops at the max unless going over is allowed; AddEnergyLimit gives count hours of unlimited
-        /// energy. Then the wallet views refresh and the user is saved.
+        /// energy. Then the wallet views refresh; the handlers save the user.
         /// </summary>
         void Pay(RewardConfig.RewardType type, int count, bool overEnergyLimit, bool isFree)
         {
@@ -77,7 +75,6 @@ namespace Alsanor.Hex4
                     break;
             }
             this.InvokeEvent(new GameDataEventArgs.CurrencyCoinEnergyArg());
-            saveUser.Dispatch(false);
         }
     }
 }

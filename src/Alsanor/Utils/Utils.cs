@@ -44,10 +44,3 @@ namespace Alsanor.Utils.Math
         public T r, g, b, a;
     }
 }
-
-// Namespaces the game's files import whose members nothing here holds.
-namespace Alsanor.Curves.Hex4 { }
-namespace Alsanor.Json { }
-namespace Alsanor.Hex4.Events { }
-namespace Alsanor.Hex4.Boosters { }
-namespace ItemSystem { }

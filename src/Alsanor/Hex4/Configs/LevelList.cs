@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Alsanor.Foundation.Json;
+using Alsanor.Utils;
 
 namespace Alsanor.Hex4
 {
@@ -141,7 +142,7 @@ namespace Alsanor.Hex4
             {
                 foreach (var type in typesD.Keys)
                 {
-                    typeWinningConditions[(ItemTypeId)System.Enum.Parse(typeof(ItemTypeId), type)] = typesD.GetInt(type, 0);
+                    typeWinningConditions[type.ParseEnum<ItemTypeId>()] = typesD.GetInt(type, 0);
                 }
             }
             colorWinningConditions.Clear();
@@ -150,7 +151,7 @@ namespace Alsanor.Hex4
                 var goal = new ColorWinningCondition { amount = goalD.GetInt("amount", 0) };
                 foreach (var color in goalD.GetCollection("colors", new JSONArray()))
                 {
-                    goal.colors.Add((ColorId)System.Enum.Parse(typeof(ColorId), color.Value));
+                    goal.colors.Add(color.Value.ParseEnum<ColorId>());
                 }
                 colorWinningConditions.Add(goal);
             }
