@@ -70,7 +70,7 @@ namespace Hex4.Tests
             Assert.Equal(1, user.saveVer);
             Assert.Single(logins);
             Assert.Single(resolved);
-            Assert.Equal("bind_ok", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
+            Assert.Equal("bind_ok", Program.Popup().textContent.text);
             Assert.Null(UIManager.GetUIComponent<ChangeAccount_UGUI>());
 
             Program.Start(keepData: true);

@@ -14,11 +14,7 @@ namespace Hex4.Tests
     /// </summary>
     public class AchievementTests
     {
-        internal static List<AchievementViewItem_UGUI> Rows(AchievementView_UGUI view)
-        {
-            return Enumerable.Range(0, view.achievementList.Count)
-                .Select(i => view.achievementList.GetItem(i).GetComponent<AchievementViewItem_UGUI>()).ToList();
-        }
+        internal static List<AchievementViewItem_UGUI> Rows(AchievementView_UGUI view) => Program.Rows<AchievementViewItem_UGUI>(view.achievementList);
 
         [Fact]
         public void EachTypeShowsItsFirstUnclearedAchievementSortedAndAClaimIsPaidAndCleared()
@@ -53,6 +49,15 @@ namespace Hex4.Tests
             Assert.Equal("reward_desc_3", view.GetRewardText.text);
             Assert.Equal("heart", view.GetRewardIcon.sprite.name);
             Assert.Equal(new[] { 4, 2, 7, 8, 9, 10, 11, 12, 13, 14, 6 }, Rows(view).Select(r => r.achievementData.id));
+
+            // The reward panel closes over the screen; the claim stays after a restart.
+            view.OnClickCloseGetRewardPanel();
+            Host.Run(30);
+            Assert.False(view.GetRewardPanel.activeSelf);
+            Assert.True(view.gameObject.activeSelf);
+            Program.NoExceptions();
+            Program.Start(keepData: true);
+            Assert.True(ModelInstance.Instance.user.achievementDatas[3].isClear);
             Program.NoExceptions();
         }
 

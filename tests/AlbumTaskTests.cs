@@ -31,7 +31,7 @@ namespace Hex4.Tests
                 user.taskItemDatas[4] = new TaskItemData { currentValue = 3, isCpmplete = true };
                 achievements = Program.Record<GameDataEventArgs.AchievementDataRefresh>();
             });
-            InLevelViewTests.Win();
+            Win();
             TaskItemData Item(int id) => user.GetTaskItemData(id);
             int stars = user.GetLevelData(4).star;
 
@@ -105,7 +105,7 @@ namespace Hex4.Tests
             var view = UIManager.GetUIComponent<GameTaskView_UGUI>();
 
             // The main albums' first page: a row per album, its pieces masked until done, the hint on an untouched one.
-            var rows = Enumerable.Range(0, view.simpleListView.Count).Select(i => view.simpleListView.GetItem(i).GetComponent<TaskSimpleItem_UGUI>()).ToList();
+            var rows = Program.Rows<TaskSimpleItem_UGUI>(view.simpleListView);
             Assert.Equal(new[] { "album_1", "album_2" }, rows.Select(r => r.icon.sprite.name));
             Assert.All(rows[0].maskSpecialObjList, m => Assert.False(m.activeSelf));
             Assert.False(rows[0].fingerFlag.activeSelf);
@@ -165,8 +165,9 @@ namespace Hex4.Tests
 
             // The event albums; back from a detail to the list, then the menu turns its page back.
             view.OnClickEventTask();
-            Assert.Equal("album_3", view.simpleListView.GetItem(0).GetComponent<TaskSimpleItem_UGUI>().icon.sprite.name);
-            view.simpleListView.GetItem(0).GetComponent<TaskSimpleItem_UGUI>().OnClickItem();
+            var eventAlbum = Program.Rows<TaskSimpleItem_UGUI>(view.simpleListView)[0];
+            Assert.Equal("album_3", eventAlbum.icon.sprite.name);
+            eventAlbum.OnClickItem();
             view.CloseBt();
             Host.Run(1);
             Assert.True(view.contentSimple.activeSelf);

@@ -3,8 +3,8 @@ using Alsanor.Hex4;
 using calmefen;
 using Hex4.Example;
 using UIViewArgs;
-using UnityEngine;
 using Xunit;
+using static Hex4.Tests.LevelPlayTests;
 
 namespace Hex4.Tests
 {
@@ -23,33 +23,12 @@ namespace Hex4.Tests
             Host.Run(480);
         }
 
-        /// <summary>
-        /// Reaches the level's score with one move; the moves left go off and the victory view opens.
-        /// </summary>
-        static VictoryView_UGUI Win()
-        {
-            LevelPlayTests.Game<IScore>().AddScore(LevelPlayTests.Game<ILevel>().minScoreWinningCondition, 0);
-            LevelPlayTests.Drag(LevelPlayTests.AMove());
-            Host.Run(300);
-            return UIManager.GetUIComponent<VictoryView_UGUI>();
-        }
-
         [Fact]
-        public void ALevelTakesItsEnergyOnEnteringAndWithTooLittleTheHeartViewOpens()
+        public void ALevelTakesItsEnergyOnEntering()
         {
-            var (user, map, start) = MapTests.OpenStartScreen(4);
+            var (user, _, start) = MapTests.OpenStartScreen(4);
             user.energy = 1;
             Play(start);
-            Assert.Equal(0, user.energy);
-
-            Program.Raise(new GamingEventArgs.QuitLevelArg());
-            Host.Run(40);
-            MapTests.Level(map, 4).GetComponent<LevelItemEvent>().ClickEvent();
-            Host.Run(2);
-            start.EnterLevelConfirm();
-            Host.Run(60);
-            Assert.True(UIManager.GetUIComponent<NotEnoughView_UGUI>().heart_icon.activeSelf);
-            Assert.Null(GameObject.FindGameObjectWithTag("Game"));
             Assert.Equal(0, user.energy);
             Program.NoExceptions();
         }
@@ -79,8 +58,8 @@ namespace Hex4.Tests
             var (user, map, start) = MapTests.OpenStartScreen(4);
             start.SlectProp(1);
             Play(start);
-            LevelPlayTests.Game<IRound>().moves = LevelPlayTests.Game<IRound>().maxMoves - 1;
-            LevelPlayTests.Drag(LevelPlayTests.AMove());
+            Game<IRound>().moves = Game<IRound>().maxMoves - 1;
+            Drag(AMove());
             Host.Run(2);
             UIManager.GetUIComponent<ContinueView_UGUI>().OnClickGiveUp();
             Host.Run(60);
@@ -162,7 +141,7 @@ namespace Hex4.Tests
             levels.First(l => l.name == "1004").ClickEvent();
             Host.Run(2);
             Play(UIManager.GetUIComponent<MapLevelStartView_UGUI>());
-            Assert.Equal(1004, LevelPlayTests.Game<ILevel>().levelNum);
+            Assert.Equal(1004, Game<ILevel>().levelNum);
             Program.NoExceptions();
         }
     }

@@ -10,13 +10,11 @@ using static Hex4.Tests.LevelPlayTests;
 namespace Hex4.Tests
 {
     /// <summary>
-    /// In-level play through the board input part and the skill view: touches on cells, the skill and prop
-    /// buttons, props used up, the board's theme, an AddScore start item, levels 6 and 10 won, the level log.
+    /// In-level play through the board input part and the skill view: touches on cells, the skill tutorial, the skill
+    /// and prop buttons, props used up, the board's theme, an AddScore start item, levels 6 and 10 won, the level log.
     /// </summary>
     public class InLevelPlayTests
     {
-        static T View<T>() where T : MonoBehaviour => UIManager.GetUIComponent<T>();
-
         /// <summary>
         /// A touch goes down on one cell and is lifted on another, as the engine's pointer callbacks report it.
         /// </summary>
@@ -41,7 +39,7 @@ namespace Hex4.Tests
 
         static void Hold(int propId, int count) => ((User)ModelInstance.Instance.user).itemNums[propId] = count;
 
-        static int[] Cells(ItemTypeId type) => Game<IBoard>().allIndices.Where(i => Item(i).GetComponent<ItemType>(CId.ItemType).id == type).ToArray();
+        static int[] Cells(ItemTypeId type) => Game<IBoard>().allIndices.Where(i => TypeOf(Item(i)) == type).ToArray();
 
         /// <summary>
         /// Plays moves through the board input while the level goes on; it must end won.
@@ -56,27 +54,46 @@ namespace Hex4.Tests
         }
 
         [Fact]
-        public void ADragInTheStartLockOrUnderATutorialsBlockIsRefusedOneAfterItPlays()
+        public void ADragInTheStartLockOrUnderTheSkillTutorialIsRefusedTheTutorialAdvancesOnItsTargetAndIsRecordedDone()
         {
-            Enter(5, () => UIManager.OpenUI<UITutorialView_UGUI>());
+            InLevelViewTests.EnterWithStartViews(5, () => UIManager.OpenUI<UITutorialView_UGUI>());
+            var tutorial = View<UITutorialView_UGUI>();
+            var saves = Program.Record<GameDataEventArgs.DateChangeSaveArg>();
+            var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;
             var items = Game<IBoard>().allIndices.Select(Item).ToList();
             Play(AMove());
             Host.Run(3);
             Assert.Equal(0, Game<IRound>().moves);
             Assert.Equal(items, Game<IBoard>().allIndices.Select(Item));
 
-            // The skill tutorial blocks the board until it is done.
+            // The skill tutorial shows on the goals' flight and blocks the board until it is done.
             Host.Run(480);
-            var tutorial = View<UITutorialView_UGUI>();
+            Assert.True(UITutorialView_UGUI.isTutorial);
+            Assert.False(View<GlobalGameInput_UGUI>().enabled);
             Assert.True(tutorial.mask.activeSelf);
-            View<GameSkillView_UGUI>().transform.Find("0_Skill").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("ui_tutorial_words_103_1", tutorial.words.text);
+            Assert.Equal(new object[] { "tutorial_skill" }, server.sentLogs.Last(l => l.Key == "funnel_track").Value);
+            // The skill button is lifted over the mask and only it advances the step.
+            var target = View<GameSkillView_UGUI>().transform.Find("0_Skill");
+            Assert.True(target.GetComponent<Canvas>().overrideSorting);
+            Assert.False(tutorial.mask.GetComponent<Button>().interactable);
+
+            target.GetComponent<Button>().onClick.Invoke();
+            Assert.False(target.GetComponent<Canvas>().overrideSorting);
             Assert.True(GameMediator_UGUI.Instance.boardView.acceptingInput);
             Play(AMove());
             Host.Run(3);
             Assert.Equal(0, Game<IRound>().moves);
-
             Host.Run(30);
+            Assert.Equal("ui_tutorial_words_103_2", tutorial.words.text);
+            Assert.True(tutorial.mask.GetComponent<Button>().interactable);
+
             tutorial.CloseBt();
+            Assert.False(UITutorialView_UGUI.isTutorial);
+            Assert.False(tutorial.mask.activeSelf);
+            Assert.True(View<GlobalGameInput_UGUI>().enabled);
+            Assert.Contains(103, ModelInstance.Instance.user.completedTutorials);
+            Assert.Single(saves);
             Play(AMove());
             Assert.Equal(1, Game<IRound>().moves);
             Program.NoExceptions();

@@ -4,7 +4,6 @@ using System.Linq;
 using Alsanor.Hex4;
 using calmefen;
 using Hex4.Example;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,8 +12,7 @@ using static Hex4.Tests.LevelPlayTests;
 namespace Hex4.Tests
 {
     /// <summary>
-    /// The views over a level: the HUD and the goals' flight, pause and the menu, continue, defeat, victory,
-    /// the boost effect and the UI tutorial.
+    /// The views over a level: the HUD and the goals' flight, pause and the menu, continue, defeat and victory.
     /// </summary>
     public class InLevelViewTests
     {
@@ -31,14 +29,10 @@ namespace Hex4.Tests
             });
         }
 
-        static T View<T>() where T : MonoBehaviour => UIManager.GetUIComponent<T>();
-
         static IEnumerable<Transform> Children(Component parent) => parent.transform.Cast<Transform>();
 
         static IEnumerable<Image> GoalIcons(LevelConditionArrange goals) =>
             Children(goals).SelectMany(Children).Where(t => t.name.StartsWith("icon")).Select(t => t.GetComponent<Image>());
-
-        static string Current(SkeletonGraphic spine) => spine.AnimationState.GetCurrent(0)?.ToString();
 
         /// <summary>
         /// The level's last move is used up: the turn ends with the objectives unmet.
@@ -86,7 +80,7 @@ namespace Hex4.Tests
             Assert.True(hud.GetConditionTxList()[0].transform.Find("Clear").gameObject.activeSelf);
 
             // The board's background shows the level's theme when asked.
-            ((object)null).InvokeEvent(new UIViewArgs.SetBoardBackgroundArg());
+            Program.Raise(new UIViewArgs.SetBoardBackgroundArg());
             var background = GameObject.FindGameObjectWithTag("Game").GetComponentInChildren<BoardBackground>();
             Assert.Equal("theme_bg_1", background.spriteRanderer.sprite.name);
             Program.NoExceptions();
@@ -253,15 +247,6 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        internal static VictoryView_UGUI Win()
-        {
-            Host.Run(185);
-            Game<IScore>().AddScore(600, 0);
-            Drag(AMove());
-            Host.Run(200);
-            return View<VictoryView_UGUI>();
-        }
-
         [Fact]
         public void VictoryShowsStarsAndScoreGrantsTheCoinsOnceAndRetriesOrGoesOn()
         {
@@ -297,70 +282,11 @@ namespace Hex4.Tests
             Assert.Equal(2, ModelInstance.Instance.levelListService.currentLevelIndex);
             Assert.NotNull(View<MapLevelStartView_UGUI>());
 
-            // The clear jingle closes itself; a rank row shows a player's icon, decoded name and score.
+            // The clear jingle closes itself.
             UIManager.OpenUI<VictoryClearView_UGUI>();
             Assert.NotNull(AudioManager.GetPlayingAudio(AudioService.SOUND_PATH + AudioId.FinishLevel));
             Host.Run(215);
             Assert.Null(View<VictoryClearView_UGUI>());
-            var row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/UGUI/VictoryViewRankListItem_UGUI"))
-                .GetComponent<VictoryViewRankListItem_UGUI>();
-            row.UpdateRankItem(new LevelRankData { avatar = "avatar_2", name = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Kiki")), score = 1200 });
-            Assert.Equal(new[] { "avatar_2", "Kiki", "1200" }, new[] { row.imageIcon.sprite.name, row.textName.text, row.textScore.text });
-            Program.NoExceptions();
-        }
-
-        [Fact]
-        public void TheBoostEffectPlaysThenHandsBackItsBoostCellAndSignal()
-        {
-            Enter(1);
-            Host.Run(185);
-            var ends = Program.Record<UIViewArgs.BoostEffectEndtArg>();
-            Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
-            Program.Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
-            var view = View<BoostEffectView_UGUI>();
-            var effect = view.effectContainer.GetChild(0).GetComponent<SkeletonGraphic>();
-            Assert.Equal("animation", Current(effect));
-            Assert.Empty(ends);
-            Host.Run(1);
-            var end = ends.Single();
-            Assert.Equal(30, end.index);
-            Assert.Same(Game<IBoost>(), end.boost);
-            Assert.Same(Game<AcceptTileClearBoostSignal>(), end.signal);
-            Assert.Null(View<BoostEffectView_UGUI>());
-            Program.NoExceptions();
-        }
-
-        [Fact]
-        public void TheSkillTutorialShowsOnTheGoalsFlightAdvancesOnItsTargetAndIsRecordedDone()
-        {
-            EnterWithStartViews(5, () => UIManager.OpenUI<UITutorialView_UGUI>());
-            var tutorial = View<UITutorialView_UGUI>();
-            var saves = Program.Record<GameDataEventArgs.DateChangeSaveArg>();
-            var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;
-            Host.Run(480);
-            Assert.True(UITutorialView_UGUI.isTutorial);
-            Assert.False(View<GlobalGameInput_UGUI>().enabled);
-            Assert.True(tutorial.mask.activeSelf);
-            Assert.Equal("ui_tutorial_words_103_1", tutorial.words.text);
-            Assert.Equal(new object[] { "tutorial_skill" }, server.sentLogs.Last(l => l.Key == "funnel_track").Value);
-            // The skill button is lifted over the mask and only it advances the step.
-            var target = View<GameSkillView_UGUI>().transform.Find("0_Skill");
-            Assert.True(target.GetComponent<Canvas>().overrideSorting);
-            Assert.False(tutorial.mask.GetComponent<Button>().interactable);
-
-            target.GetComponent<Button>().onClick.Invoke();
-            Assert.False(target.GetComponent<Canvas>().overrideSorting);
-            Assert.True(GameMediator_UGUI.Instance.boardView.acceptingInput);
-            Host.Run(30);
-            Assert.Equal("ui_tutorial_words_103_2", tutorial.words.text);
-            Assert.True(tutorial.mask.GetComponent<Button>().interactable);
-
-            tutorial.CloseBt();
-            Assert.False(UITutorialView_UGUI.isTutorial);
-            Assert.False(tutorial.mask.activeSelf);
-            Assert.True(View<GlobalGameInput_UGUI>().enabled);
-            Assert.Contains(103, ModelInstance.Instance.user.completedTutorials);
-            Assert.Single(saves);
             Program.NoExceptions();
         }
     }

@@ -4,6 +4,7 @@ using Alsanor.Hex4;
 using calmefen;
 using Entitas;
 using Hex4.Example;
+using Spine.Unity;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
@@ -31,7 +32,7 @@ namespace Hex4.Tests
         internal static void StartLevel(int level, params int[] items)
         {
             ModelInstance.Instance.levelListService.currentLevelIndex = level;
-            ((object)null).InvokeEvent(new UIEventArgs.StartLevelArg { currentLevelIndex = level, itemIDs = items.ToList() });
+            Program.Raise(new UIEventArgs.StartLevelArg { currentLevelIndex = level, itemIDs = items.ToList() });
             Host.Run(2);
         }
 
@@ -43,9 +44,25 @@ namespace Hex4.Tests
 
         internal static Entity Item(int index) => Game<IBoard>().GetItemAt(LayerId.Items, index);
 
-        static ItemTypeId TypeOf(Entity e) => e.GetComponent<ItemType>(CId.ItemType).id;
+        internal static ItemTypeId TypeOf(Entity e) => e.GetComponent<ItemType>(CId.ItemType).id;
 
         internal static PhaseType Phase => Game<IGamePhases>().currentType;
+
+        internal static T View<T>() where T : MonoBehaviour => UIManager.GetUIComponent<T>();
+
+        internal static string Current(SkeletonGraphic spine) => spine.AnimationState.GetCurrent(0)?.ToString();
+
+        /// <summary>
+        /// After the start lock, reaches the level's score with one move; the moves left go off and the victory view opens.
+        /// </summary>
+        internal static VictoryView_UGUI Win()
+        {
+            Host.Run(185);
+            Game<IScore>().AddScore(Game<ILevel>().minScoreWinningCondition, 0);
+            Drag(AMove());
+            Host.Run(300);
+            return View<VictoryView_UGUI>();
+        }
 
         [Fact]
         public void EnteringALevelBuildsItsBoardFromTheLevelCodesAndStartsTheGame()
@@ -73,7 +90,7 @@ namespace Hex4.Tests
             Assert.Equal(ItemTypeId.Empty, TypeOf(board.GetItemAt(LayerId.Fields, 62)));
             Assert.Equal(ItemTypeId.BlockingGem, TypeOf(Item(62)));
             Assert.Equal(62, board.allIndices.Count);
-            Assert.Equal(board.allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.NormalGem), board.allNormalGemIndices.Count);
+            Assert.Equal(Count(ItemTypeId.NormalGem), board.allNormalGemIndices.Count);
             Assert.NotNull(GameMediator_UGUI.Instance.boardView.transform.Find(Item(0).creationIndex.ToString()));
 
             // The objectives come from the level; a bad boss and spawning set were repaired.
@@ -88,7 +105,7 @@ namespace Hex4.Tests
             Assert.Contains(false, saves);
             Assert.Equal(PhaseType.ReceivingInput, Phase);
             Assert.Equal(35, Game<IRound>().maxMoves);
-            Assert.NotNull(UIManager.GetUIComponent<GameHudView_UGUI>());
+            Assert.NotNull(View<GameHudView_UGUI>());
             var tutorialChecks = Program.Record<GamingEventArgs.DelayCheckTutorialArg>();
             Assert.False(GameMediator_UGUI.Instance.boardView.acceptingInput);
             Assert.True(BlockInput.Instance.isLocked);
@@ -115,9 +132,9 @@ namespace Hex4.Tests
 
         internal static void Drag(PossibleMove m)
         {
-            ((object)null).InvokeEvent(new GamingEventArgs.BoardDragStartEventArg { startIndex = m.move.origin });
-            ((object)null).InvokeEvent(new GamingEventArgs.BoardDragEventArg { startIndex = m.move.origin, endIndex = m.move.target });
-            ((object)null).InvokeEvent(new GamingEventArgs.BoardDragEndEventArg { startIndex = m.move.origin, endIndex = m.move.target });
+            Program.Raise(new GamingEventArgs.BoardDragStartEventArg { startIndex = m.move.origin });
+            Program.Raise(new GamingEventArgs.BoardDragEventArg { startIndex = m.move.origin, endIndex = m.move.target });
+            Program.Raise(new GamingEventArgs.BoardDragEndEventArg { startIndex = m.move.origin, endIndex = m.move.target });
         }
 
         static int Count(ItemTypeId type) => Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == type);
@@ -157,8 +174,8 @@ namespace Hex4.Tests
             // Two taps: the cream spreads first, the move is prepared half a second later.
             int cream = Count(ItemTypeId.Cream);
             var move = AMove();
-            ((object)null).InvokeEvent(new GamingEventArgs.BoardTapEventArg { index = move.move.origin });
-            ((object)null).InvokeEvent(new GamingEventArgs.BoardTapEventArg { index = move.move.target });
+            Program.Raise(new GamingEventArgs.BoardTapEventArg { index = move.move.origin });
+            Program.Raise(new GamingEventArgs.BoardTapEventArg { index = move.move.target });
             Assert.Equal(2, Game<IRound>().moves);
             Host.Run(10);
             Assert.Equal(cream + 1, Count(ItemTypeId.Cream));
@@ -218,10 +235,10 @@ namespace Hex4.Tests
             Program.Raise(new GamingEventArgs.GamePauseArg());
             Assert.Equal(PhaseType.Pausing, Phase);
             Assert.Equal(PhaseType.ReceivingInput, Game<IRound>().pausedPhase);
-            UIManager.GetUIComponent<GameSkillView_UGUI>()._isEnergStorageComplete = true;
+            View<GameSkillView_UGUI>()._isEnergStorageComplete = true;
             Program.Raise(new GamingEventArgs.GamePauseResumeGoOnArg());
             Assert.Equal(PhaseType.ReceivingInput, Phase);
-            Assert.True(UIManager.GetUIComponent<GameSkillView_UGUI>().skillReady.activeSelf);
+            Assert.True(View<GameSkillView_UGUI>().skillReady.activeSelf);
 
             // Resuming safely does nothing outside a pause.
             Game<IGamePhases>().Enter(PhaseType.RenderRefilling);
@@ -259,24 +276,24 @@ namespace Hex4.Tests
             Assert.Equal(new object[] { 0, 2, 0 }, log.Value.Skip(9).Take(3));
             Assert.Equal(0, ModelInstance.Instance.uiState.levelInfo.levelState);
             Assert.Single(returned);
-            Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
-            Assert.NotNull(UIManager.GetUIComponent<MapScreenTopView_UGUI>());
-            Assert.Null(UIManager.GetUIComponent<GameHudView_UGUI>());
-            Assert.Null(UIManager.GetUIComponent<GameSkillView_UGUI>());
+            Assert.NotNull(View<MapScreenView_UGUI>());
+            Assert.NotNull(View<MapScreenTopView_UGUI>());
+            Assert.Null(View<GameHudView_UGUI>());
+            Assert.Null(View<GameSkillView_UGUI>());
             Assert.Equal(3, ModelInstance.Instance.levelListService.currentLevelIndex);
             Host.Run(40);
             Assert.Null(GameObject.FindGameObjectWithTag("Game"));
-            Assert.NotNull(UIManager.GetUIComponent<MapLevelStartView_UGUI>());
+            Assert.NotNull(View<MapLevelStartView_UGUI>());
 
             UIManager.CloseUI<MapLevelStartView_UGUI>();
             StartLevel(2);
             Host.Run(185);
             Program.Raise(new GamingEventArgs.RestartGameArg());
-            Assert.Null(UIManager.GetUIComponent<GameHudView_UGUI>());
-            Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
+            Assert.Null(View<GameHudView_UGUI>());
+            Assert.NotNull(View<MapScreenView_UGUI>());
             Host.Run(40);
             Assert.Null(GameObject.FindGameObjectWithTag("Game"));
-            Assert.NotNull(UIManager.GetUIComponent<MapLevelStartView_UGUI>());
+            Assert.NotNull(View<MapLevelStartView_UGUI>());
             Program.NoExceptions();
         }
 
@@ -314,7 +331,7 @@ namespace Hex4.Tests
             Assert.Equal(1, user.newLevelIndex);
             Assert.Equal(2, user.maxWillClearLevelID);
             Assert.Equal(RoundStats.Result.Won, Game<IRoundStats>().result);
-            Assert.NotNull(UIManager.GetUIComponent<VictoryView_UGUI>());
+            Assert.NotNull(View<VictoryView_UGUI>());
             Assert.Equal(stars, refreshes.First(r => r.achievementType == Achievement.Achievement_Type.Achievement_Type_Star).num);
             // The decided level also counts its start items (none here) for the boost achievement.
             Assert.Equal(5, refreshes.Count);
@@ -332,7 +349,7 @@ namespace Hex4.Tests
             Drag(AMove());
             Host.Run(2);
             Assert.Equal(PhaseType.Losing, Phase);
-            Assert.NotNull(UIManager.GetUIComponent<ContinueView_UGUI>());
+            Assert.NotNull(View<ContinueView_UGUI>());
             Assert.Empty(wins);
 
             // Meeting the objective with the last move wins.
@@ -342,7 +359,7 @@ namespace Hex4.Tests
             Drag(AMove());
             Host.Run(2);
             Assert.Single(wins);
-            Assert.Null(UIManager.GetUIComponent<ContinueView_UGUI>());
+            Assert.Null(View<ContinueView_UGUI>());
             Program.NoExceptions();
         }
 
@@ -365,7 +382,7 @@ namespace Hex4.Tests
             Assert.Equal(0, Game<IRound>().moves);
             Assert.Equal(5, moveUpdates.Single().leftMoves);
             Assert.Equal(PhaseType.ReceivingInput, Phase);
-            Assert.Null(UIManager.GetUIComponent<ContinueView_UGUI>());
+            Assert.Null(View<ContinueView_UGUI>());
             Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.reviveTimes);
 
             Program.Raise(new GameDataEventArgs.BuyGameStepArg { buyStepCount = 5, buyStepDiamondCost = 10 });
@@ -389,15 +406,23 @@ namespace Hex4.Tests
             Program.Raise(new GamingEventArgs.InnerLevelUsePropArg { propId = 5 });
             Assert.Equal(PhaseType.ActivatingBoost, Phase);
             var gem = Item(30);
+            var ends = Program.Record<UIViewArgs.BoostEffectEndtArg>();
             Program.Raise(new GamingEventArgs.BoardTapEventArg { index = 30 });
-            Assert.NotNull(UIManager.GetUIComponent<BoostEffectView_UGUI>());
+            var effect = View<BoostEffectView_UGUI>().effectContainer.GetChild(0).GetComponent<SkeletonGraphic>();
+            Assert.Equal("animation", Current(effect));
             Assert.Equal(1, ModelInstance.Instance.uiState.levelInfo.propInfo[4]);
-            // The effect view ends: the prop takes the cell's gem, and the board goes on to the next move.
+            // The effect view ends and hands back its cell, boost and signal: the prop takes the cell's gem, and the
+            // board goes on to the next move.
             int score = Game<IScore>().amount;
             var scored = new List<int>();
             calmefen.Base.EventManager.AddEvent<UIViewArgs.BoostEffectEndtArg>(scored, (o, a) => scored.Add(Game<IScore>().amount));
+            Assert.Empty(ends);
             Host.Run(1);
-            Assert.Null(UIManager.GetUIComponent<BoostEffectView_UGUI>());
+            var end = ends.Single();
+            Assert.Equal(30, end.index);
+            Assert.Same(Game<IBoost>(), end.boost);
+            Assert.Same(Game<AcceptTileClearBoostSignal>(), end.signal);
+            Assert.Null(View<BoostEffectView_UGUI>());
             Assert.NotSame(gem, Item(30));
             Assert.Equal(score + ItemFactory.GEM_SCORE, scored.Single());
             Host.Run(2);
@@ -441,9 +466,9 @@ namespace Hex4.Tests
             Program.Raise(new GamingEventArgs.ReleaseSkillArg());
             Program.Raise(new GamingEventArgs.ComfirmAutoReleaseSkillArg { index = -1 });
             Host.Run(170);
-            Assert.Equal(0, Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.RoundBomb));
+            Assert.Equal(0, Count(ItemTypeId.RoundBomb));
             Host.Run(20);
-            Assert.Equal(1, Game<IBoard>().allIndices.Count(i => TypeOf(Item(i)) == ItemTypeId.RoundBomb));
+            Assert.Equal(1, Count(ItemTypeId.RoundBomb));
             Assert.Equal(CompanionState.Charging, Game<ICompanion>().state);
             Assert.Equal(PhaseType.ReceivingInput, Phase);
 
@@ -464,7 +489,6 @@ namespace Hex4.Tests
             Host.Run(10);
             Assert.True(mediator.boardView.acceptingInput);
 
-            Assert.Equal(200, mediator.GetStartItemEffect_AddScore(2000));
             // The items flew to their targets (ShowLevelTarget) and gave their moves and charge.
             Assert.Equal(16 + 3, Game<IRound>().maxMoves);
             Assert.Equal(60, Game<ICompanion>().charge);
@@ -474,7 +498,7 @@ namespace Hex4.Tests
         }
 
         [Fact]
-        public void ResetItemAndSetToNormalFieldWorkOnABoardCell()
+        public void ResetItemEmptiesABoardItemDropsItsHintAndDestroysItsView()
         {
             Enter(1);
             Host.Run(185);
@@ -485,11 +509,6 @@ namespace Hex4.Tests
             Assert.False(hinted.HasComponent(CId.ItemType));
             Host.Run(1);
             Assert.True(view == null);
-
-            Game<SetToNormalFieldSignal>().Dispatch(Game<IBoard>().GetItemAt(LayerId.Fields, 20));
-            Assert.Equal(ItemTypeId.Empty, TypeOf(Item(20)));
-            Game<GetLuckyBonusSignal>().Dispatch(true);
-            Game<CustomLevelSignal>().Dispatch();
             Program.NoExceptions();
         }
 

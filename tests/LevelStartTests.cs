@@ -41,7 +41,7 @@ namespace Hex4.Tests
             Assert.False(map.gameObject.activeSelf);
             Assert.False(start.gameObject.activeSelf);
 
-            ((object)null).InvokeEvent(new GamingEventArgs.QuitLevelArg());
+            Program.Raise(new GamingEventArgs.QuitLevelArg());
             Assert.Equal(2, user.GetItemNum(2));
             Assert.Equal(0, user.GetItemNum(1));
             Assert.Equal(15, user.coin);
@@ -62,6 +62,7 @@ namespace Hex4.Tests
             Assert.True(notEnough.heart_icon.activeSelf);
             Assert.Null(UIManager.GetUIComponent<LoadingLevelView_UGUI>());
             Assert.Null(GameObject.FindGameObjectWithTag("Game"));
+            Assert.Equal(0, user.energy);
             Assert.Equal(1, user.GetItemNum(1));
             Assert.Equal(5, user.coin);
 

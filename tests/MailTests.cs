@@ -1,10 +1,10 @@
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using Alsanor.Hex4;
 using calmefen;
 using Hex4.Example;
-using Pitaya.Services;
 using Xunit;
+using static Hex4.Tests.MediatorJobsTests;
 
 namespace Hex4.Tests
 {
@@ -13,24 +13,10 @@ namespace Hex4.Tests
     /// </summary>
     public class MailTests
     {
-        /// <summary>
-        /// The player saved so far starts again; with a server file, the operator has given it.
-        /// </summary>
-        private static IUser StartAgain(string server = null)
-        {
-            Program.Get<SaveUserSignal>().Dispatch(true);
-            if (server != null) {
-                File.WriteAllText(PitayaService.OperatorFile, server);
-            }
-            Program.Start(keepData: true);
-            return ModelInstance.Instance.user;
-        }
-
-        private static MailItem[] OpenMails()
+        private static List<MailItem> OpenMails()
         {
             UIManager.GetUIComponent<MapScreenView_UGUI>().OnClickMailBt();
-            var view = UIManager.GetUIComponent<MailView_UGUI>();
-            return Enumerable.Range(0, view.mailList.Count).Select(i => view.mailList.GetItem(i).GetComponent<MailItem>()).ToArray();
+            return Program.Rows<MailItem>(UIManager.GetUIComponent<MailView_UGUI>().mailList);
         }
 
         private static string Badge() => UIManager.GetUIComponent<MapScreenView_UGUI>().textUnreadMailCount.text;
@@ -38,7 +24,7 @@ namespace Hex4.Tests
         [Fact]
         public void WelcomeMailsShowOnTheBadgeAndTheClaimedGiftPaysItsGemsOnce()
         {
-            MediatorJobsTests.ReturningPlayer();
+            ReturningPlayer();
             StartAgain();
             Assert.Equal("2", Badge());
             var mails = OpenMails();
@@ -67,7 +53,7 @@ namespace Hex4.Tests
             start.EnterLevelConfirm();
             Host.Run(161);
             Assert.Equal("2", Badge());
-            InLevelViewTests.Win().OnClickClose();
+            LevelPlayTests.Win().OnClickClose();
             Host.Run(60);
             Assert.Equal("3", Badge());
             var mail = OpenMails()[2];
@@ -82,8 +68,8 @@ namespace Hex4.Tests
         [Fact]
         public void TheLoginBonusOpensOnceUnlockedPaysDayOneAndTheNextDayOffersDayTwo()
         {
-            MediatorJobsTests.ReturningPlayer();
-            var user = StartAgain("{\"activities\":[{\"id\":3,\"start_time\":\"2000-01-01\",\"end_time\":\"2999-01-01\",\"enabled\":true}]}");
+            ReturningPlayer();
+            var user = StartAgain(LOGIN_BONUS);
             Assert.Null(UIManager.GetUIComponent<LoginBonusView_UGUI>());
             user.levelScores.AddRange(new[] { 900, 900, 900 });
             user.levelStars.AddRange(new[] { 1, 1, 1 });
@@ -112,7 +98,7 @@ namespace Hex4.Tests
         [Fact]
         public void TheOperatorsNoticePopsUpAtStartAndItsEventMapAndSaleOpen()
         {
-            MediatorJobsTests.ReturningPlayer();
+            ReturningPlayer();
             StartAgain("{\"activities\":[{\"id\":1,\"start_time\":\"2000-01-01\",\"end_time\":\"2999-01-01\",\"enabled\":true,\"extra\":\"1,1001,1003\"},{\"id\":6,\"enabled\":true}]," +
                 "\"notices\":[{\"id\":1,\"title\":\"News\",\"picture\":\"news\",\"pop_up\":1}]}");
             Host.Run(60);

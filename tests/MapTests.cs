@@ -157,7 +157,7 @@ namespace Hex4.Tests
             Assert.Equal(1, rewards.Single().rewardInfo.rewardId);
             Assert.Equal(new[] { 1 }, user.allGetEventRewardIds);
             Assert.True(eventMap.mapGO.GetComponent<EventMapItem>().rewardItem[0].transform.GetChild(0).gameObject.activeSelf);
-            Assert.Equal("event_reward_desc_1", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
+            Assert.Equal("event_reward_desc_1", Program.Popup().textContent.text);
             UIManager.CloseUI<PopupMessageView_UGUI>();
 
             eventMap.OnClickReturn();
@@ -223,7 +223,7 @@ namespace Hex4.Tests
             UIManager.OpenUI<MapScreenView_UGUI>();
             UIManager.OpenUI<MapScreenTopView_UGUI>();
             Assert.True(UIManager.BackRequest());
-            var popup = UIManager.GetUIComponent<PopupMessageView_UGUI>();
+            var popup = Program.Popup();
             Assert.Equal(calmefen.Base.Localization.GetText("check_quit_app"), popup.textContent.text);
             Assert.False(Application.quitRequested);
             popup.buttonConfirm.onClick.Invoke();
@@ -239,14 +239,14 @@ namespace Hex4.Tests
             user.maxWillClearLevelID = 5;
             map.OnClickAvatarBt();
             Assert.Null(UIManager.GetUIComponent<AvatarView_UGUI>());
-            Assert.Equal("avatar_unlock_level", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
+            Assert.Equal("avatar_unlock_level", Program.Popup().textContent.text);
             UIManager.CloseUI<PopupMessageView_UGUI>();
             Assert.False(FunctionLocker.instance.isLockedView(typeof(GameTaskView_UGUI)));
 
             user.maxWillClearLevelID = 6;
             map.OnClickAvatarBt();
             Assert.NotNull(UIManager.GetUIComponent<AvatarView_UGUI>());
-            Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
+            Assert.Null(Program.Popup());
 
             user.maxWillClearLevelID = 5;
             var item = map.mapListView.GetComponentInChildren<MapItemEvent>();
@@ -259,7 +259,7 @@ namespace Hex4.Tests
             Assert.Null(UIManager.GetUIComponent<StoryView_UGUI>());
             item.ClickBookEvent(5);
             Assert.NotNull(UIManager.GetUIComponent<StoryView_UGUI>());
-            Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
+            Assert.Null(Program.Popup());
             Program.NoExceptions();
         }
 

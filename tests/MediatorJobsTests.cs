@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Achievement;
 using Alsanor.Foundation.Json;
@@ -19,17 +20,23 @@ namespace Hex4.Tests
     public class MediatorJobsTests
     {
         /// <summary>
-        /// The player saved so far starts again with the login bonus activity open on the server.
+        /// The operator's file with the login bonus activity open.
         /// </summary>
-        private static IUser StartAgainWithLoginBonus()
+        internal const string LOGIN_BONUS = "{\"activities\":[{\"id\":3,\"start_time\":\"2000-01-01\",\"end_time\":\"2999-01-01\",\"enabled\":true}]}";
+
+        /// <summary>
+        /// The player starts again, saved first unless save is false (then only what the game saved itself is read
+        /// back); with a server file, the operator has given it.
+        /// </summary>
+        internal static IUser StartAgain(string server = null, bool save = true)
         {
-            Program.Start(keepData: true, frames: 0);
-            PitayaService server;
-            while ((server = Object.FindObjectOfType<PitayaService>()) == null) {
-                Host.Run(1);
+            if (save) {
+                Program.Get<SaveUserSignal>().Dispatch(true);
             }
-            server.activityArray = JSON.Deserialize("[{\"id\":3,\"start_time\":\"2000-01-01\",\"end_time\":\"2999-01-01\",\"enabled\":true}]");
-            Host.Run(Program.START_FRAMES);
+            if (server != null) {
+                File.WriteAllText(PitayaService.OperatorFile, server);
+            }
+            Program.Start(keepData: true);
             return ModelInstance.Instance.user;
         }
 
@@ -55,9 +62,8 @@ namespace Hex4.Tests
             user.levelScores.AddRange(new[] { 900, 900, 900 });
             user.levelStars.AddRange(new[] { 1, 1, 1 });
             user.maxWillClearLevelID = 4;
-            Program.Get<SaveUserSignal>().Dispatch(true);
 
-            user = StartAgainWithLoginBonus();
+            user = StartAgain(LOGIN_BONUS);
             Assert.Equal(5, user.totalLoginDay);
             Assert.Equal(3, user.seriesLoginDay);
             Assert.Equal(user.GetCurLoginDay(), user.upLoginDay);
@@ -71,7 +77,7 @@ namespace Hex4.Tests
 
             // The bonus claimed, the same day again: nothing is counted or given twice.
             UIManager.GetUIComponent<LoginBonusView_UGUI>().OnClickGet();
-            user = StartAgainWithLoginBonus();
+            user = StartAgain(save: false);
             Assert.Equal(5, user.totalLoginDay);
             Assert.False(user.isNewDay);
             Assert.Equal(1, user.GetItemNum(1));
@@ -85,10 +91,8 @@ namespace Hex4.Tests
             int period = ModelInstance.Instance.settings.perEnergyRecoveryTime;
             user.energy = 1;
             user.upperEnergyRecoveryTime = GlobalUtility.GetCurDateTimeToStamp() - 2 * period - 100;
-            Program.Get<SaveUserSignal>().Dispatch(true);
 
-            Program.Start(keepData: true);
-            user = ModelInstance.Instance.user;
+            user = StartAgain();
             var top = UIManager.GetUIComponent<MapScreenTopView_UGUI>();
             // Time away: two periods and 100 s give two hearts, and the 100 s count towards the next.
             Assert.Equal(3, user.energy);
@@ -177,15 +181,14 @@ namespace Hex4.Tests
             Program.Start();
             var social = new SocialData { ProviderID = "google_play", SocialID = "G-1", SocialName = "Kiki" };
             Assert.False(PitayaService.Instance.BindSocialAccount(social));
-            Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
+            Assert.Null(Program.Popup());
 
             new object().InvokeEvent(new GameDataEventArgs.SocialIDConflictArg {
                 socialConflictData = new SocialConflictData {
                     conflictType = SocialConflictData.SocialConflictType.NO_SOCIALID_VS_NEW_SOCIALID, conflictSocialData = social
                 }
             });
-            Assert.Equal(calmefen.Base.Localization.GetTextFormat("can_not_bind_to_new_id", "Kiki"),
-                UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
+            Assert.Equal(calmefen.Base.Localization.GetTextFormat("can_not_bind_to_new_id", "Kiki"), Program.Popup().textContent.text);
             Assert.Null(UIManager.GetUIComponent<ChangeAccount_UGUI>());
             Program.NoExceptions();
         }

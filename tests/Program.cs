@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using calmefen.Base;
 using Hex4.Example;
 using strange.extensions.context.impl;
@@ -52,6 +53,14 @@ namespace Hex4.Tests
             var list = new List<T>();
             EventManager.AddEvent<T>(list, (sender, arg) => list.Add((T)arg));
             return list;
+        }
+
+        /// <summary>
+        /// The rows a list view shows, in order.
+        /// </summary>
+        public static List<T> Rows<T>(calmefen.ListView list) where T : Component
+        {
+            return Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).GetComponent<T>()).ToList();
         }
 
         public static PopupMessageView_UGUI Popup()

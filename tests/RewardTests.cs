@@ -16,52 +16,23 @@ namespace Hex4.Tests
         /// <summary>
         /// Opens the achievement screen with the achievement's progress saved so far and presses its claim button.
         /// </summary>
-        static AchievementView_UGUI Claim(int id, int progress)
+        static void Claim(int id, int progress)
         {
             Program.Start();
             ModelInstance.Instance.user.achievementDatas[id] = new AchievementData(id) { progressNum = progress };
             var view = UIManager.OpenUI<AchievementView_UGUI>(null);
             AchievementTests.Rows(view).Single(r => r.achievementData.id == id).OnClickGet();
-            return view;
         }
 
         [Fact]
-        public void AClaimedAchievementStaysClaimedAfterARestart()
-        {
-            Claim(3, 5);
-            Program.Start(keepData: true);
-            Assert.True(ModelInstance.Instance.user.achievementDatas[3].isClear);
-            Program.NoExceptions();
-        }
-
-        [Fact]
-        public void AnAvatarRewardAddsTheAvatarWhichTheAvatarScreenThenSelectsAndKeeps()
+        public void AnAvatarRewardAddsTheAvatarWhichIsKeptAfterARestart()
         {
             Claim(4, 7);
-            var user = ModelInstance.Instance.user;
-            Assert.Equal(new[] { 1, 2 }, user.GetAvatarList());
-            user.maxWillClearLevelID = ModelInstance.Instance.settings.avatarUnlockLevel + 1;
-            var avatars = UIManager.OpenUI<AvatarView_UGUI>(null);
-            Host.Run(40);
-            avatars.pageView.GetItem(1).GetComponent<AvatarItemView_UGUI>().OnClick();
-            avatars.OnClickClose();
-            Host.Run(30);
-
-            Program.Start(keepData: true);
-            Assert.Equal(2, ModelInstance.Instance.user.GetCurrentAvatar());
             Assert.Equal(new[] { 1, 2 }, ModelInstance.Instance.user.GetAvatarList());
             Program.NoExceptions();
-        }
 
-        [Fact]
-        public void TheRewardPanelCloses()
-        {
-            var view = Claim(3, 5);
-            Assert.True(view.GetRewardPanel.activeSelf);
-            view.OnClickCloseGetRewardPanel();
-            Host.Run(30);
-            Assert.False(view.GetRewardPanel.activeSelf);
-            Assert.True(view.gameObject.activeSelf);
+            Program.Start(keepData: true);
+            Assert.Equal(new[] { 1, 2 }, ModelInstance.Instance.user.GetAvatarList());
             Program.NoExceptions();
         }
 
@@ -77,8 +48,7 @@ namespace Hex4.Tests
                 hint = UIManager.GetUIComponent<AchievementHintView_UGUI>();
             }
 
-            var row = hint.achievementList.GetItem(0).GetComponent<AchievementViewItem_UGUI>();
-            Assert.Equal(1, hint.achievementList.Count);
+            var row = Assert.Single(Program.Rows<AchievementViewItem_UGUI>(hint.achievementList));
             Assert.Equal(1, row.achievementData.id);
             Assert.Equal("1/1", row.textProgress.text);
             Host.Run(150);
@@ -99,16 +69,13 @@ namespace Hex4.Tests
         }
 
         [Fact]
-        public void EachFirstClearUpToLevel5LocksTheStoryUntilLevel5UnlocksItsBookThenTheMenuAndTheMapsBookOpenIt()
+        public void EachFirstClearUpToLevel5LocksTheStoryUntilLevel5UnlocksItsBookWhichTheMenusStoryThenLists()
         {
             Program.Start();
             for (int level = 1; level <= 5; level++) {
                 UnityEngine.Random.InitState(7);
                 StartLevel(level);
-                Host.Run(185);
-                Game<IScore>().AddScore(1000, 0);
-                Drag(AMove());
-                Host.Run(200);
+                Win();
 
                 Program.Start(keepData: true);
                 Assert.Equal(level + 1, ModelInstance.Instance.user.maxWillClearLevelID);
@@ -119,16 +86,9 @@ namespace Hex4.Tests
                 Assert.Equal(level < 5, story == null);
                 Program.NoExceptions();
             }
+            // The opening and the book level 5 unlocked.
             var list = UIManager.GetUIComponent<StoryView_UGUI>().panelCatalogs.transform.Cast<UnityEngine.Transform>().Single().GetComponentInChildren<ListView>();
             Assert.Equal(2, list.Count);
-            Assert.NotNull(list.GetItem(1).GetComponent<StoryCatalogItemView_UGUI>());
-            UIManager.GetUIComponent<StoryView_UGUI>().OnClickCloseButton();
-            Host.Run(30);
-            UIManager.CloseUI<GameMenuView_UGUI>();
-
-            UIManager.GetUIComponent<MapScreenView_UGUI>().mapListView.GetComponentInChildren<MapItemEvent>().ClickBookEvent(5);
-            Assert.NotNull(UIManager.GetUIComponent<StoryView_UGUI>());
-            Program.NoExceptions();
         }
     }
 }

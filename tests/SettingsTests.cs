@@ -24,8 +24,7 @@ namespace Hex4.Tests
         static void StartOnMap()
         {
             MediatorJobsTests.ReturningPlayer();
-            Program.Get<SaveUserSignal>().Dispatch(true);
-            Program.Start(keepData: true);
+            MediatorJobsTests.StartAgain();
         }
 
         /// <summary>

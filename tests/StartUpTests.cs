@@ -112,18 +112,18 @@ namespace Hex4.Tests
             Application.version = "0.9.0";
             Host.Run(Program.START_FRAMES);
 
-            var popup = UIManager.GetUIComponent<PopupMessageView_UGUI>();
+            var popup = Program.Popup();
             Assert.Equal(calmefen.Base.Localization.GetText("need_update_package"), popup.textContent.text);
             popup.buttonConfirm.onClick.Invoke();
             Assert.Equal(ModelInstance.Instance.settings.updateURL, Application.lastOpenedURL);
-            Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
+            Assert.Null(Program.Popup());
         }
 
         [Fact]
         public void CurrentVersionGetsNoUpdatePopupAndRedirectOpensTheStore()
         {
             Program.Start();
-            Assert.Null(UIManager.GetUIComponent<PopupMessageView_UGUI>());
+            Assert.Null(Program.Popup());
 
             Program.Get<RedirectToUpdateSiteSignal>().Dispatch();
             Assert.Equal(ModelInstance.Instance.settings.urlPlayStore, Application.lastOpenedURL);

@@ -53,9 +53,9 @@ namespace Hex4.Tests
             var share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
             Assert.False(share.rewardDescriptObj.activeSelf);
             share.InstagramShareBt();
-            Assert.Equal("share_not_available_tips", UIManager.GetUIComponent<PopupMessageView_UGUI>().textContent.text);
+            Assert.Equal("share_not_available_tips", Program.Popup().textContent.text);
             Assert.DoesNotContain(Pitaya.Services.PitayaService.Instance.sentLogs, l => l.Key == "task_share");
-            UIManager.GetUIComponent<PopupMessageView_UGUI>().OnClickClose();
+            Program.Popup().OnClickClose();
             Host.Run(30);
 
             popup.OnClickCloseButton();
