@@ -97,6 +97,20 @@ namespace Hex4.Tests
             Assert.Equal("done", listener.ended);
             Assert.Null(AudioManager.GetAudioclip("SE/ClickIcon"));
             Assert.NotEqual("SE/ClickIcon", source.name);
+
+            listener.ended = null;
+            AudioManager.PlayAudio("SE/PageTurning", false, 1f, true);
+            AudioManager.PlayAudio("SE/PageTurning", false, 1f, true);
+            Assert.True(AudioManager.PlayAudio("Assets/Resources/Hit").isPlaying);
+            Hex4.Example.Host.Run(2);
+            Assert.Null(listener.ended);
+            Assert.Null(AudioManager.GetAudioclip("SE/PageTurning"));
+            Assert.DoesNotContain("missing Audio Component", Program.log.ToString());
+            AudioManager.RemoveAllAudios();
+            Hex4.Example.Host.Run(1);
+            AudioManager.PlayAudio("BGM/WorldMap", true);
+            Hex4.Example.Host.Run(2);
+            Assert.NotNull(AudioManager.GetPlayingAudio("BGM/WorldMap"));
         }
 
         private class EndListener : MonoBehaviour

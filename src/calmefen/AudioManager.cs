@@ -152,11 +152,14 @@ namespace calmefen
 
                     // The name is read before ResetAudioSource renames the object to the unused
                     // marker. It is the map key dropped below when the sound was set to free its
-                    // clip at the end.
+                    // clip at the end and no other source still plays under that key.
                     string audioName = audioSource.name;
                     ResetAudioSource(audioSource);
 
-                    if (audioDelegate && audioDelegate.isDestoryWhenEndOfPlay)
+                    bool isClipInUse = false;
+                    for (int j = 0; j < transform.childCount; ++j)
+                        isClipInUse |= transform.GetChild(j).name == audioName;
+                    if (audioDelegate && audioDelegate.isDestoryWhenEndOfPlay && !isClipInUse)
                         removeAudioClip(audioName);
                 }
             }
@@ -228,11 +231,12 @@ namespace calmefen
                 dstVolume = isLoop ? audioManager.MusicVolume : audioManager.SoundEffectVolume;
             }
 
-            // For a path, only its last _iKeyPathLevel levels (2) become the key. Two paths that
-            // end in the same levels share one clip entry.
+            // For a path, only its last _iKeyPathLevel levels (2) become the key, less any
+            // Resources prefix, as AddAudioClip stores it. Two paths that end in the same levels
+            // share one clip entry.
             if (audioName.Contains(calmefen.Base.FileDefine.PATH_FLAG_SPLIT))
             {
-                audioKey = FileHelper.GetLastFileNameLevel(audioName, calmefen.Base.FileDefine.PATH_FLAG_SPLIT, false, audioManager._iKeyPathLevel);
+                audioKey = GetAudioKey(audioName);
             }
             else
             {
@@ -270,6 +274,7 @@ namespace calmefen
             audioDelegate.isDestoryWhenEndOfPlay = isAutoDestoryWhenEndOfPlay;
             audioDelegate.BindTarget = BindTarget;
             audioDelegate.isBindTarget = BindTarget != null;
+            audioDelegate.CallfuncPlayEnd = null;
 
             //设置播放状态
             validAudio.Stop();
@@ -650,6 +655,7 @@ namespace calmefen
             GameEntry.GetComponentInstance<AudioManager>(false)._isForeachChildren = false;
 
             audioManager.clearAudioClips();
+            audioManager._isDirtyRemoveAllAudios = false;
         }
 
         /// <summary>
