@@ -77,6 +77,8 @@ namespace Hex4.Tests
             Assert.True(Item(9).isCpmplete);
             Assert.Equal(1, Item(1).currentValue);
             Assert.Single(user.localMail, "album_1_done");
+            // Album 2 is not finished by it, so the task achievement does not count it.
+            Assert.Single(achievements, a => a.achievementType == Achievement.Achievement_Type.Achievement_Type_Task);
 
             // A share question about a finished album is answered to the other listeners, once.
             var shares = Program.Record<UIEventArgs.ShareTaskArg>();

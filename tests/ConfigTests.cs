@@ -78,6 +78,9 @@ namespace Hex4.Tests
             Assert.Equal(1, dice.GetDiceBuff(30).item_id);
             Assert.Equal(2, dice.GetDiceBuff(31).item_id);
             Assert.Equal(1, dice.GetDiceBuff(101).item_id);
+            // A silver bonus roll draws from every buff its total counts, rare type 0 too.
+            dice.UpdateBonus(JSON.Deserialize("{\"content\":[{\"buff_id\":1,\"weight\":0,\"rare_type\":1},{\"buff_id\":2,\"weight\":10}]}"));
+            Assert.Equal(2, dice.GetRandomBonusBuff(false, false, false).item_id);
         }
 
         [Fact]

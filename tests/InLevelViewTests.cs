@@ -272,9 +272,13 @@ namespace Hex4.Tests
             Assert.False(victory.gameObject.activeSelf);
             Assert.NotNull(View<MapLevelStartView_UGUI>());
             UIManager.CloseUI<MapLevelStartView_UGUI>();
+            user.SetLevelData(1, new LevelData { levelNum = 1, score = 999999, star = 3 });
             StartLevel(1);
             Assert.Same(victory, Win());
             Assert.False(victory.panelFirstCleardLevle.activeSelf);
+            // A lower replay keeps the best record.
+            Assert.Equal(999999, user.GetLevelData(1).score);
+            Assert.Equal(3, user.GetLevelData(1).star);
             Assert.Equal(coins + 40, user.coin);
 
             victory.OnClickNextStage();

@@ -516,6 +516,9 @@ namespace Hex4.Tests
         public void TheIdleVoicePlaysAfterTheIntervalWithoutInput()
         {
             Enter(1);
+            // A restart leaves one countdown running, not two.
+            Host.Run(185);
+            Game<RestartLevelSignal>().Dispatch(HandleScreenFlow.GAME_SCREEN_ID);
             Host.Run(60 * 8);
             Program.Raise(new GamingEventArgs.OnAnyInputArg());
             // The input at 8 s puts the 10 s count back: the voice plays 10 s after it, not at 10 s.

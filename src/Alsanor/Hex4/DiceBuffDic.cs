@@ -18,8 +18,8 @@ namespace Alsanor.Hex4
     int gold_mini_percent;
 
     /// <summary>
-    /// A bonus buff needs rare_type &gt;= 3 to be in the gold pool. The silver roll only needs
-    /// rare_type &gt;= 1.
+    /// A bonus buff needs rare_type &gt;= 3 to be in the gold pool. The silver roll takes any
+    /// rare_type.
     /// </summary>
     const int GOLD_RARE = 3;
 
@@ -78,7 +78,7 @@ namespace Alsanor.Hex4
     {
       int randomPercent = 0;
       // This is the minimum rare_type allowed in the current pool.
-      int percentSum = is_gold ? GOLD_RARE : 1;
+      int percentSum = is_gold ? GOLD_RARE : 0;
 
       if(isMini)
       {

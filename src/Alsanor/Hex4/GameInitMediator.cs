@@ -62,6 +62,8 @@ namespace Alsanor.Hex4
                 // Input is locked for the same second the notice is delayed, so taps cannot land
                 // before it opens.
                 float waitLoginBonusTime = 1.0f;
+                // Read now: the starter items below clear the flag before the notice closes.
+                bool isFirstEnterGame = _user.isFirstEnterGame;
                 BlockInput.Instance.LockUI(waitLoginBonusTime);
                 Loom.QueueOnMainThread(() => {
 
@@ -72,7 +74,7 @@ namespace Alsanor.Hex4
                         onCloseAction = () => {
                             // The login bonus waits for the notice to close; here a first-time
                             // entrant gets none, unlike the no-notice branch.
-                            if (_user.isNewDay&& activityConfig.IsOpenedActivity(ActivityType.LoginBonus) && !_user.isFirstEnterGame && _user.GetMaxClearedMainLevel() >= ModelInstance.Instance.settings.loginBonusUnlockLevel)
+                            if (_user.isNewDay&& activityConfig.IsOpenedActivity(ActivityType.LoginBonus) && !isFirstEnterGame && _user.GetMaxClearedMainLevel() >= ModelInstance.Instance.settings.loginBonusUnlockLevel)
                             {
                                 // Values above 7 are clamped to 7 and no bonus view opens on this
                                 // start.

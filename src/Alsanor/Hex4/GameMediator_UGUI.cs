@@ -130,7 +130,7 @@ namespace Alsanor.Hex4
             EventManagerExtensionsClass.AddEvent<GamingEventArgs.OnAnyInputArg>(this, RestStandbyAudioTime);
 
             // The countdown starts from the settings interval that was set just above.
-            calmefen.ActionS.GetActionDelegate().StartCoroutine(PlayStandbyAudio());
+            calmefen.ActionS.GetActionDelegate().StartCoroutine(standbyAudio = PlayStandbyAudio());
         }
 
         void OnAnyInput(PairData obj)
@@ -145,6 +145,8 @@ namespace Alsanor.Hex4
         public void OnRemove()
         {
             EventManagerExtensionsClass.RemoveAllEvent(this);
+            handleTapInput.RemoveListener(OnAnyInput);
+            handleDragInput.RemoveListener(OnAnyInput);
             OnRemovedLevelTutorial();
             OnRemovedBoard();
             OnRemovedEventCache();
@@ -153,9 +155,8 @@ namespace Alsanor.Hex4
             {
                 boostInputSignal.RemoveListener(OnBoostInput);
             }
-            // StopCoroutine is given a new iterator, not the running one, so it does not stop the
-            // loop started in OnRegister. That loop ends through isVictoryOrQuit.
-            calmefen.ActionS.GetActionDelegate().StopCoroutine(PlayStandbyAudio());
+            // Stops the loop started in OnRegister, also when no win or quit ended it.
+            calmefen.ActionS.GetActionDelegate().StopCoroutine(standbyAudio);
         }
 
 
@@ -297,10 +298,9 @@ namespace Alsanor.Hex4
                                 hasSwapBlocking |= item.HasComponent(CId.SwapBlocking);
                                 check |= (item.HasComponent(CId.ItemColor) && !item.HasComponent(CId.Climbing) && !item.HasComponent(CId.NoChangeColor));
                             }
-                            // This sits inside the retry loop, so the skill sound plays once per
-                            // attempt, not once per release.
-                            ModelInstance.Instance.audioService.Play(AudioId.UseSkill);
                         } while(hasSwapBlocking || !check);
+                        // The skill sound plays once per release, after the cell is found.
+                        ModelInstance.Instance.audioService.Play(AudioId.UseSkill);
 
                         activateCompanion.Dispatch(randIndex);
                     }
@@ -624,6 +624,11 @@ namespace Alsanor.Hex4
 
         private void OnRemovedBoard()
         {
+            addTouchCollider.RemoveListener(boardView.AddTouchCollider);
+            addViewComponent.RemoveListener(AddViewComponent);
+            gameStarted.RemoveListener(GameStarted);
+            lockBoardTapandDrag.RemoveListener(OnLockBoard);
+            removeGameSignal.RemoveListener(OnRemoveGame);
         }
 
         public BoardView boardView;
@@ -1343,8 +1348,8 @@ namespace Alsanor.Hex4
             {
                 // Weighted pick. A number from 0 to 99 is compared with the running sum of the
                 // '|'-separated weights in param_2, and the first bomb in param_3 whose running
-                // sum reaches it is returned. With weights 30|70 and a roll of 45, the second bomb
-                // is chosen. Weights that add up to less than the roll return an empty string.
+                // sum exceeds it is returned. With weights 30|70 and a roll of 45, the second bomb
+                // is chosen. Weights that add up to no more than the roll return an empty string.
                 int randomPercent = UnityEngine.Random.Range(0,100);
                 int propWeightPercentSum = 0;
                 // Only the first RandomBomb item is read, even when several were selected.
@@ -1367,7 +1372,7 @@ namespace Alsanor.Hex4
                 for (int i = 0; i < weightList.Count; i++)
                 {
                     propWeightPercentSum += weightList[i];
-                    if(propWeightPercentSum >= randomPercent)
+                    if(propWeightPercentSum > randomPercent)
                     {
                         return bombStr[i];
                     }
@@ -1410,6 +1415,7 @@ namespace Alsanor.Hex4
         bool energyDeduct = false;
 
         int standbyAudioTime;
+        IEnumerator standbyAudio;
 
         IEnumerator PlayStandbyAudio()
         {

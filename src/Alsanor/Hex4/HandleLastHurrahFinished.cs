@@ -77,8 +77,9 @@ namespace Alsanor.Hex4
 				// A replay marks new stars only when it beats the stored star count.
 				user.newLevelStars = stars;
 			}
-			// The saved record always takes this round's score and stars, even when they are lower
-			// than the old ones.
+			// The saved record keeps the best score and stars of this round and the old record.
+			updatedLevelData.score = System.Math.Max(updatedLevelData.score, curLevelData.score);
+			updatedLevelData.star = System.Math.Max(updatedLevelData.star, curLevelData.star);
 			user.SetLevelData (levelList.currentLevelIndex, updatedLevelData);
 
 			var file =  LevelType.GetLevelType(levelList.currentLevelIndex);

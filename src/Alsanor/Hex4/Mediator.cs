@@ -44,7 +44,7 @@ public class AchievementMediator_UGUI : IMediator_UGUI
 		{
 			// 达到领取标准
 			IAchievement achiveTemp = model.achievementConfig.GetAchievementConfig(argTemp.achievementId);
-			if(userService.achievementDatas[argTemp.achievementId].progressNum >= achiveTemp.count)
+			if(userService.achievementDatas[argTemp.achievementId].progressNum >= achiveTemp.count && !userService.achievementDatas[argTemp.achievementId].isClear)
 			{
 				// The achievement is marked cleared only inside the reward callback, so a reward
 				// flow that never calls back leaves it claimable.
@@ -196,8 +196,8 @@ public class AchievementMediator_UGUI : IMediator_UGUI
             IAchievement achievementConfig = model.achievementConfig.GetAchievementConfig(etr.Current.Key);
             if(achievementConfig == null)
             {
-                // Returns on the first stored id with no config, so no count is sent at all.
-                return;
+                // A stored id with no config is not counted.
+                continue;
             }
             if (etr.Current.Value.isClear)
             {

@@ -210,8 +210,6 @@ namespace Alsanor.Hex4
 
             boostsConfig.Update(configService.configs["boosts"]);
 
-            // Cleared partway through, so a later failing key still leaves it false.
-            configService.updatePending = false;
             // Stars are checked against the freshly loaded level list, so this must run after
             // levelList.Update.
             user.EnsureStars(levelList);
@@ -236,6 +234,9 @@ namespace Alsanor.Hex4
             TreasureConfig.GetInstance().Update(configService.configs["treasure"]);
 
             EventRewardConfig.GetInstance().Update(configService.configs["event_reward_config"]);
+
+            // Cleared last, so a failing key leaves it set.
+            configService.updatePending = false;
         }
 
         private JSONNode LoadBundleConfig(string path)

@@ -30,7 +30,11 @@ namespace Alsanor.Hex4
             // and bucket write below.
             Loom.RunAsync(() =>
             {
-                userDataService.WriteToDisk(user.ExportLocal());
+                // The export takes the refresh's lock, so it never reads the user mid-update.
+                lock (RefreshUser.lockObj)
+                {
+                    userDataService.WriteToDisk(user.ExportLocal());
+                }
             });
 
 

@@ -16,8 +16,7 @@ namespace Alsanor.Hex4{
 		private ITaskConfig _taskConfig;
 		private ITaskItemConfig _taskItemConfig;
 		/// <summary>
-		/// Static and shared by all instances; Add throws if InitDate runs a second time in the
-		/// same session.
+		/// Static and shared by all instances; filled on register and cleared on remove.
 		/// </summary>
 		private static Dictionary<TaskItem.TaskType,Func<ITaskItem,bool>> funcDic = new Dictionary<TaskItem.TaskType, Func<ITaskItem, bool>>();
 
@@ -60,6 +59,7 @@ namespace Alsanor.Hex4{
 
 		public void OnRemove(){
 			EventManagerExtensionsClass.RemoveAllEvent (this);
+			funcDic.Clear ();
 		}
 
 		/// <summary>
@@ -142,9 +142,7 @@ namespace Alsanor.Hex4{
 					if (allCompleteThis) {
 						taskData.IsComplte = true;
 						GetTaskAward (taskData.id);
-					} else {
-						// A task with items still open counts one task step toward the
-						// achievement.
+						// A completed task counts one toward the achievement.
 						EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.AchievementDataRefresh (Achievement.Achievement_Type.Achievement_Type_Task, 1, false));
 					}
 					if (!_user.newTaskUnlocked.ContainsKey (taskData.id)) {
