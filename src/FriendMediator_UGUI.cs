@@ -348,10 +348,10 @@ public class FriendMediator_UGUI : IMediator_UGUI
         catch(Exception e)
         {
             Alsanor.Hex4.Log.Warning("Failed to GetNotices: " + json, e.Message);
+            status = 0;
         }
 
-        // Runs outside the try so both non-200 replies and exceptions after a failed status read
-        // show the popup.
+        // Runs outside the try so both non-200 replies and any exception show the popup.
         if(status!=200)
         {
             ShowConnectErrorView();

@@ -378,9 +378,9 @@ public class GameShopView_UGUI : MonoBehaviour
                     // The flight starts from the confirm button of the popup, which is still open
                     // while this callback runs.
                     var popupButtonPosition = UIManager.GetUIComponent<PopupMessageView_UGUI>().GetComfirmButton().transform.position;
-                    // The purchase event fires only after the item reaches its counter. The
-                    // counters therefore show the old values until the flight ends and the
-                    // purchase is handled.
+                    // The purchase event fires only after the item reaches its counter (at once
+                    // for a type with no counter). The counters therefore show the old values
+                    // until the flight ends and the purchase is handled.
                     UIManager.GetUIComponent<GameShopView_UGUI>().PlayGetPropsFlyAnimation(item.reward_type, delegate
                     {
                         EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.ShopBuyGoodsStartArg() { shopItemInfo = item });
@@ -462,7 +462,12 @@ public class GameShopView_UGUI : MonoBehaviour
                 break;
             default:
                 Log.Error("PlayGetPropsFlyAnimation error: unsupport type=" + type);
-                break;
+                // No counter to fly to: the caller's callback runs at once, so the purchase goes on.
+                if (onFlyEndCallBack != null)
+                {
+                    onFlyEndCallBack();
+                }
+                return;
         }
         GameObject newFlyItem = new GameObject("FlyItemTmp");
         var flyImage = newFlyItem.AddComponent<Image>();

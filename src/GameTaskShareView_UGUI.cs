@@ -146,9 +146,8 @@ public class GameTaskShareView_UGUI : MonoBehaviour
                     //小頭貼照片(答題頁面合照)
                     string page_url = Alsanor.Hex4.ServiceConsts.GetResourceURL() + "/HotUpdate/static/" + currentLocale;
                     page_url += "&icode=" + Pitaya.Services.PitayaService.Instance.GetInviteID();
-                    // Reads taskopenArg.picture, so this branch needs the view to have been opened
-                    // with a task share argument.
-                    string sharePicURL = Alsanor.Hex4.ServiceConsts.GetResourceURL() + "/HotUpdate/static/task_share_images/" + taskopenArg.picture + ".png";
+                    // A task share names the task's picture, a picture book share the book page's file.
+                    string sharePicURL = Alsanor.Hex4.ServiceConsts.GetResourceURL() + "/HotUpdate/static/task_share_images/" + (taskopenArg != null ? taskopenArg.picture : sharePicutreBookOpenArg.pictureBookFileName) + ".png";
 
                     //此處分享的 picture 一定要是有效的貼圖 URL，不然在 FB 會噴出 Something went wrong 的錯誤.
                     //猜測可能是 FB 會自動讀取 URL(小頭貼) 內的資訊，並自動 Scrape 網頁內的資訊如：文本．圖片等...，才導致此問題。
@@ -181,6 +180,7 @@ public class GameTaskShareView_UGUI : MonoBehaviour
                                             else if (!string.IsNullOrEmpty(result.PostId))
                                             {
                                                 Debug.Log("FeedShare success PostId = " + result.PostId);
+                                                ShareResultCallback(SWorker.SocialWorkerResult.Success);
                                             }
                                             else
                                             {

@@ -490,6 +490,7 @@ public class GameTaskView_UGUI : MonoBehaviour
 
         // Written before the share view opens, because the share paths read this file.
         System.IO.File.WriteAllBytes(filePath, screenshot);
+        Destroy(tex);
 
         //--擷取完畢，關掉背景
         screenShotBG.SetActive(false);

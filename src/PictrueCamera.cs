@@ -20,7 +20,7 @@ public class PictrueCamera : MonoBehaviour
 
     public void CamramPicture()
     {
-        StartCoroutine(ShareImageEnumerator(true, tr));
+        StartCoroutine(ShareImageEnumerator(false, tr));
     }
 
     private IEnumerator ShareImageEnumerator(bool saveLocal_, Transform ret_)
@@ -40,19 +40,20 @@ public class PictrueCamera : MonoBehaviour
         }
         else
         {
-            var pos = Camera.current.WorldToScreenPoint(ret_.position);
+            var pos = Camera.main.WorldToScreenPoint(ret_.position);
             // Screen y is counted from the bottom, so the rect is offset by the screen height
-            // minus the target's y.
-            tex.ReadPixels(new Rect(0, Screen.height - pos.y, Screen.width, Screen.height - pos.y + height), 0, 0);
+            // minus the target's y; it is the target's size.
+            tex.ReadPixels(new Rect(0, Screen.height - pos.y, width, height), 0, 0);
         }
 
         tex.Apply();
 
         byte[] screenshot = tex.EncodeToPNG();
         string filename = fileName(System.Convert.ToInt32(tex.width), System.Convert.ToInt32(tex.height));
-        // CamramPicture always passes true, so the file goes under Application.dataPath.
+        // CamramPicture passes false, so the file goes under the writable Application.persistentDataPath.
         string path = saveLocal_ ? Application.dataPath + "/" + filename : Application.persistentDataPath + "/" + filename;
         File.WriteAllBytes(path, screenshot);
+        Destroy(tex);
 
         if(_pthotoComplteAction != null)
         {

@@ -14,8 +14,7 @@ public class StoryCatalogItemView_UGUI : MonoBehaviour
     public void UpdateItem(StoryCatalogItemView_UGUI prevItem, PictureBookConfig.PictureBookInfo info)
     {
         _pictureBookInfo = info;
-        // The chapter label and the theme name are joined and used together as one localization
-        // key.
+        // The chapter label and the theme name are each localized, then shown joined.
         string chapter = Localization.GetTextFormat("story_chapter", info.themeID);
         IThemeLevel theme = ModelInstance.Instance.themeLevelList.getThemeByID(info.themeID);
         string chapterName = string.Empty;
@@ -29,7 +28,7 @@ public class StoryCatalogItemView_UGUI : MonoBehaviour
         {
             chapterName = Localization.GetText(theme.themeName, string.Empty);
         }
-        textCatalog.text = Localization.GetText(chapter + chapterName, string.Empty);
+        textCatalog.text = chapter + chapterName;
     }
 
     public void OnClickCatalog()

@@ -83,6 +83,7 @@ public class StoryPopupView_UGUI : MonoBehaviour
         byte[] screenshot = tex.EncodeToJPG();
         var filePath = Pitaya.Services.PitayaService.ScreenshotFileName();
         System.IO.File.WriteAllBytes(filePath, screenshot);
+        Destroy(tex);
 
         //截圖完成:
         yield return null;

@@ -110,8 +110,8 @@ public class StoryView_UGUI : MonoBehaviour
             return;
         }
 
-        // Element 0 is the bottom page. It is raised to the top and turned back into view, and the
-        // top page is sent to the bottom.
+        // Element 0 is the bottom page. It is raised to the top and turned back into view; the
+        // other pages keep their order.
         GameObject bottomPage = _listviewPictureBooks[0];
         Animator bottomPageAnimator = bottomPage.GetComponent<Animator>();
         Transform bottomPageContent = bottomPage.transform.Find("Content");
@@ -124,7 +124,6 @@ public class StoryView_UGUI : MonoBehaviour
         _currentCatalogIndex--;
 
         _listviewPictureBooks[0].transform.SetAsLastSibling();
-        _listviewPictureBooks[_listviewPictureBooks.Count - 1].transform.SetAsFirstSibling();
         // Restores the angle saved by the last next-page turn, so the page starts from where it
         // was left lying turned.
         _listviewPictureBooks[0].transform.eulerAngles = _turnPageAngle;
@@ -132,9 +131,10 @@ public class StoryView_UGUI : MonoBehaviour
         bottomPageAnimator.Play("turn_page_negative");
         UnityHelper.CallOnAnimationEnd(bottomPageAnimator, () =>
         {
-            // Swapping the list ends and the siblings keeps list order the same as draw order:
-            // index 0 at the bottom, last on top.
-            _listviewPictureBooks.SwapValue(0, _listviewPictureBooks.Count - 1);
+            // Moving the page from the list's start to its end keeps list order the same as draw
+            // order: index 0 at the bottom, last on top.
+            _listviewPictureBooks.Remove(bottomPage);
+            _listviewPictureBooks.Add(bottomPage);
 
             _isFlippingBookAnimation = false;
 
@@ -167,7 +167,9 @@ public class StoryView_UGUI : MonoBehaviour
         bookTmpAnimator.Play("turn_page", 0, 0);
         UnityHelper.CallOnAnimationEnd(bookTmpAnimator, () =>
         {
-            _listviewPictureBooks.SwapValue(0, _listviewPictureBooks.Count - 1);
+            // The turned page goes under the stack, so the page below it comes on top.
+            _listviewPictureBooks.Remove(contentBook);
+            _listviewPictureBooks.Insert(0, contentBook);
             // Saves the turned page's angle for the reverse turn before resetting it to zero
             // underneath the stack.
             _turnPageAngle = _listviewPictureBooks[0].transform.eulerAngles;
@@ -201,16 +203,23 @@ public class StoryView_UGUI : MonoBehaviour
 
     private void UpdatePictureBookCatalogs()
     {
+        // A refresh builds the pages anew; the opening item moves to a new page before the old ones go.
+        foreach (GameObject page in _listviewPictureBooks)
+        {
+            Destroy(page);
+        }
+        _listviewPictureBooks.Clear();
+        _currentCatalogIndex = 0;
         var listPic = PictureBookConfig.GetAllPictureBookInfo();
         // Starting count at the page size makes the first unlocked theme create a page. With 5
         // themes the counter runs 0, 1, 2, 0, 1, which gives 2 pages.
         int count = MAX_PICTURE_BOOK_EACH_PAGE;
         ListView contenTmp = null;
+        StoryCatalogItemView_UGUI itemPrev = null;
 
         for (int i = 0; i < listPic.Count; i++)
         {
             PictureBookConfig.PictureBookInfo pic = listPic[i];
-            StoryCatalogItemView_UGUI itemPrev = null;
             if (HasUnlockedStoryInTheme(pic) == false) continue;
 
             if (++count >= MAX_PICTURE_BOOK_EACH_PAGE)
@@ -245,10 +254,13 @@ public class StoryView_UGUI : MonoBehaviour
             itemPrev = itemTmp2;
         }
 
+        // With no unlocked theme there is no page, so no opening item either.
+        if (_listviewPictureBooks.Count == 0)
+        {
+            return;
+        }
         //头页
         openingItem.SetActive(true);
-        // Needs at least one unlocked theme. With none, the list is empty and this index is out of
-        // range.
         GameObject firstParent = _listviewPictureBooks[0];
         contenTmp = firstParent.GetComponentInChildren<ListView>();
         contenTmp.InsertItem(openingItem, 0);

@@ -98,7 +98,7 @@ namespace Hex4.Tests
             Host.Run(1);
 
             Assert.True(done);
-            var png = File.ReadAllBytes(Assert.Single(Directory.GetFiles(Application.dataPath, "screen_1080x1920_*.png")));
+            var png = File.ReadAllBytes(Assert.Single(Directory.GetFiles(Application.persistentDataPath, "screen_1080x1920_*.png")));
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
             Assert.Equal(new byte[] { 0, 0, 4, 56, 0, 0, 7, 128 }, png[16..24]);
             Program.NoExceptions();

@@ -19,10 +19,15 @@ namespace Hex4.Tests
             var audio = ModelInstance.Instance.audioService;
             var user = ModelInstance.Instance.user;
             user.maxWillClearLevelID = 6;
-            user.pictureBookUnlockList.Add(5);
             var map = UIManager.OpenUI<MapScreenView_UGUI>();
             map.OnClickMenuBt();
-            UIManager.GetUIComponent<GameMenuView_UGUI>().OnClickStoryBt();
+            var menu = UIManager.GetUIComponent<GameMenuView_UGUI>();
+            // With no theme unlocked the catalog opens empty; each later open rebuilds it.
+            menu.OnClickStoryBt();
+            user.pictureBookUnlockList.Add(5);
+            menu.OnClickStoryBt();
+            menu.OnClickStoryBt();
+            Host.Run(1);
             var story = UIManager.GetUIComponent<StoryView_UGUI>();
 
             // One page: the opening, then the one theme with an unlocked book.
@@ -31,6 +36,7 @@ namespace Hex4.Tests
             Assert.Equal(2, list.Count);
             Assert.Same(story.openingItem, list.GetItem(0));
             var entry = list.GetItem(1).GetComponent<StoryCatalogItemView_UGUI>();
+            Assert.StartsWith("story_chapter", entry.textCatalog.text);
             Assert.False(story.imageBgMask.gameObject.activeSelf);
 
             entry.OnClickCatalog();
@@ -52,6 +58,9 @@ namespace Hex4.Tests
             Host.Run(3);
             var share = UIManager.GetUIComponent<GameTaskShareView_UGUI>();
             Assert.False(share.rewardDescriptObj.activeSelf);
+            share.FacebookBt();
+            Assert.Equal("share_error_tips", Program.Popup().textContent.text);
+            Program.Popup().OnClickClose();
             share.InstagramShareBt();
             Assert.Equal("share_not_available_tips", Program.Popup().textContent.text);
             Assert.DoesNotContain(Pitaya.Services.PitayaService.Instance.sentLogs, l => l.Key == "task_share");
