@@ -104,8 +104,8 @@ public class LoadingHandler : MonoBehaviour {
         }
         else
         {
-            // The handle File.Create returns is not closed.
-            File.Create(filePath);
+            // Only the file's presence counts, so the handle File.Create returns is closed at once.
+            File.Create(filePath).Dispose();
             Log.Info("INIT : CREATED SAFE STARTUP FILE");
         }
     }
@@ -130,7 +130,7 @@ public class LoadingHandler : MonoBehaviour {
         // After hiding, the textures of child Spine atlases and sprites are unloaded, so this
         // object cannot be shown again as it was.
         gameObject.SetActive(false);
-        SkeletonAnimation[] smc1 = this.gameObject.GetComponentsInChildren<SkeletonAnimation>();
+        SkeletonAnimation[] smc1 = this.gameObject.GetComponentsInChildren<SkeletonAnimation>(true);
         if (smc1 != null && smc1.Length > 0)
         {
             for (int i = 0; i < smc1.Length; i++)
@@ -162,7 +162,7 @@ public class LoadingHandler : MonoBehaviour {
                 }
             }
         }
-        SpriteRenderer[] smc2 = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        SpriteRenderer[] smc2 = gameObject.GetComponentsInChildren<SpriteRenderer>(true);
         if (smc2 != null && smc2.Length > 0)
         {
             for (int i = 0; i < smc2.Length; i++)

@@ -375,33 +375,30 @@ public class MapLevelStartView_UGUI : MonoBehaviour
     private void removeAllSelectedProp()
     {
         //免费道具（Index=keyValue 用于删除keyValue）
-        for (int i = 0; i < _slectPropIndxList.Count; i++)
+        foreach (int i in _propDic.Keys)
         {
-            // Assumes the removed value equals the button index, but _slectPropIndxList holds
-            // config item ids from _propDic. The loop also shrinks the list it tests against, so
-            // later entries can be skipped. What clears the selection for certain is the
-            // RefshLevelPropDate() call at the end, which runs with isInit_ true.
+            // Walks every usable slot, i being the button index and _propDic[i] its config item
+            // id. What clears the selection for certain is the RefshLevelPropDate() call at the
+            // end, which runs with isInit_ true.
             _slectPropIndxList.Remove(_propDic[i]);
             propActiveList[i].SetActive(false);
             propDesc.text = Localization.GetText("ready_itemtitle");
-            // Item ids here are button index + 1, the same rule SlectProp uses with
-            // GetItemByID(index_ + 1).
-            noUseCurrencyPropData.Remove(i + 1);
-            if (useCurrencyPropData.Contains(i + 1))
+            // The prop lists hold config item ids, the same rule SlectProp uses.
+            noUseCurrencyPropData.Remove(_propDic[i]);
+            if (useCurrencyPropData.Contains(_propDic[i]))
             {
                 // Props bought during this popup are handed back one at a time through ReturnProp,
                 // before being dropped from useCurrencyPropData.
                 GameDataEventArgs.ReturnProp temporaryPropData = new GameDataEventArgs.ReturnProp();
-                temporaryPropData.propID = i + 1;
+                temporaryPropData.propID = _propDic[i];
                 this.InvokeEvent(temporaryPropData);
-                useCurrencyPropData.Remove(i + 1);
+                useCurrencyPropData.Remove(_propDic[i]);
             }
         }
         //广告道具  （Index=KeyValue 用于删除keyValue）
-        for (int i = 0; i < _slectPropByIsAdFreeList.Count; i++)
+        foreach (int i in _propDic.Keys)
         {
-            // Removing keys while looping on Count shortens the bound each pass. Every entry is
-            // still dropped afterwards, because RefshLevelPropDate() clears
+            // Every entry is also dropped afterwards, because RefshLevelPropDate() clears
             // _slectPropByIsAdFreeList.
             _slectPropByIsAdFreeList.Remove(_propDic[i]);
             propActiveList[i].SetActive(false);
@@ -421,7 +418,7 @@ public class MapLevelStartView_UGUI : MonoBehaviour
         }
         else
         {
-            IItem useItem = ModelInstance.Instance.itemConfig.GetItemByID(index_ + 1);
+            IItem useItem = _propDic.ContainsKey(index_) ? ModelInstance.Instance.itemConfig.GetItemByID(_propDic[index_]) : null;
             IUser _user = ModelInstance.Instance.user;
             // Slots with no entry in _propDic are ignored. Those are locked or unused slots from
             // the last RefshLevelPropDate.
@@ -449,13 +446,13 @@ public class MapLevelStartView_UGUI : MonoBehaviour
                     _slectPropByIsAdFreeList.Remove(_propDic[index_]);
                     propActiveList[index_].SetActive(false);
                     propDesc.text = Localization.GetText("ready_itemtitle");
-                    noUseCurrencyPropData.Remove(index_ + 1);
-                    if (useCurrencyPropData.Contains(index_ + 1))
+                    noUseCurrencyPropData.Remove(_propDic[index_]);
+                    if (useCurrencyPropData.Contains(_propDic[index_]))
                     {
                         GameDataEventArgs.ReturnProp temporaryPropData = new GameDataEventArgs.ReturnProp();
-                        temporaryPropData.propID = index_ + 1;
+                        temporaryPropData.propID = _propDic[index_];
                         this.InvokeEvent(temporaryPropData);
-                        useCurrencyPropData.Remove(index_ + 1);
+                        useCurrencyPropData.Remove(_propDic[index_]);
                     }
                     RefshLevelPropDate(false);
                 }
@@ -467,7 +464,7 @@ public class MapLevelStartView_UGUI : MonoBehaviour
                     if (isAllPropFreeByAd)
                     {
                         _slectPropIndxByAdFreeList.Clear();
-                        useAdFreePropData.Add(index_ + 1);
+                        useAdFreePropData.Add(_propDic[index_]);
                         _slectPropIndxByAdFreeList.Add(_propDic[index_]);
                         _slectPropByIsAdFreeList.Add(_propDic[index_],true);
                         propActiveList[index_].SetActive(true);
@@ -491,7 +488,7 @@ public class MapLevelStartView_UGUI : MonoBehaviour
                         {
                             // Owned props are tracked separately from bought ones. On close, only
                             // useCurrencyPropData entries are sent back as ReturnProp.
-                            noUseCurrencyPropData.Add(index_ + 1);
+                            noUseCurrencyPropData.Add(_propDic[index_]);
                             _slectPropIndxList.Add(_propDic[index_]);
                             _slectPropByIsAdFreeList.Add(_propDic[index_],false);
                             propActiveList[index_].SetActive(true);
@@ -510,7 +507,7 @@ public class MapLevelStartView_UGUI : MonoBehaviour
     /// </summary>
     private void ChangePropRefsh(object sender, BaseEventArg arg)
     {
-        IItem useItem = ModelInstance.Instance.itemConfig.GetItemByID(propIndex + 1);
+        IItem useItem = ModelInstance.Instance.itemConfig.GetItemByID(_propDic[propIndex]);
         useCurrencyPropData.Add(useItem.id);
         _slectPropIndxList.Add(_propDic[propIndex]);
         // Dictionary.Add throws when the key is already there. The slot must not already be
@@ -660,9 +657,9 @@ public class MapLevelStartView_UGUI : MonoBehaviour
         //刷新数据
         for (int i = 0; i < propActiveList.Count; i++)
         {
-            // This compares slot index + 1 with stored values, which are config item ids. The
-            // highlight matches only when a slot's item id equals its index + 1.
-            if (_slectPropIndxList.Contains(i + 1)|| _slectPropByIsAdFreeList.ContainsKey(i+1))
+            // The stored values are config item ids, so each slot is matched by its own item id;
+            // slots not in _propDic are not selected.
+            if (_propDic.ContainsKey(i) && (_slectPropIndxList.Contains(_propDic[i])|| _slectPropByIsAdFreeList.ContainsKey(_propDic[i])))
             {
                 propActiveList[i].SetActive(true);
             }
@@ -706,6 +703,7 @@ public class MapLevelStartView_UGUI : MonoBehaviour
                 propList[i].icoObj.GetComponent<Image>().sprite = ResourcesEx.LoadResourcesOrLocal<Sprite>("Kikirara/ItemImage/" + itemList[i].itemBaseInfo.item_icon);
                 propActivityFlagList[i].SetActive(isShowPropActivityFlag);
                 propLockList[i].SetActive(false);
+                itemsPrice[i].textPrice.transform.parent.gameObject.SetActive(true);
 
                 propList[i].buttonItem.enabled = true;
                 //如果有道具相应的显示，如果没有则显示花费

@@ -341,8 +341,8 @@ public class MapScreenView_UGUI : MonoBehaviour
 				mapListView.LocationByGameObject(nextlevelNode);
 			}
 			return;
-		} catch (System.Exception) {
-			calmefen.Log.Error("MapScreenView_UGUi OnGMCommandAddStar Exception: refresh binding data fail,maxWillClearLevelID is " + levelID);
+		} catch (System.Exception e) {
+			calmefen.Log.Error("MapScreenView_UGUi OnGMCommandAddStar Exception: refresh binding data fail,maxWillClearLevelID is " + levelID + ", " + e);
 			return;
 		}
 	}

@@ -76,7 +76,9 @@ public class MapScrollList : MonoBehaviour, IEndDragHandler,IBeginDragHandler {
 			_stae = State.None;
 			// The coroutine runs up to its first yield right away, and the content size below is
 			// then set while the pages are still loading one per frame.
-			StartCoroutine( LoadMap() );
+			// Started by name so a load still running from an earlier call can be stopped first.
+			StopCoroutine( "LoadMap" );
+			StartCoroutine( "LoadMap" );
 			_content.anchoredPosition = Vector2.zero;
 			_content.sizeDelta = new Vector2(_content.rect.width, _itemHeight * _maxItem);
 			_scroll.enabled = true;
@@ -84,8 +86,8 @@ public class MapScrollList : MonoBehaviour, IEndDragHandler,IBeginDragHandler {
 			_pages.Clear ();
 			for (int i = 0; i < _maxItem; i++) {
 				// Each page gets an evenly spaced normalized scroll stop; for 5 pages these are 0,
-				// 0.25, 0.5, 0.75 and 1. With a single page the division is 0/0.
-				_pages.Add (i / ((float)(_maxItem - 1)));
+				// 0.25, 0.5, 0.75 and 1. A single page stops at 0.
+				_pages.Add (_maxItem > 1 ? i / ((float)(_maxItem - 1)) : 0f);
 			}
 		}
 

@@ -92,7 +92,7 @@ public class MissionMapItem : MonoBehaviour
             }
 
             MissionMapScreenView_UGUI missionScript = this.transform.parent.parent.GetComponent<MissionMapScreenView_UGUI>();
-            int maxLevel = ModelInstance.Instance.user.GetMaxEventLevelIndex(levelID);
+            int maxLevel = ModelInstance.Instance.user.GetMaxEventLevelIndex(ModelInstance.Instance.levelListService.currentEventID);
             // On the marker of the last cleared level, the effect plays only after the map's scene
             // "scene<id>_1" has been seen.
             if (maxLevel > 0 && this.transform.parent.GetChild(0).name.Equals(maxLevel + ""))
@@ -102,6 +102,7 @@ public class MissionMapItem : MonoBehaviour
                 {
                     this.IsPlayAni = true;
                 }
+                this.gameObject.SetActive(true);
             }
             else
             {
@@ -117,8 +118,8 @@ public class MissionMapItem : MonoBehaviour
     {
         UIEventArgs.CloseLevelStoryEventArg eventArg = arg as UIEventArgs.CloseLevelStoryEventArg;
 
-        this.StopCoroutine(setSpriteActive());
-        this.StartCoroutine(setSpriteActive());
+        this.StopCoroutine("setSpriteActive");
+        this.StartCoroutine("setSpriteActive");
     }
 
     IEnumerator setSpriteActive()

@@ -70,6 +70,22 @@ namespace Hex4.Tests
             Host.Run(20);
             Assert.Equal(0, user.GetItemNum(1));
             Assert.Equal(15, user.coin);
+
+            // Level 3's start items not in id order: the owned item 2 first, the bought item 1 third.
+            var items = ModelInstance.Instance.customLevelDic.GetItemByLevel(3).GetStartItems();
+            items[0].item_id = 2;
+            items[1].item_id = 3;
+            items[2].item_id = 1;
+            MapTests.Level(map, 3).GetComponent<LevelItemEvent>().ClickEvent();
+            Host.Run(2);
+            start.SlectProp(0);
+            start.SlectProp(2);
+            Assert.Equal(new[] { true, false, true, false }, start.propActiveList.Select(p => p.activeSelf));
+            Assert.Equal(calmefen.Base.Localization.GetText("item_des_1"), start.propDesc.text);
+            start.CloseBt();
+            Host.Run(20);
+            Assert.Equal(15, user.coin);
+            Assert.Equal(0, user.GetItemNum(1));
             Program.NoExceptions();
         }
     }

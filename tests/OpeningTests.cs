@@ -19,6 +19,12 @@ namespace Hex4.Tests
             Program.Start(frames: 0);
             var starts = Program.Record<UIEventArgs.StartGameArg>();
             Host.Run(Program.START_FRAMES);
+            // The intro's atlas, as the loading scene holds it: its texture is unloaded when the game starts.
+            var texture = Resources.Load<Texture2D>("title_atlas");
+            var material = Resources.Load<Material>("title_atlas");
+            material.mainTexture = texture;
+            GameObject.FindGameObjectWithTag("LoadingHandler").GetComponent<LoadingHandler>().loadingAnimation.skeletonDataAsset =
+                new Spine.Unity.SkeletonDataAsset { atlasAssets = new[] { new Spine.Unity.AtlasAsset { materials = new[] { material } } } };
             var terms = UIManager.GetUIComponent<GameTermsView_UGUI>();
             Assert.Equal(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources/Kikirara/Txt/terms_android.txt")), terms.terms_text.text);
             Assert.Equal(1f, terms.scrollView.verticalScrollbar.value);
@@ -42,6 +48,7 @@ namespace Hex4.Tests
             Assert.Equal(3.0, movie.videoTarget.clip.length);
             Assert.Null(UIManager.GetUIComponent<ShowOpeningMovie_UGUI>());
             Assert.Single(starts);
+            Assert.NotSame(texture, Resources.Load<Texture2D>("title_atlas"));
             Assert.NotNull(UIManager.GetUIComponent<MapScreenView_UGUI>());
             Assert.Equal(MusicStreamId.WorldMap, ModelInstance.Instance.audioService.cucurrentBgm);
             Assert.Equal(30, Application.targetFrameRate);
