@@ -25,10 +25,14 @@ public class ContinueConditionItem : MonoBehaviour {
         //multi objectives viewed in group
         for (int i = 1; i < condition.objectiveIcons.Count; i++)
         {
-            // Cloning this.gameObject also copies any clones already attached to it. This is safe
-            // only if UpdateCondition runs once per item.
+            // Cloning this.gameObject also copies any clones already attached to it; those copies
+            // are removed from the new clone. UpdateCondition still runs once per item.
             var extraObj = GameObject.Instantiate(this.gameObject);
             var extraObjScript = extraObj.GetComponent<ContinueConditionItem>();
+            foreach (var copied in extraObj.GetComponentsInChildren<ContinueConditionItem>(true))
+            {
+                if (copied != extraObjScript) Destroy(copied.gameObject);
+            }
             extraObjScript.Value.gameObject.SetActive(false);
             calmefen.UnityHelper.ChangeParentLocalPosition(extraObj.gameObject, this.gameObject);
             extraObjScript.SetConditionIcon(condition.objectiveIcons[i]);

@@ -127,6 +127,11 @@ public class ContinueView_UGUI : MonoBehaviour {
         // The model is only a template and stays hidden; clones are set active after they are
         // placed.
         conditionModel.SetActive(false);
+        // Items built by an earlier refresh are removed, so a resumed view shows each objective once.
+        foreach (Transform child in conditionModel.transform.parent)
+        {
+            if (child.gameObject != conditionModel && child.GetComponent<ContinueConditionItem>() != null) Destroy(child.gameObject);
+        }
         int halfConditions = conditions.Count / 2;
         for (int i = 0; i < conditions.Count; i++) {
             ObjectiveProgress objecteiveProgress = conditions[i];

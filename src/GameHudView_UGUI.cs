@@ -58,6 +58,7 @@ public class GameHudView_UGUI : MonoBehaviour
     private Camera _cameraGame;
 
     private SkeletonGraphic skeletonGraphic;
+    private GameObject avatarAnim;
     private List<UnityEngine.UI.Text> conditionTxList = new List<UnityEngine.UI.Text>();
 
     public void OnUIInit(BaseEventArg arg)
@@ -128,24 +129,26 @@ public class GameHudView_UGUI : MonoBehaviour
         rectTransform.localRotation = Quaternion.Euler(0, 180, 0);
 
         Canvas canvas;
-        // The Canvas, raycaster and button are added only on the first highlight; later highlights
+        // The Canvas and raycaster are added only on the first highlight; later highlights
         // reuse the Canvas and only raise its sorting.
         if (hudButton.GetComponent<Canvas>() == null)
         {
             canvas = hudButton.AddComponent<Canvas>();
             GraphicRaycaster gr = hudButton.AddComponent<GraphicRaycaster>();
-
+        }
+        else
+        {
+            canvas = hudButton.GetComponent<Canvas>();
+        }
+        if (hudButton.GetComponent<Button>() == null)
+        {
             // The button removes itself after one click, so the tutorial advances only once per
-            // highlight, while the Canvas stays.
+            // highlight, while the Canvas stays; the next highlight adds it again.
             hudButton.AddComponent<Button>().onClick.AddListener(delegate () {
                 GameMediator_UGUI.Instance.advanceTutorial.Dispatch();
                 hudButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 Destroy(hudButton.GetComponent<Button>());
             });
-        }
-        else
-        {
-            canvas = hudButton.GetComponent<Canvas>();
         }
 
         canvas.overrideSorting = true;
@@ -421,9 +424,9 @@ public class GameHudView_UGUI : MonoBehaviour
         int avatarUUID = ModelInstance.Instance.user.GetCurrentAvatar();
         IAvatar avatar = AvatarConfig.Instance.GetAvatar(avatarUUID);
         GameObject animPrefab = ResourcesEx.LoadResourcesOrLocal<GameObject>("Kikirara/Avatar/AvatarPrefable/" + avatar.animtorName);
-        // A new avatar instance is made on every open and resume; CleanAvatarAnimation runs only
-        // on close.
-        GameObject newAnim = Object.Instantiate<GameObject>(animPrefab);
+        // A new avatar instance is made on every open and resume, in place of the one made before.
+        if (null != avatarAnim) Destroy(avatarAnim);
+        GameObject newAnim = avatarAnim = Object.Instantiate<GameObject>(animPrefab);
         RectTransform newAnimTrans = newAnim.GetComponent<RectTransform>();
         newAnimTrans.SetParent(avatarAnimaTr);
         newAnimTrans.localPosition = Vector3.zero;

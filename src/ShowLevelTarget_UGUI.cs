@@ -224,14 +224,14 @@ public class ShowLevelTarget_UGUI : MonoBehaviour
         }
 
         /// <summary>
-        /// Returns false once within _eqDis; if one frame's step overshoots past that radius, the
-        /// distance grows again and Move keeps returning true.
+        /// Returns false once within _eqDis; a step never goes past the target, so a long frame
+        /// stops on it.
         /// </summary>
         public bool Move()
         {
             if (Vector3.Distance(tr.position, tagetPos) > _eqDis)
             {
-                tr.position += dir*_speed*Time.deltaTime;
+                tr.position += dir*Mathf.Min(_speed*Time.deltaTime, Vector3.Distance(tr.position, tagetPos));
                 return true;
             }
             return false;

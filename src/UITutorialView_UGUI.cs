@@ -31,7 +31,7 @@ public class UITutorialView_UGUI : MonoBehaviour
 
     private string HAND_PATH = "Kikirara/Prefabs/TutorialHand";
     private List<string> handsNames = new List<string>();
-    private List<GameObject> tutorialButtons;
+    private List<GameObject> tutorialButtons = new List<GameObject>();
     private string CHARACTER_ICON_PATH = "Kikirara/PictureBooks/Tutorial_Icon/";
     private string VOICE_PATH = "Kikirara/Audio/Voice/";
     /// <summary>
@@ -41,7 +41,7 @@ public class UITutorialView_UGUI : MonoBehaviour
     private int curTutorId = -1;
     /// <summary>
     /// Steps are numbered from 1. JugeTutorial sets 1, CloseBt adds one per click, and
-    /// CompleteTutorial resets it to -1.
+    /// CompleteTutorial or a skipped tutorial resets it to -1.
     /// </summary>
     private int step = -1;
     private GameObject currentHand;
@@ -138,6 +138,8 @@ public class UITutorialView_UGUI : MonoBehaviour
         {
             user.AddTutorialId(_curTutorId);
             EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.DateChangeSaveArg());
+            curTutorId = -1;
+            step = -1;
             return;
         }
 

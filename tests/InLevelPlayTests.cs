@@ -56,7 +56,13 @@ namespace Hex4.Tests
         [Fact]
         public void ADragInTheStartLockOrUnderTheSkillTutorialIsRefusedTheTutorialAdvancesOnItsTargetAndIsRecordedDone()
         {
-            InLevelViewTests.EnterWithStartViews(5, () => UIManager.OpenUI<UITutorialView_UGUI>());
+            // The map's first tutorial, left part-way, is below the one done (102): the map skips it.
+            InLevelViewTests.EnterWithStartViews(5, () => {
+                ModelInstance.Instance.user.AddTutorialId(102);
+                UIManager.OpenUI<UITutorialView_UGUI>();
+                UIManager.OpenUI<MapScreenView_UGUI>();
+            });
+            Assert.Contains(101, ModelInstance.Instance.user.completedTutorials);
             var tutorial = View<UITutorialView_UGUI>();
             var saves = Program.Record<GameDataEventArgs.DateChangeSaveArg>();
             var server = (Pitaya.Services.PitayaService)ModelInstance.Instance.pitayaService;

@@ -53,12 +53,12 @@ namespace Hex4.Tests
             Assert.Equal(new[] { "3", "5" }, hud.GetConditionTxList().Select(t => t.text));
             Assert.Equal(new[] { "Dirt", "Color1", "Color2" }, GoalIcons(hud.levelCondition).Select(i => i.sprite.name));
 
-            // The target view shows the same goals, and its icons fly to the HUD's slots.
+            // The target view shows the same goals, and its icons fly to the HUD's slots, at 30 frames a second too.
             var target = View<ShowLevelTarget_UGUI>();
             Assert.Equal(new[] { "Dirt", "Color1", "Color2" }, GoalIcons(target.levelCondition).Select(i => i.sprite.name));
             foreach (var slot in GoalIcons(hud.levelCondition)) slot.transform.position = new Vector3(3, 1, 0);
             var flown = Program.Record<UIEventArgs.LevelTargetFlyComplteArg>();
-            Host.Run(200);
+            FrameDriver.Run(100, 1f / 30);
             Assert.All(GoalIcons(target.levelCondition), i => Assert.InRange(Vector3.Distance(i.transform.position, new Vector3(3, 1, 0)), 0, 0.2f));
             Host.Run(300);
             Assert.Null(View<ShowLevelTarget_UGUI>());
@@ -83,6 +83,23 @@ namespace Hex4.Tests
             Program.Raise(new UIViewArgs.SetBoardBackgroundArg());
             var background = GameObject.FindGameObjectWithTag("Game").GetComponentInChildren<BoardBackground>();
             Assert.Equal("theme_bg_1", background.spriteRanderer.sprite.name);
+
+            // Each tutorial highlight makes the HUD a button that advances the tutorial once.
+            int advances = 0;
+            GameMediator_UGUI.Instance.advanceTutorial.AddListener(() => advances++);
+            for (int i = 0; i < 2; i++) {
+                Program.Raise(new TutorialEventArgs.ShowHudHighlightArg());
+                hud.hudButton.GetComponent<Button>().onClick.Invoke();
+                Program.Raise(new TutorialEventArgs.DoTutorialStepArg());
+                Host.Run(1);
+            }
+            Assert.Equal(2, advances);
+
+            // Resumed, the HUD shows one avatar.
+            UIManager.HideUI<GameHudView_UGUI>();
+            UIManager.OpenUI<GameHudView_UGUI>();
+            Host.Run(1);
+            Assert.Single(Children(hud.avatarAnimaTr));
             Program.NoExceptions();
         }
 
@@ -150,22 +167,23 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
+        static IEnumerable<ContinueConditionItem> Items(ContinueView_UGUI view) =>
+            Children(view).Where(t => t.gameObject != view.conditionModel).Select(t => t.GetComponent<ContinueConditionItem>()).Where(i => i != null);
+
         [Fact]
         public void OutOfMovesTheContinueViewShowsTheUnmetGoalsAndSellsMovesFirstFreeThenForGemsElseDefeat()
         {
-            Enter(6);
+            Enter(6, () => Program.Get<ILevelList>().levels[5].colorWinningConditions[0].colors.Add(ColorId.Color3));
             Host.Run(185);
             var user = ModelInstance.Instance.user;
             user.currency = 15;
             Game<IObjectives>().types[ItemTypeId.Dirt] = 3;
             OutOfMoves();
             var view = View<ContinueView_UGUI>();
-            // Only the colour goal is unmet: one item, its two icons, what is still to get.
-            var items = Children(view).Where(t => t.gameObject != view.conditionModel && t.GetComponent<ContinueConditionItem>() != null)
-                .Select(t => t.GetComponent<ContinueConditionItem>()).ToList();
-            var item = Assert.Single(items);
-            Assert.Equal("Color1", item.Icon.sprite.name);
-            Assert.Equal("Color2", item.GetComponentsInChildren<ContinueConditionItem>().Last().Icon.sprite.name);
+            Host.Run(1);
+            // Only the colour goal is unmet: one item, its three icons, what is still to get.
+            var item = Assert.Single(Items(view));
+            Assert.Equal(new[] { "Color1", "Color2", "Color3" }, item.GetComponentsInChildren<ContinueConditionItem>().Select(i => i.Icon.sprite.name));
             Assert.Equal("5", item.Value.text);
             Assert.Equal("+5", view.textPerBuyStepCount.text);
             Assert.Equal(calmefen.Base.Localization.GetText("buy_step_cost_free", ""), view.textPerBuyStepDiamondCost.text);
@@ -193,6 +211,12 @@ namespace Hex4.Tests
             Assert.NotNull(View<NotEnoughView_UGUI>());
             Assert.True(view.continueButton.interactable);
             Assert.Equal(5, user.currency);
+            // Resumed when the not-enough view closes, it still shows each unmet goal once.
+            UIManager.CloseUI<NotEnoughView_UGUI>();
+            UIManager.HideUI<ContinueView_UGUI>();
+            UIManager.OpenUI<ContinueView_UGUI>();
+            Host.Run(1);
+            Assert.Single(Items(view));
             view.OnClickGiveUp();
             Host.Run(15);
             Assert.Null(View<ContinueView_UGUI>());
