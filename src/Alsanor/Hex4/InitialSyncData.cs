@@ -139,6 +139,8 @@ namespace Alsanor.Hex4
             
                 //开始主页面参数
 				this.finishInitContext_.Dispatch();
+                // The download and the config wait are done, so the retained command ends.
+                Release();
 
                 //显示主页面
                 try{
