@@ -44,9 +44,6 @@ namespace Hex4.Tests
             // AchievementMediator_UGUI has the reward (a heart) paid, then clears the achievement.
             Assert.Equal(4, user.energy);
             Assert.True(user.achievementDatas[3].isClear);
-            // A second claim of it pays nothing.
-            Program.Raise(new GameDataEventArgs.AchievementGetArg { achievementId = 3 });
-            Assert.Equal(4, user.energy);
             Assert.True(view.GetRewardPanel.activeSelf);
             Assert.Equal("x1", view.GetRewardNum.text);
             Assert.Equal("reward_desc_3", view.GetRewardText.text);

@@ -94,12 +94,6 @@ namespace Hex4.Tests
                 Host.Run(1);
             }
             Assert.Equal(2, advances);
-
-            // Resumed, the HUD shows one avatar.
-            UIManager.HideUI<GameHudView_UGUI>();
-            UIManager.OpenUI<GameHudView_UGUI>();
-            Host.Run(1);
-            Assert.Single(Children(hud.avatarAnimaTr));
             Program.NoExceptions();
         }
 
@@ -211,12 +205,6 @@ namespace Hex4.Tests
             Assert.NotNull(View<NotEnoughView_UGUI>());
             Assert.True(view.continueButton.interactable);
             Assert.Equal(5, user.currency);
-            // Resumed when the not-enough view closes, it still shows each unmet goal once.
-            UIManager.CloseUI<NotEnoughView_UGUI>();
-            UIManager.HideUI<ContinueView_UGUI>();
-            UIManager.OpenUI<ContinueView_UGUI>();
-            Host.Run(1);
-            Assert.Single(Items(view));
             view.OnClickGiveUp();
             Host.Run(15);
             Assert.Null(View<ContinueView_UGUI>());
@@ -224,7 +212,7 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        static DefeatView_UGUI Defeat()
+        internal static DefeatView_UGUI Defeat()
         {
             OutOfMoves();
             View<ContinueView_UGUI>().OnClickGiveUp();

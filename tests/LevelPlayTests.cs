@@ -516,9 +516,12 @@ namespace Hex4.Tests
         public void TheIdleVoicePlaysAfterTheIntervalWithoutInput()
         {
             Enter(1);
-            // A restart leaves one countdown running, not two.
+            // A retry from the defeat view leaves one countdown running, not two.
             Host.Run(185);
-            Game<RestartLevelSignal>().Dispatch(HandleScreenFlow.GAME_SCREEN_ID);
+            InLevelViewTests.Defeat().OnClickRetry();
+            Host.Run(40);
+            UIManager.CloseUI<MapLevelStartView_UGUI>();
+            StartLevel(1);
             Host.Run(60 * 8);
             Program.Raise(new GamingEventArgs.OnAnyInputArg());
             // The input at 8 s puts the 10 s count back: the voice plays 10 s after it, not at 10 s.
