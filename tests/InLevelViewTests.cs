@@ -161,9 +161,6 @@ namespace Hex4.Tests
             Program.NoExceptions();
         }
 
-        static IEnumerable<ContinueConditionItem> Items(ContinueView_UGUI view) =>
-            Children(view).Where(t => t.gameObject != view.conditionModel).Select(t => t.GetComponent<ContinueConditionItem>()).Where(i => i != null);
-
         [Fact]
         public void OutOfMovesTheContinueViewShowsTheUnmetGoalsAndSellsMovesFirstFreeThenForGemsElseDefeat()
         {
@@ -176,7 +173,9 @@ namespace Hex4.Tests
             var view = View<ContinueView_UGUI>();
             Host.Run(1);
             // Only the colour goal is unmet: one item, its three icons, what is still to get.
-            var item = Assert.Single(Items(view));
+            var items = Children(view).Where(t => t.gameObject != view.conditionModel && t.GetComponent<ContinueConditionItem>() != null)
+                .Select(t => t.GetComponent<ContinueConditionItem>()).ToList();
+            var item = Assert.Single(items);
             Assert.Equal(new[] { "Color1", "Color2", "Color3" }, item.GetComponentsInChildren<ContinueConditionItem>().Select(i => i.Icon.sprite.name));
             Assert.Equal("5", item.Value.text);
             Assert.Equal("+5", view.textPerBuyStepCount.text);
