@@ -320,7 +320,7 @@ namespace calmefen
                 AudioSource audioSource = audioManager.transform.GetChild(i).GetComponent<AudioSource>();
                 if (audioSource.name == audioName)
                 {
-                    bool result2 = true;
+                    bool isMatch = true;
                     // Without bindTarget, the first child with the name wins. With it, only a
                     // source bound to exactly that object matches.
                     if (bindTarget)
@@ -328,11 +328,11 @@ namespace calmefen
                         AudioInfoDelegate audioDelegate = audioSource.GetComponent<AudioInfoDelegate>();
                         if (audioDelegate == null || audioDelegate.BindTarget == null || audioDelegate.BindTarget != bindTarget)
                         {
-                            result2 = false;
+                            isMatch = false;
                         }
                     }
 
-                    if (result2)
+                    if (isMatch)
                     {
                         result = audioSource;
                         break;
