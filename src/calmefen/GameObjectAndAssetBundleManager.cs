@@ -3,7 +3,7 @@ using UnityEngine;
 namespace calmefen
 {
     /// <summary>
-    /// Objects from the asset bundles, by bundle and asset name (here the Resources path bundle/asset).
+    /// Objects from the asset bundles, by bundle and asset name (loaded from the Resources path bundle/asset).
     /// </summary>
     public class GameObjectAndAssetBundleManager
     {

@@ -1,8 +1,8 @@
 namespace calmefen
 {
     /// <summary>
-    /// The hot-update check. No update server exists here: a check completes on the next frame
-    /// with nothing to update and raises <see cref="GameDataEventArgs.InitialSyncDataArg"/>.
+    /// The hot-update check: a check finds nothing to update, completes on the next frame
+    /// and raises <see cref="GameDataEventArgs.InitialSyncDataArg"/>.
     /// </summary>
     public static class HotUpdateImportInstance
     {

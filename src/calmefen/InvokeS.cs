@@ -134,7 +134,7 @@ public static class Loom
     }
 
     /// <summary>
-    /// Runs the work off the frame loop; here it completes before the call returns.
+    /// Runs the work; it completes before the call returns.
     /// </summary>
     public static void RunAsync(Action action)
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace calmefen
 {
     /// <summary>
-    /// The language calls made under this name; <see cref="calmefen.Base.Localization"/> holds the texts.
+    /// Language choice and loading, handed on to <see cref="calmefen.Base.Localization"/>, which holds the texts.
     /// </summary>
     public static class Localization
     {

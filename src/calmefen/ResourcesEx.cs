@@ -4,8 +4,7 @@ using UnityEngine;
 namespace calmefen
 {
     /// <summary>
-    /// Loads an asset from a downloaded copy under persistentDataPath when the game has one, else from Resources.
-    /// No update server exists, so nothing is ever downloaded and Resources answers.
+    /// Loads an asset by its Resources path.
     /// </summary>
     public static class ResourcesEx
     {
@@ -25,7 +24,7 @@ namespace calmefen
         }
 
         /// <summary>
-        /// Unloads the asset bundle loaded for the path; Resources loads none here, so there is nothing to unload.
+        /// Unloads the asset bundle loaded for the path; assets load through Resources, not bundles, so there is nothing to unload.
         /// </summary>
         public static void UnloadAssetBundle(this MonoBehaviour owner, string path, bool unloadAllLoadedObjects)
         {

@@ -33,8 +33,8 @@ namespace calmefen
         }
 
         /// <summary>
-        /// Runs the action when the animator's current play has ended. No animation data exists here, so a
-        /// play (or an object with no animator) ends on the next frame.
+        /// Runs the action when the animator's current play has ended, which is taken to be the next frame
+        /// (also for an object with no animator).
         /// </summary>
         public static void CallOnAnimationEnd(Animator animator, System.Action action)
         {
