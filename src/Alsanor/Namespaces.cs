@@ -1,4 +1,4 @@
-// Namespaces that files import whose members this part of the program does not use.
+// Namespaces that files import and use no member of.
 namespace Alsanor.UnitySDK.Analytics.Serialization { }
 namespace Alsanor.UnityFramework { }
 namespace Alsanor.Core { }

@@ -5,7 +5,7 @@ namespace Alsanor.Hex4
 {
     /// <summary>
     /// Keeps the entries of a config's "content" array by their "id". It serves the configs that
-    /// the program loads but reads no field of yet.
+    /// the program loads but reads no field of.
     /// </summary>
     public abstract class ConfigEntries : IUpdateable
     {

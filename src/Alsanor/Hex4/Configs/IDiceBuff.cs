@@ -13,7 +13,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// The dice buff tables. Nothing in the program calls them through this interface yet, and no
+    /// The dice buff tables. Nothing calls them through this interface, and no
     /// config fills them.
     /// </summary>
     public interface IDiceBuffDic

@@ -1,7 +1,7 @@
 namespace Alsanor.Hex4
 {
     /// <summary>
-    /// Mission configs. Injected, but no config fills it and nothing reads it yet.
+    /// Mission configs. Injected, but no config fills it and nothing reads it.
     /// </summary>
     public interface IMissionConfigList
     {
@@ -12,7 +12,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Puzzle mission configs. Injected, but no config fills it and nothing reads it yet.
+    /// Puzzle mission configs. Injected, but no config fills it and nothing reads it.
     /// </summary>
     public interface IPuzzleMissionConfigList
     {
@@ -23,7 +23,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Mini characters. Injected, but no config fills it and nothing reads it yet.
+    /// Mini characters. Injected, but no config fills it and nothing reads it.
     /// </summary>
     public interface IMiniCharDic
     {
@@ -34,7 +34,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Treasure boxes. Injected, but no config fills it and nothing reads it yet.
+    /// Treasure boxes. Injected, but no config fills it and nothing reads it.
     /// </summary>
     public interface ITreasureBoxList
     {
@@ -45,7 +45,7 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Where treasure boxes spawn. Injected, but no config fills it and nothing reads it yet.
+    /// Where treasure boxes spawn. Injected, but no config fills it and nothing reads it.
     /// </summary>
     public interface ITreasureSpawnList
     {

@@ -60,7 +60,7 @@ namespace Alsanor.Hex4
     public class ComponentEffectView : MonoBehaviour
     {
         /// <summary>
-        /// Nothing is drawn here, so an event has nothing to play.
+        /// The view draws nothing, so an event has nothing to play.
         /// </summary>
         public void OnEvent(ItemEvents.Event e)
         {

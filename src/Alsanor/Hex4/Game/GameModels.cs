@@ -37,7 +37,7 @@ namespace Alsanor.Hex4
         public float progress { get { return maxMoves == 0 ? 0 : (float)moves / maxMoves; } }
 
         /// <summary>
-        /// Nothing adds to a goal during a round here.
+        /// Nothing adds to a goal during a round.
         /// </summary>
         public int GetExtraWinningCondition(ItemTypeId type) { return 0; }
 

@@ -5,7 +5,7 @@ using Alsanor.Utils.Math;
 
 namespace Alsanor.Hex4
 {
-    // The level's signals that the game's files dispatch or listen to.
+    // The signals of the level being played.
     public class StartGameSignal : Signal { }
     public class GameStartedSignal : Signal { }
     public class ResumeGameSignal : Signal { }

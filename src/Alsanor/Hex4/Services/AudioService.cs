@@ -74,8 +74,8 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// Plays a sound once; its clip stays loaded for the next play. Callers mark some sounds exclusive;
-        /// here every sound plays beside the others.
+        /// Plays a sound once; its clip stays loaded for the next play. A sound marked exclusive also
+        /// plays beside the others.
         /// </summary>
         public void Play(AudioId id, float volume = 1f, bool exclusive = false)
         {

@@ -21,8 +21,8 @@ namespace Alsanor.Hex4
     }
 
     /// <summary>
-    /// Loads the shipped config tables from the Resources folder "Configuration/". No config
-    /// server exists, so the shipped tables are the only ones. It sits on the "Services" object.
+    /// Loads the shipped config tables from the Resources folder "Configuration/". It sits on the
+    /// "Services" object.
     /// </summary>
     public class ConfigService : MonoBehaviour, IConfigService
     {
@@ -48,7 +48,7 @@ namespace Alsanor.Hex4
         private bool _completed;
 
         /// <summary>
-        /// No server ever demands an update here, so it stays false.
+        /// Nothing demands an update, so it stays false.
         /// </summary>
         public bool enforceUpdate { get; private set; }
 
