@@ -107,7 +107,7 @@ namespace Alsanor.Hex4
                 eventLevelStars.Add(0);
             }
             for (int i = 0; i < levelStars.Count; i++) {
-                levelStars[i] = System.Math.Min(System.Math.Max(levelStars[i], 0), 3);
+                levelStars[i] = System.Math.Min(System.Math.Max(levelStars[i], 0), GlobalConstants.MAX_LEVEL_STAR_COUNT);
             }
         }
     }
