@@ -63,7 +63,7 @@ namespace Alsanor.Hex4
 
         public MusicStreamId cucurrentBgm { get; private set; }
 
-        private AudioSource music;
+        private AudioSource musicSource;
 
         /// <summary>
         /// The AudioManager is made with the service, so it has started before the first sound plays.
@@ -97,7 +97,7 @@ namespace Alsanor.Hex4
             FollowUserSwitches();
             StopMusic();
             cucurrentBgm = music;
-            this.music = AudioManager.PlayAudio(MUSIC_PATH + music, true);
+            musicSource = AudioManager.PlayAudio(MUSIC_PATH + music, true);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace Alsanor.Hex4
             if (IsMusicPlaying()) {
                 AudioManager.PauseAudio(MUSIC_PATH + cucurrentBgm);
             }
-            music = null;
+            musicSource = null;
         }
 
         /// <summary>
@@ -118,13 +118,13 @@ namespace Alsanor.Hex4
         {
             FollowUserSwitches();
             if (cucurrentBgm != MusicStreamId.None && !IsMusicPlaying()) {
-                music = AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
+                musicSource = AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
             }
         }
 
         private bool IsMusicPlaying()
         {
-            return music != null && music.isPlaying && music.name == MUSIC_PATH + cucurrentBgm;
+            return musicSource != null && musicSource.isPlaying && musicSource.name == MUSIC_PATH + cucurrentBgm;
         }
 
         public MusicStreamId GetCurrentMusicStreamID()
