@@ -63,7 +63,7 @@ namespace Alsanor.Hex4
 
         public MusicStreamId cucurrentBgm { get; private set; }
 
-        private AudioSource music;
+        private AudioSource musicSource;
 
         /// <summary>
         /// The AudioManager is made with the service, so it has started before the first sound plays.
@@ -74,8 +74,8 @@ namespace Alsanor.Hex4
         }
 
         /// <summary>
-        /// Plays a sound once; its clip stays loaded for the next play. Callers mark some sounds exclusive;
-        /// here every sound plays beside the others.
+        /// Plays a sound once; its clip stays loaded for the next play. A sound marked exclusive also
+        /// plays beside the others.
         /// </summary>
         public void Play(AudioId id, float volume = 1f, bool exclusive = false)
         {
@@ -97,7 +97,7 @@ namespace Alsanor.Hex4
             FollowUserSwitches();
             StopMusic();
             cucurrentBgm = music;
-            this.music = AudioManager.PlayAudio(MUSIC_PATH + music, true);
+            musicSource = AudioManager.PlayAudio(MUSIC_PATH + music, true);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace Alsanor.Hex4
             if (IsMusicPlaying()) {
                 AudioManager.PauseAudio(MUSIC_PATH + cucurrentBgm);
             }
-            music = null;
+            musicSource = null;
         }
 
         /// <summary>
@@ -118,13 +118,13 @@ namespace Alsanor.Hex4
         {
             FollowUserSwitches();
             if (cucurrentBgm != MusicStreamId.None && !IsMusicPlaying()) {
-                music = AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
+                musicSource = AudioManager.PlayAudio(MUSIC_PATH + cucurrentBgm, true);
             }
         }
 
         private bool IsMusicPlaying()
         {
-            return music != null && music.isPlaying && music.name == MUSIC_PATH + cucurrentBgm;
+            return musicSource != null && musicSource.isPlaying && musicSource.name == MUSIC_PATH + cucurrentBgm;
         }
 
         public MusicStreamId GetCurrentMusicStreamID()
