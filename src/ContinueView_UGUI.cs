@@ -118,8 +118,7 @@ public class ContinueView_UGUI : MonoBehaviour {
         GameSkillView_UGUI gameSkillView = calmefen.UIManager.GetUIComponent<GameSkillView_UGUI>();
         gameSkillView.skillReady.gameObject.SetActive(false);
         this.continueButton.interactable = true;
-        var settings = ModelInstance.Instance.settings as ISettings;
-        var user = ModelInstance.Instance.user as IUser;
+        var user = ModelInstance.Instance.user;
         var conditions = LevelObjectiveSingleton.Instance.GetLevelCurrentObjectiveProgress();
 
         //减半设置宽度

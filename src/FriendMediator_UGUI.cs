@@ -230,7 +230,7 @@ public class FriendMediator_UGUI : IMediator_UGUI
 
                 // The achievement gets the full friend count with the flag set to true, unlike the
                 // per-send increment of 1 used for energy.
-                this.InvokeEvent(new GameDataEventArgs.AchievementDataRefresh(Achievement.Achievement_Type.Achievement_Type_Friend, ((ICollection<JSONNode>)friendsNode).Count, true));
+                this.InvokeEvent(new GameDataEventArgs.AchievementDataRefresh(Achievement.Achievement_Type.Achievement_Type_Friend, friendsNode.Count, true));
                 this.InvokeEvent(new GameDataEventArgs.AchievementSaveArg());
                 this.InvokeEvent(new UIEventArgs.FriendAddResultArg()
                 {
