@@ -122,7 +122,6 @@ public class ContinueView_UGUI : MonoBehaviour {
         var conditions = LevelObjectiveSingleton.Instance.GetLevelCurrentObjectiveProgress();
 
         //减半设置宽度
-        Vector3 conditionmodelposition = this.conditionModel.transform.localPosition;
         // The model is only a template and stays hidden; clones are set active after they are
         // placed.
         conditionModel.SetActive(false);

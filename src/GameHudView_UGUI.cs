@@ -134,7 +134,7 @@ public class GameHudView_UGUI : MonoBehaviour
         if (hudButton.GetComponent<Canvas>() == null)
         {
             canvas = hudButton.AddComponent<Canvas>();
-            GraphicRaycaster gr = hudButton.AddComponent<GraphicRaycaster>();
+            hudButton.AddComponent<GraphicRaycaster>();
         }
         else
         {
@@ -193,11 +193,10 @@ public class GameHudView_UGUI : MonoBehaviour
         // Cameras are looked up once on first call and then reused.
         if (null == _cameraUI) _cameraUI = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();
         if (null == _cameraGame) _cameraGame = Camera.main;
-        Vector3 vec3 = _cameraUI.WorldToScreenPoint(spineFlyBird.transform.position);
+        Vector3 screenPosition = _cameraUI.WorldToScreenPoint(spineFlyBird.transform.position);
         // Maps the bird from UI camera space through screen space into game world space so game
         // objects can fly to where it appears.
-        Vector3 vec32 = _cameraGame.ScreenToWorldPoint(vec3);
-        return vec32;
+        return _cameraGame.ScreenToWorldPoint(screenPosition);
     }
 
     void UpdateMoves(object sender, BaseEventArg arg)
@@ -392,19 +391,18 @@ public class GameHudView_UGUI : MonoBehaviour
         var updateArg = (GamingEventArgs.UpdateObjectiveAndScoreEventArg)arg;
         scoreTx.text = updateArg.score.ToString();
 
-        var RefeshScoreArg = (GamingEventArgs.UpdateObjectiveAndScoreEventArg)arg;
         int max = ModelInstance.Instance.levelListService.level.starThresholds.Count - 1;
         // Needs at least two thresholds; with one or none the slider and stars are left unchanged.
         if (max > 0)
         {
             // The last threshold fills the bar, e.g. score 1500 of top threshold 3000 gives 0.5;
             // scores past it stay clamped by Image at 1.
-            slider.fillAmount = ((float)RefeshScoreArg.score) / ModelInstance.Instance.levelListService.level.starThresholds[max];
+            slider.fillAmount = ((float)updateArg.score) / ModelInstance.Instance.levelListService.level.starThresholds[max];
             for (int i = 0; i < ModelInstance.Instance.levelListService.level.starThresholds.Count; i++)
             {
                 // The stars array must have at least as many entries as there are thresholds.
-                stars[i].transform.Find("notActive").gameObject.SetActive(RefeshScoreArg.score < ModelInstance.Instance.levelListService.level.starThresholds[i]);
-                stars[i].transform.Find("active").gameObject.SetActive(RefeshScoreArg.score >= ModelInstance.Instance.levelListService.level.starThresholds[i]);
+                stars[i].transform.Find("notActive").gameObject.SetActive(updateArg.score < ModelInstance.Instance.levelListService.level.starThresholds[i]);
+                stars[i].transform.Find("active").gameObject.SetActive(updateArg.score >= ModelInstance.Instance.levelListService.level.starThresholds[i]);
             }
         }
         for (int i = 0; i < updateArg.conditionTotalList.Count; i++) {
