@@ -77,12 +77,12 @@ public class GameTaskView_UGUI : MonoBehaviour
     Dictionary<int, List<int>> tasksPerPage = new Dictionary<int, List<int>>();
 
     /// <summary>
-    /// Y positions for the two tab buttons: the selected tab sits at const_x2, and the other sits
-    /// at const_xm or const_xe.
+    /// Y positions for the two tab buttons: the selected tab sits at selectedTabY, and the other
+    /// sits at mainTabY or eventTabY.
     /// </summary>
-    int const_x2 = 750;
-    int const_xm = 710;
-    int const_xe = 703;
+    int selectedTabY = 750;
+    int mainTabY = 710;
+    int eventTabY = 703;
 
     bool playAudio;
 
@@ -110,8 +110,8 @@ public class GameTaskView_UGUI : MonoBehaviour
         {
             playAudio = false;
             OnClickMainTask();
-            mainTypeBtn.localPosition = new Vector3(-154, const_x2);
-            eventTypeBtn.localPosition = new Vector3(154, const_xe);
+            mainTypeBtn.localPosition = new Vector3(-154, selectedTabY);
+            eventTypeBtn.localPosition = new Vector3(154, eventTabY);
             empty.SetActive(false);
             mask.SetActive(false);
         }
@@ -126,14 +126,14 @@ public class GameTaskView_UGUI : MonoBehaviour
 
                 if (selectTaskType == Alsanor.Hex4.Task.TaskType.Task_Main)
                 {
-                    mainTypeBtn.localPosition = new Vector3(-154, const_x2);
-                    eventTypeBtn.localPosition = new Vector3(154, const_xe);
+                    mainTypeBtn.localPosition = new Vector3(-154, selectedTabY);
+                    eventTypeBtn.localPosition = new Vector3(154, eventTabY);
                     empty.SetActive(false);
                 }
                 else
                 {
-                    mainTypeBtn.localPosition = new Vector3(-154, const_xm);
-                    eventTypeBtn.localPosition = new Vector3(154, const_x2);
+                    mainTypeBtn.localPosition = new Vector3(-154, mainTabY);
+                    eventTypeBtn.localPosition = new Vector3(154, selectedTabY);
                     List<Alsanor.Hex4.ITask> _list = Alsanor.Hex4.ModelInstance.Instance.taskConfig.GetTasksByType(Alsanor.Hex4.Task.TaskType.Task_Event);
                     // The empty picture shows only when the config returns null. An empty list
                     // leaves it hidden.
@@ -226,8 +226,8 @@ public class GameTaskView_UGUI : MonoBehaviour
         empty.SetActive(false);
         contentSimple.SetActive(true);
         contentDetail.SetActive(false);
-        mainTypeBtn.localPosition = new Vector3(-154, const_x2);
-        eventTypeBtn.localPosition = new Vector3(154, const_xe);
+        mainTypeBtn.localPosition = new Vector3(-154, selectedTabY);
+        eventTypeBtn.localPosition = new Vector3(154, eventTabY);
 
         selectTaskType = Alsanor.Hex4.Task.TaskType.Task_Main;
         pageSimpleIndex = 1;
@@ -243,8 +243,8 @@ public class GameTaskView_UGUI : MonoBehaviour
         empty.SetActive(_list == null);
         contentSimple.SetActive(false);
         contentDetail.SetActive(false);
-        mainTypeBtn.localPosition = new Vector3(-154, const_xm);
-        eventTypeBtn.localPosition = new Vector3(154, const_x2);
+        mainTypeBtn.localPosition = new Vector3(-154, mainTabY);
+        eventTypeBtn.localPosition = new Vector3(154, selectedTabY);
 
         selectTaskType = Alsanor.Hex4.Task.TaskType.Task_Event;
         pageSimpleIndex = 1;
