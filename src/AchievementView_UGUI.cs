@@ -50,11 +50,11 @@ public class AchievementView_UGUI : MonoBehaviour {
         // hidden and only the list refreshes.
         if (realArg.getAchievementId != 0)
         {
-            var achievementData = ModelInstance.Instance.achievementConfig.GetAchievementConfig(realArg.getAchievementId);
-            if (achievementData != null)
+            var achievementConfig = ModelInstance.Instance.achievementConfig.GetAchievementConfig(realArg.getAchievementId);
+            if (achievementConfig != null)
             {
                 GetRewardPanel.SetActive(true);
-                var rewardInfo = RewardConfig.GetRewardInfoByID(achievementData.rewardId);
+                var rewardInfo = RewardConfig.GetRewardInfoByID(achievementConfig.rewardId);
                 GetRewardIcon.sprite = calmefen.ResourcesEx.LoadResourcesOrLocal<Sprite>("Lorvovia/ItemImage/" + rewardInfo.icon);
                 GetRewardNum.text = "x" + rewardInfo.amount.ToString();
                 GetRewardText.text = Localization.GetTextFormat(rewardInfo.description);

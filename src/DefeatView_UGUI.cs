@@ -65,9 +65,9 @@ public class DefeatView_UGUI : MonoBehaviour {
     public void OnUIOpen(BaseEventArg arg)
     {
         RefreshView();
-        UIEventArgs.TaskRefshArg a = new UIEventArgs.TaskRefshArg();
-        a.isWin = false;
-        this.InvokeEvent(a);
+        UIEventArgs.TaskRefshArg taskRefreshArg = new UIEventArgs.TaskRefshArg();
+        taskRefreshArg.isWin = false;
+        this.InvokeEvent(taskRefreshArg);
         // The level is finally lost: its start items stay used.
         this.InvokeEvent(new GameDataEventArgs.ClearPropData());
     }

@@ -406,11 +406,11 @@ public class GameHudView_UGUI : MonoBehaviour
             }
         }
         for (int i = 0; i < updateArg.conditionTotalList.Count; i++) {
-            int startobj = updateArg.conditionTotalList[i];
-            conditionTxList[i].text = startobj.ToString();
+            int remaining = updateArg.conditionTotalList[i];
+            conditionTxList[i].text = remaining.ToString();
             // A count of zero or less marks the goal as cleared; the mark is never hidden again
             // until InitDate rebuilds the goals.
-            if (startobj <= 0) {
+            if (remaining <= 0) {
                 Image _Imt2 = conditionTxList[i].transform.Find("Clear").GetComponent<Image>();
                 _Imt2.gameObject.SetActive(true);
             }
