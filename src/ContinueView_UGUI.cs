@@ -118,12 +118,10 @@ public class ContinueView_UGUI : MonoBehaviour {
         GameSkillView_UGUI gameSkillView = calmefen.UIManager.GetUIComponent<GameSkillView_UGUI>();
         gameSkillView.skillReady.gameObject.SetActive(false);
         this.continueButton.interactable = true;
-        var settings = ModelInstance.Instance.settings as ISettings;
-        var user = ModelInstance.Instance.user as IUser;
+        var user = ModelInstance.Instance.user;
         var conditions = LevelObjectiveSingleton.Instance.GetLevelCurrentObjectiveProgress();
 
         //减半设置宽度
-        Vector3 conditionmodelposition = this.conditionModel.transform.localPosition;
         // The model is only a template and stays hidden; clones are set active after they are
         // placed.
         conditionModel.SetActive(false);
