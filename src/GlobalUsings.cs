@@ -5,5 +5,3 @@ global using Localization = calmefen.Base.Localization;
 global using Alsanor.Environment;
 // Global-namespace views call RewardConfig without importing Alsanor.Hex4.
 global using RewardConfig = Alsanor.Hex4.RewardConfig;
-// The task mediator reads the level's models as LevelModelInstance: the holder injected when a level is entered.
-global using LevelModelInstance = Alsanor.Hex4.LevelObjectiveSingleton;

@@ -305,7 +305,7 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if block was cleared, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool ClearBlock(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.objectives == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.objectives == null) {
 				return false;
 			}
 			bool complete = true;
@@ -317,7 +317,7 @@ namespace Alsanor.Hex4{
 				// Counts cleared blocks of all goal types together.
 				foreach (int type in taskItem.goal_type) {
 					ItemTypeId typeId = (ItemTypeId)type;
-					currentValue += LevelModelInstance.Instance.objectives.GetTypeCount(typeId);
+					currentValue += LevelObjectiveSingleton.Instance.objectives.GetTypeCount(typeId);
 				}
 				data.SetCurrentValue (currentValue, taskItem.isSingCount);
 			}
@@ -330,7 +330,7 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if skill was used, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool UseSkill(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.roundStats == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.roundStats == null) {
 				return false;
 			}
 			bool complete = true;
@@ -338,7 +338,7 @@ namespace Alsanor.Hex4{
 			complete = complete && IsCurrentLevelMatch (taskItem.startLevel, taskItem.endLevel);
 			if (complete) {
 				TaskItemData data = _user.GetTaskItemData (taskItem.id);
-				int currentValue = LevelModelInstance.Instance.roundStats.skillUseTime;
+				int currentValue = LevelObjectiveSingleton.Instance.roundStats.skillUseTime;
 				data.SetCurrentValue (currentValue, taskItem.isSingCount);
 			}
 			return complete;
@@ -350,7 +350,7 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if combo was challenged, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool ChallengeCombo(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.roundStats == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.roundStats == null) {
 				return false;
 			}
 			bool complete = true;
@@ -358,7 +358,7 @@ namespace Alsanor.Hex4{
 			complete = complete && IsCurrentLevelMatch (taskItem.startLevel, taskItem.endLevel);
 			if (complete) {
 				TaskItemData data = _user.GetTaskItemData (taskItem.id);
-				int currentValue = LevelModelInstance.Instance.roundStats.amountCombo;
+				int currentValue = LevelObjectiveSingleton.Instance.roundStats.amountCombo;
 				data.SetCurrentValue (currentValue, taskItem.isSingCount);
 			}
 			return complete;
@@ -389,7 +389,7 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if step clear block was oneed, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool OneStepClearBlock(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.objectives == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.objectives == null) {
 				return false;
 			}
 			bool complete = true;
@@ -402,7 +402,7 @@ namespace Alsanor.Hex4{
 					types.Add ((ItemTypeId)type);
 				}
 				// para_2 is passed on with the goal types to count qualifying moves.
-				int currentValue = LevelModelInstance.Instance.objectives.GetMoveCoutOfItemType (types, taskItem.para_2);
+				int currentValue = LevelObjectiveSingleton.Instance.objectives.GetMoveCoutOfItemType (types, taskItem.para_2);
 				data.SetCurrentValue (currentValue, taskItem.isSingCount);
 			}
 			return complete;
@@ -447,12 +447,12 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if step pass level was remained, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool RemainStepPassLevel(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.round == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.round == null) {
 				return false;
 			}
 			bool complete = IsWin;
 			// Exact match: remaining moves must equal para_2.
-			complete = complete && LevelModelInstance.Instance.round.GetLeftMoves() == taskItem.para_2;
+			complete = complete && LevelObjectiveSingleton.Instance.round.GetLeftMoves() == taskItem.para_2;
 			complete = complete && IsAvatarMatch (taskItem.avatars);
 			complete = complete && IsCurrentLevelMatch (taskItem.startLevel, taskItem.endLevel);
 			if (complete) {
@@ -468,11 +468,11 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if step pass level was moreed, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool MoreStepPassLevel(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.round == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.round == null) {
 				return false;
 			}
 			bool complete = IsWin;
-			complete = complete && LevelModelInstance.Instance.round.GetLeftMoves() >= taskItem.para_2;
+			complete = complete && LevelObjectiveSingleton.Instance.round.GetLeftMoves() >= taskItem.para_2;
 			complete = complete && IsAvatarMatch (taskItem.avatars);
 			complete = complete && IsCurrentLevelMatch (taskItem.startLevel, taskItem.endLevel);
 			if (complete) {
@@ -488,11 +488,11 @@ namespace Alsanor.Hex4{
 		/// <returns><c>true</c>, if step pass level was lessed, <c>false</c> otherwise.</returns>
 		/// <param name="taskItem">Task item.</param>
 		private bool LessStepPassLevel(ITaskItem taskItem){
-			if (LevelModelInstance.Instance == null || LevelModelInstance.Instance.round == null) {
+			if (LevelObjectiveSingleton.Instance == null || LevelObjectiveSingleton.Instance.round == null) {
 				return false;
 			}
 			bool complete = IsWin;
-			complete = complete && LevelModelInstance.Instance.round.GetLeftMoves() <= taskItem.para_2;
+			complete = complete && LevelObjectiveSingleton.Instance.round.GetLeftMoves() <= taskItem.para_2;
 			complete = complete && IsAvatarMatch (taskItem.avatars);
 			complete = complete && IsCurrentLevelMatch (taskItem.startLevel, taskItem.endLevel);
 			if (complete) {
