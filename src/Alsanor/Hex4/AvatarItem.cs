@@ -65,9 +65,8 @@ namespace Alsanor.Hex4
         /// </summary>
         public int GetAvatarID()
         {
-            string[] aaa = icon_name.Split('_');
-            string ccc = aaa[0];
-            return int.Parse(ccc);
+            string[] parts = icon_name.Split('_');
+            return int.Parse(parts[0]);
         }
 
         public int GetAvatarType()
