@@ -122,9 +122,9 @@ namespace Alsanor.Hex4
             {
                 totalStars += data.star;
             }
-			foreach(KeyValuePair<int, List<LevelData>> orz in user.GetAllEventLevelData()){
-				foreach(LevelData tmp in orz.Value){
-					totalStars += tmp.star;
+			foreach(KeyValuePair<int, List<LevelData>> eventLevels in user.GetAllEventLevelData()){
+				foreach(LevelData data in eventLevels.Value){
+					totalStars += data.star;
 				}
 			}
 			EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.AchievementDataRefresh(Achievement.Achievement_Type.Achievement_Type_Star, totalStars, true));

@@ -86,16 +86,16 @@ namespace Alsanor.Hex4
 				case "V":
 					itemFactory.InitCreamItem(item, index);
 					 //暂时需要这个事件
-                    ItemEvents itemEvents1 = item.EnsureComponent<ItemEvents>(CId.ItemEvents);
-                    ItemEvents.Event creamItemEvent = new ItemEvents.Event() { id = ItemEventId.Idle };
-                    itemEvents1.events.Add(creamItemEvent);
+                    ItemEvents itemEvents = item.EnsureComponent<ItemEvents>(CId.ItemEvents);
+                    ItemEvents.Event idleEvent = new ItemEvents.Event() { id = ItemEventId.Idle };
+                    itemEvents.events.Add(idleEvent);
 					break;
 				case "U":
 					itemFactory.InitBricks(item, index);
 					 //暂时需要这个事件
-                    itemEvents1 = item.EnsureComponent<ItemEvents>(CId.ItemEvents);
-                    creamItemEvent = new ItemEvents.Event() { id = ItemEventId.Idle };
-                    itemEvents1.events.Add(creamItemEvent);
+                    itemEvents = item.EnsureComponent<ItemEvents>(CId.ItemEvents);
+                    idleEvent = new ItemEvents.Event() { id = ItemEventId.Idle };
+                    itemEvents.events.Add(idleEvent);
 					break;
 
 				case "W":

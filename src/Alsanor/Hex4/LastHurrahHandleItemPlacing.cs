@@ -206,12 +206,12 @@ namespace Alsanor.Hex4
             randBombPrefabTmp.transform.position = UIManager.GetUIComponent<GameHudView_UGUI>().GetFlyBirdWorldPosition();
 
             Vector2 targetPos = m_board.GetScreenPos(index);
-            MoveTo aaa = randBombPrefabTmp.gameObject.MoveTo(targetPos, spawnDuration);
+            MoveTo flight = randBombPrefabTmp.gameObject.MoveTo(targetPos, spawnDuration);
 
             // The target cell's entity is read now; the bomb is created into it when the flight
             // ends.
             Entity boardItem = m_board.GetItemAt(LayerId.Items, index);
-            aaa.onCompleteFunc += (action) => 
+            flight.onCompleteFunc += (action) => 
             {
                 InitBombWithItemType(randBombType, boardItem, index);
                 InvokeS.Run(() => 

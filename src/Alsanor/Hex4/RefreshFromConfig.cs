@@ -152,9 +152,9 @@ namespace Alsanor.Hex4
                 // configs there were, to tell a missing key from a missing service.
                 bool is_service_null = configService == null? true : false;
                 bool is_collection_null = is_service_null? true:configService.configs == null ? true : false;
-                int cou = is_collection_null ? 0 : configService.configs.Count;
+                int count = is_collection_null ? 0 : configService.configs.Count;
                 Debug.LogError("RefreshFormconfig Exception e=" + e);
-                Debug.LogError("RefreshFormconfig Exception config service is null  " + is_service_null + " configs is null " + is_collection_null + " config count " + cou);
+                Debug.LogError("RefreshFormconfig Exception config service is null  " + is_service_null + " configs is null " + is_collection_null + " config count " + count);
             }
         }
 
@@ -242,8 +242,8 @@ namespace Alsanor.Hex4
         private JSONNode LoadBundleConfig(string path)
         {
             // The loaded resource is turned into text with ToString and then parsed as JSON.
-            string pp = calmefen.ResourcesEx.LoadResourcesOrLocal<UnityEngine.Object>(CONFIG_PATH + path).ToString();
-            return JSON.Deserialize(pp);
+            string text = calmefen.ResourcesEx.LoadResourcesOrLocal<UnityEngine.Object>(CONFIG_PATH + path).ToString();
+            return JSON.Deserialize(text);
         }
     }
 }
