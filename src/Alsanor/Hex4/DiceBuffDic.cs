@@ -78,7 +78,7 @@ namespace Alsanor.Hex4
     {
       int randomPercent = 0;
       // This is the minimum rare_type allowed in the current pool.
-      int percentSum = is_gold ? GOLD_RARE : 0;
+      int minRareType = is_gold ? GOLD_RARE : 0;
 
       if(isMini)
       {
@@ -104,7 +104,7 @@ namespace Alsanor.Hex4
         IDiceBuff buff = bonusBuffList[i];
         // The filters here must match the sums built in UpdateBonus. Otherwise the roll can fall
         // past every buff, and the method falls through to the warning and returns the first buff.
-        if(buff.rare_type < percentSum)continue;
+        if(buff.rare_type < minRareType)continue;
         if(buff.boss_only && !hasBoss) continue;
         // A mini round only draws buffs with flag 1.
         if(isMini && buff.flag != 1) continue; //only select the mini buff(flag==1) for mini bonus

@@ -826,11 +826,11 @@ namespace Alsanor.Hex4
         public float GetPerSpawnBombIntervalTime()
         {
             int remainModes = round.maxMoves - round.moves;
-            float maxTime = 1.5f / remainModes;
-            float minTime = 5.5f / remainModes;
+            float minTime = 1.5f / remainModes;
+            float maxTime = 5.5f / remainModes;
             return Mathf.Clamp(ModelInstance.Instance.settings.lastHurrahSpawnAnimationInterval,
-                maxTime,
-                minTime);
+                minTime,
+                maxTime);
         }
 
         /// <summary>
@@ -892,7 +892,7 @@ namespace Alsanor.Hex4
             // exactly the world origin causes another lookup.
             if(chargeTargetPos == Vector3.zero || uiCamera == null)
             {
-                Vector3 camPos = skillObj.transform.position;
+                Vector3 skillPos = skillObj.transform.position;
                 for (int i = 0; i < Camera.allCameras.Length; i++)
                 {
                     if(Camera.allCameras[i].tag == "UICamera")
@@ -901,7 +901,7 @@ namespace Alsanor.Hex4
                         break;
                     }
                 }
-                chargeTargetPos = camPos;
+                chargeTargetPos = skillPos;
             }
             GamingEventArgs.PlayChargeSkillAnimation chargeArg = arg as GamingEventArgs.PlayChargeSkillAnimation;
             Entity item = chargeArg.item;
