@@ -20,9 +20,7 @@ namespace Alsanor.Hex4
 		{
 			// The indexer throws KeyNotFoundException for an unknown id, so it does not return
 			// null.
-			var result = dic [adID];
-
-			return result;
+			return dic [adID];
 		}
 
 		public void Update (JSONNode data)

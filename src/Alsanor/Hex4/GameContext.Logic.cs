@@ -317,8 +317,7 @@ namespace Alsanor.Hex4 {
 		private bool ShouldExecuteBossStunnedAction () {
 			// Unlike the normal action, the stunned action does not need a swap first. It still
 			// runs at most once until executedAction is cleared.
-			var result = boss.currentBossData != null && !boss.executedAction && boss.isStunned;
-			return result;
+			return boss.currentBossData != null && !boss.executedAction && boss.isStunned;
 		}
 		private bool ShouldExecuteBossAction () {
 			// Boss actions only follow a player swap, never other kinds of action, and at most

@@ -39,10 +39,8 @@ namespace Alsanor.Hex4
 
         public void OnStartGameCallBack(object sender, BaseEventArg arg)
         {
-            IAudioService audioService = ModelInstance.Instance.audioService;
             IUser userService = ModelInstance.Instance.user;
             SaveUserSignal saveUserSerivce = ModelInstance.Instance.saveUser;
-            ManagedViewEventSignal managedViewEventSerivce = ModelInstance.Instance.managedViewEvent;
             IActivityConfig activityConfig = ModelInstance.Instance.acitivtyConfigService;
 
             userService.isFirstVisit = false;

@@ -416,7 +416,6 @@ namespace Alsanor.Hex4
             // Analytics are sent before props are returned and the level is removed, while the
             // level info still holds this round's data.
             TrackEventQuit();
-            GamingEventArgs.QuitLevelArg quitArg = arg as GamingEventArgs.QuitLevelArg;
             EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.ReturnAllProp());
             GamingEventArgs.QuitLevelArg levelArg = arg as GamingEventArgs.QuitLevelArg;
             // The map must open before currentLevelIndex advances, so that it shows the level that
@@ -839,11 +838,8 @@ namespace Alsanor.Hex4
         /// </summary>
         private float GetFlyBirdSpawnBombSeconds()
         {
-            float flyBirdTime = 0;
             int remainModes = round.maxMoves - round.moves;
-            float allSpawnBombTime = remainModes * GetPerSpawnBombIntervalTime();
-            flyBirdTime = allSpawnBombTime;
-            return flyBirdTime;
+            return remainModes * GetPerSpawnBombIntervalTime();
         }
 
         public void OnPlayFlyBiradSpawnBombAnimationCallBack(object sender, BaseEventArg arg)

@@ -36,7 +36,6 @@ public class AchievementMediator_UGUI : IMediator_UGUI
 	{
 		var model = ModelInstance.Instance;
 		IUser userService = model.user;
-		SaveUserSignal saveUserSignal = model.saveUser;
 		var argTemp = arg as GameDataEventArgs.AchievementGetArg;
 		// Unknown ids are ignored, so no reward is paid for an achievement with no stored
 		// progress.
@@ -63,8 +62,7 @@ public class AchievementMediator_UGUI : IMediator_UGUI
 
     void OnSaveAchievement(object sender, BaseEventArg arg)
     {
-        SaveUserSignal saveSingal = ModelInstance.Instance.saveUser;
-        saveSingal.Dispatch(false);
+        ModelInstance.Instance.saveUser.Dispatch(false);
     }
 
     //成就 刷新邀请好友数量
