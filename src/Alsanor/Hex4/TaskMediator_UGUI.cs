@@ -415,7 +415,7 @@ namespace Alsanor.Hex4{
 		/// <param name="taskItem">Task item.</param>
 		private bool ThreeStarPassLevel(ITaskItem taskItem){
 			bool complete = IsWin;
-			complete = complete && GetCurLevelStar >= 3;
+			complete = complete && GetCurLevelStar >= GlobalConstants.MAX_LEVEL_STAR_COUNT;
 			complete = complete && IsAvatarMatch (taskItem.avatars);
 			complete = complete && IsCurrentLevelMatch (taskItem.startLevel, taskItem.endLevel);
 			if (complete) {
