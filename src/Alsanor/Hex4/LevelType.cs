@@ -4,7 +4,7 @@ namespace Alsanor.Hex4
     /// Level numbers: main levels from 1, event levels from EVENT_BASE_LEVEL, treasure levels from
     /// TREASURE_BASE_LEVEL.
     /// </summary>
-    public static partial class LevelType
+    public static class LevelType
     {
         public const int EVENT_BASE_LEVEL = 1001;
         /// <summary>

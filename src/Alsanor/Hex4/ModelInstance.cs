@@ -6,7 +6,7 @@ namespace Alsanor.Hex4
     /// The injected holder of the models and services, for views and other code outside the injector.
     /// InitUser fills it.
     /// </summary>
-    public partial class ModelInstance
+    public class ModelInstance
     {
         public static readonly ModelInstance Instance = new ModelInstance();
 
