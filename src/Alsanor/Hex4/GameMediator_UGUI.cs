@@ -416,7 +416,6 @@ namespace Alsanor.Hex4
             // Analytics are sent before props are returned and the level is removed, while the
             // level info still holds this round's data.
             TrackEventQuit();
-            GamingEventArgs.QuitLevelArg quitArg = arg as GamingEventArgs.QuitLevelArg;
             EventManagerExtensionsClass.InvokeEvent(this, new GameDataEventArgs.ReturnAllProp());
             GamingEventArgs.QuitLevelArg levelArg = arg as GamingEventArgs.QuitLevelArg;
             // The map must open before currentLevelIndex advances, so that it shows the level that
@@ -826,11 +825,11 @@ namespace Alsanor.Hex4
         public float GetPerSpawnBombIntervalTime()
         {
             int remainModes = round.maxMoves - round.moves;
-            float maxTime = 1.5f / remainModes;
-            float minTime = 5.5f / remainModes;
+            float minTime = 1.5f / remainModes;
+            float maxTime = 5.5f / remainModes;
             return Mathf.Clamp(ModelInstance.Instance.settings.lastHurrahSpawnAnimationInterval,
-                maxTime,
-                minTime);
+                minTime,
+                maxTime);
         }
 
         /// <summary>
@@ -839,11 +838,8 @@ namespace Alsanor.Hex4
         /// </summary>
         private float GetFlyBirdSpawnBombSeconds()
         {
-            float flyBirdTime = 0;
             int remainModes = round.maxMoves - round.moves;
-            float allSpawnBombTime = remainModes * GetPerSpawnBombIntervalTime();
-            flyBirdTime = allSpawnBombTime;
-            return flyBirdTime;
+            return remainModes * GetPerSpawnBombIntervalTime();
         }
 
         public void OnPlayFlyBiradSpawnBombAnimationCallBack(object sender, BaseEventArg arg)
@@ -892,7 +888,7 @@ namespace Alsanor.Hex4
             // exactly the world origin causes another lookup.
             if(chargeTargetPos == Vector3.zero || uiCamera == null)
             {
-                Vector3 camPos = skillObj.transform.position;
+                Vector3 skillPos = skillObj.transform.position;
                 for (int i = 0; i < Camera.allCameras.Length; i++)
                 {
                     if(Camera.allCameras[i].tag == "UICamera")
@@ -901,7 +897,7 @@ namespace Alsanor.Hex4
                         break;
                     }
                 }
-                chargeTargetPos = camPos;
+                chargeTargetPos = skillPos;
             }
             GamingEventArgs.PlayChargeSkillAnimation chargeArg = arg as GamingEventArgs.PlayChargeSkillAnimation;
             Entity item = chargeArg.item;
