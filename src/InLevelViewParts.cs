@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
 
-// Views and parts the in-level views name that the first commit does not hold, with only the members those
-// views call.
+// Views and parts the in-level views name, with only the members those views call.
 
 /// <summary>
 /// The companion's victory art over the victory view: its Spine art is not in this source.
