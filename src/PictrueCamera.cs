@@ -49,7 +49,7 @@ public class PictrueCamera : MonoBehaviour
         tex.Apply();
 
         byte[] screenshot = tex.EncodeToPNG();
-        string filename = fileName(System.Convert.ToInt32(tex.width), System.Convert.ToInt32(tex.height));
+        string filename = fileName(tex.width, tex.height);
         // CamramPicture passes false, so the file goes under the writable Application.persistentDataPath.
         string path = saveLocal_ ? Application.dataPath + "/" + filename : Application.persistentDataPath + "/" + filename;
         File.WriteAllBytes(path, screenshot);

@@ -411,9 +411,9 @@ public class ShowLevelTarget_UGUI : MonoBehaviour
                         // The result of GetScreenPos is discarded; the position actually used
                         // comes from the view and camera conversion below.
                         GameMediator_UGUI.Instance.board.GetScreenPos(item);
-                        targetItem = (Entitas.Entity)items[item];
+                        targetItem = items[item];
                         targetIndex = item;
-                        var viewCom = ((Entitas.Entity)targetItem).GetComponent<ViewComponent>(CId.ViewComponent);
+                        var viewCom = targetItem.GetComponent<ViewComponent>(CId.ViewComponent);
                         Vector3 localPos = viewCom.view.GetWorldPosition();
                         // The board is seen through Camera.main while the UI uses the "UICamera",
                         // so the point passes through screen space to reach UI world space.
@@ -440,7 +440,7 @@ public class ShowLevelTarget_UGUI : MonoBehaviour
                     yield return new WaitForSeconds(flyTime);
                     tmpIcon.gameObject.SetActive(false);
 
-                    GameMediator_UGUI.Instance.initItem.Dispatch((Entitas.Entity)targetItem,
+                    GameMediator_UGUI.Instance.initItem.Dispatch(targetItem,
                                bombItemStr,
                                targetIndex,
                                new InitItemOptionsVO

@@ -20,7 +20,7 @@ public class ShowOpeningMovie_UGUI : MonoBehaviour
     public void OnUIOpen(BaseEventArg arg)
     {
         // A wrong arg type makes b null, and reading isFirstOpen then throws.
-        UIEventArgs.OpeningMovieViewArg b = (object)arg as UIEventArgs.OpeningMovieViewArg;
+        UIEventArgs.OpeningMovieViewArg b = arg as UIEventArgs.OpeningMovieViewArg;
         isFirst = b.isFirstOpen;
         ForIphoneX();
         ForIpad();

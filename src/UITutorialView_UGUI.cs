@@ -277,7 +277,7 @@ public class UITutorialView_UGUI : MonoBehaviour
                                 Destroy(currentHand);
                             }
                             GameObject resPrefab = ResourcesEx.LoadResourcesOrLocal<GameObject>(HAND_PATH);
-                            currentHand = Instantiate(resPrefab, mask.transform) as GameObject;
+                            currentHand = Instantiate(resPrefab, mask.transform);
                             currentHand.transform.position = highlightTarget.transform.position;
                             currentHand.transform.rotation = Quaternion.Euler(stepInfor.handRotation_x, stepInfor.handRotation_y, stepInfor.handRotation_z);
                             // handType 2 shows the second hand graphic; every other value shows
