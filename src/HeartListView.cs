@@ -33,16 +33,16 @@ public class HeartListView : MonoBehaviour
             ListView.AddItem(CreateItem(ListView.Count));
         }
     }
-    void RefshItems(int arg1, GameObject arg2)
+    void RefshItems(int index, GameObject item)
     {
-        SetDate(arg2.GetComponent<HeartItem>(), arg1);
+        SetDate(item.GetComponent<HeartItem>(), index);
     }
-    GameObject CreateItem(int p)
+    GameObject CreateItem(int index)
     {
-        GameObject obj = ListView.PopItemFromCacheOrCreateFromModel();
-        HeartItem set = obj.GetComponent<HeartItem>();
-        SetDate(set, p);
-        return obj;
+        GameObject item = ListView.PopItemFromCacheOrCreateFromModel();
+        HeartItem heartItem = item.GetComponent<HeartItem>();
+        SetDate(heartItem, index);
+        return item;
     }
     void SetDate(HeartItem item_, int indx_)
     {

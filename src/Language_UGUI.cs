@@ -67,11 +67,11 @@ public class Language_UGUI : MonoBehaviour
     public void OnOkClick()
     {
         ModelInstance.Instance.audioService.Play(AudioId.NeutralButton, 0.26f, true);
-        ToggleGroup test = ToggleGroup.GetComponent<ToggleGroup>();            
-        var toggle = test.ActiveToggles();
+        ToggleGroup toggleGroup = ToggleGroup.GetComponent<ToggleGroup>();            
+        var activeToggles = toggleGroup.ActiveToggles();
         // Only the first active toggle counts; if no toggle is on, the language stays the same and
         // the view just closes.
-        foreach (Toggle t in toggle)
+        foreach (Toggle t in activeToggles)
         {
             if(t.isOn)
             {

@@ -130,46 +130,46 @@ public class LoadingHandler : MonoBehaviour {
         // After hiding, the textures of child Spine atlases and sprites are unloaded, so this
         // object cannot be shown again as it was.
         gameObject.SetActive(false);
-        SkeletonAnimation[] smc1 = this.gameObject.GetComponentsInChildren<SkeletonAnimation>(true);
-        if (smc1 != null && smc1.Length > 0)
+        SkeletonAnimation[] skeletons = this.gameObject.GetComponentsInChildren<SkeletonAnimation>(true);
+        if (skeletons != null && skeletons.Length > 0)
         {
-            for (int i = 0; i < smc1.Length; i++)
+            for (int i = 0; i < skeletons.Length; i++)
             {
-                SkeletonAnimation xx = smc1[i];
-                if (null == xx || xx.skeletonDataAsset == null)
+                SkeletonAnimation skeleton = skeletons[i];
+                if (null == skeleton || skeleton.skeletonDataAsset == null)
                 {
                     continue;
                 }
-                AtlasAsset[] atlasAssets = xx.skeletonDataAsset.atlasAssets;
+                AtlasAsset[] atlasAssets = skeleton.skeletonDataAsset.atlasAssets;
                 if (null == atlasAssets)
                 {
                     continue;
                 }
                 for (int j = 0; j < atlasAssets.Length; j++)
                 {
-                    AtlasAsset xx2 = xx.skeletonDataAsset.atlasAssets[j];
-                    if (null != xx2.materials)
+                    AtlasAsset atlasAsset = skeleton.skeletonDataAsset.atlasAssets[j];
+                    if (null != atlasAsset.materials)
                     {
-                        for (int k = 0; k < xx2.materials.Length; k++)
+                        for (int k = 0; k < atlasAsset.materials.Length; k++)
                         {
-                            Material mm = xx2.materials[k];
-                            if (null != mm)
+                            Material material = atlasAsset.materials[k];
+                            if (null != material)
                             {
-                                Resources.UnloadAsset(mm.mainTexture);
+                                Resources.UnloadAsset(material.mainTexture);
                             }
                         }
                     }
                 }
             }
         }
-        SpriteRenderer[] smc2 = gameObject.GetComponentsInChildren<SpriteRenderer>(true);
-        if (smc2 != null && smc2.Length > 0)
+        SpriteRenderer[] spriteRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>(true);
+        if (spriteRenderers != null && spriteRenderers.Length > 0)
         {
-            for (int i = 0; i < smc2.Length; i++)
+            for (int i = 0; i < spriteRenderers.Length; i++)
             {
-                SpriteRenderer xx = smc2[i];
+                SpriteRenderer spriteRenderer = spriteRenderers[i];
                 // Unlike the Spine loop, there is no null check on the material here.
-                Resources.UnloadAsset(xx.sharedMaterial.mainTexture);
+                Resources.UnloadAsset(spriteRenderer.sharedMaterial.mainTexture);
             }
         }
     }

@@ -369,14 +369,14 @@ public class MapScreenView_UGUI : MonoBehaviour
 		int star = data != null ? data.star : 0;
 		Transform starNode = levelParent.Find ("star");
 		starNode.gameObject.SetActive (star >= 1);
-		GameObject clickBt0 = levelParent.Find ("clickBtHui").gameObject;
-		GameObject clickBt2 = levelParent.Find ("hungBt").gameObject;
-		SetHuangeObj (clickBt2, levelID);
-		clickBt0.transform.Find ("Level").GetComponent<Text> ().text = levelID.ToString ();
+		GameObject greyButton = levelParent.Find ("clickBtHui").gameObject;
+		GameObject highlightButton = levelParent.Find ("hungBt").gameObject;
+		SetHuangeObj (highlightButton, levelID);
+		greyButton.transform.Find ("Level").GetComponent<Text> ().text = levelID.ToString ();
 
 		// The grey button is shown only for levels with no stars; each star child i shows once
 		// star >= i + 1.
-		clickBt0.SetActive (star <= 0);
+		greyButton.SetActive (star <= 0);
 
 		for (int i = 0; i < starNode.transform.childCount; i++) {
 			var child = starNode.transform.GetChild (i);

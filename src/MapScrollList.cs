@@ -100,14 +100,14 @@ public class MapScrollList : MonoBehaviour, IEndDragHandler,IBeginDragHandler {
 
 		private IEnumerator LoadMap()
 		{
-			Vector2 _pos = _content.pivot;
-			bool _P = _pos == Vector2.zero;
+			Vector2 _pivot = _content.pivot;
+			bool _upward = _pivot == Vector2.zero;
 			int _Num = _mapObjList.Count;
 			// Old pages are destroyed one per frame, from the last page back to the first.
 			while (_Num > 0) {
-				GameObject _O = _mapObjList[ --_Num ];
-				_mapObjList.Remove(_O);
-				DestroyImmediate( _O );
+				GameObject _oldPage = _mapObjList[ --_Num ];
+				_mapObjList.Remove(_oldPage);
+				DestroyImmediate( _oldPage );
 				yield return new WaitForEndOfFrame();
 			}
 
@@ -118,12 +118,12 @@ public class MapScrollList : MonoBehaviour, IEndDragHandler,IBeginDragHandler {
 				o.transform.localScale = Vector3.one;
 				// When growing upward, page i is placed at (i-1) heights; when growing downward,
 				// at -(max-i) heights, so the last page ends at the origin.
-				Vector3 _Pos = new Vector3(0.0f, ( _P ? (i - 1) : -(_maxItem - i))  * _itemHeight, _content.transform.localPosition.z );
+				Vector3 _Pos = new Vector3(0.0f, ( _upward ? (i - 1) : -(_maxItem - i))  * _itemHeight, _content.transform.localPosition.z );
 
 				RectTransform _Rt = o.transform.GetComponent<RectTransform>();
-				_Rt.pivot = _pos;
-				_Rt.anchorMin = _pos;
-				_Rt.anchorMax = _pos;
+				_Rt.pivot = _pivot;
+				_Rt.anchorMin = _pivot;
+				_Rt.anchorMax = _pivot;
 
 				o.transform.localPosition = _Pos;
 				_Rt.sizeDelta = new Vector2(_itemWeight,_itemHeight);

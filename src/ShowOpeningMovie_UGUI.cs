@@ -19,9 +19,9 @@ public class ShowOpeningMovie_UGUI : MonoBehaviour
 
     public void OnUIOpen(BaseEventArg arg)
     {
-        // A wrong arg type makes b null, and reading isFirstOpen then throws.
-        UIEventArgs.OpeningMovieViewArg b = arg as UIEventArgs.OpeningMovieViewArg;
-        isFirst = b.isFirstOpen;
+        // A wrong arg type makes movieArg null, and reading isFirstOpen then throws.
+        UIEventArgs.OpeningMovieViewArg movieArg = arg as UIEventArgs.OpeningMovieViewArg;
+        isFirst = movieArg.isFirstOpen;
         ForIphoneX();
         ForIpad();
 

@@ -249,9 +249,9 @@ public class StoryView_UGUI : MonoBehaviour
                 continue;
             }
 
-            StoryCatalogItemView_UGUI itemTmp2 = listviewItemModelCopy.GetComponent<StoryCatalogItemView_UGUI>();
-            itemTmp2.UpdateItem(itemPrev, pic);
-            itemPrev = itemTmp2;
+            StoryCatalogItemView_UGUI catalogItem = listviewItemModelCopy.GetComponent<StoryCatalogItemView_UGUI>();
+            catalogItem.UpdateItem(itemPrev, pic);
+            itemPrev = catalogItem;
         }
 
         // With no unlocked theme there is no page, so no opening item either.
