@@ -389,9 +389,9 @@ public class MapLevelStartView_UGUI : MonoBehaviour
             {
                 // Props bought during this popup are handed back one at a time through ReturnProp,
                 // before being dropped from useCurrencyPropData.
-                GameDataEventArgs.ReturnProp temporaryPropData = new GameDataEventArgs.ReturnProp();
-                temporaryPropData.propID = _propDic[i];
-                this.InvokeEvent(temporaryPropData);
+                GameDataEventArgs.ReturnProp returnProp = new GameDataEventArgs.ReturnProp();
+                returnProp.propID = _propDic[i];
+                this.InvokeEvent(returnProp);
                 useCurrencyPropData.Remove(_propDic[i]);
             }
         }
@@ -449,9 +449,9 @@ public class MapLevelStartView_UGUI : MonoBehaviour
                     noUseCurrencyPropData.Remove(_propDic[index_]);
                     if (useCurrencyPropData.Contains(_propDic[index_]))
                     {
-                        GameDataEventArgs.ReturnProp temporaryPropData = new GameDataEventArgs.ReturnProp();
-                        temporaryPropData.propID = _propDic[index_];
-                        this.InvokeEvent(temporaryPropData);
+                        GameDataEventArgs.ReturnProp returnProp = new GameDataEventArgs.ReturnProp();
+                        returnProp.propID = _propDic[index_];
+                        this.InvokeEvent(returnProp);
                         useCurrencyPropData.Remove(_propDic[index_]);
                     }
                     RefshLevelPropDate(false);

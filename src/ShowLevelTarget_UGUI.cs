@@ -406,13 +406,13 @@ public class ShowLevelTarget_UGUI : MonoBehaviour
                     Vector3 targetWorldPosition = Vector3.zero;
                     int targetIndex = 0;
                     Entitas.Entity targetItem = null;
-                    foreach (var item in items.Keys)
+                    foreach (var cellIndex in items.Keys)
                     {
                         // The result of GetScreenPos is discarded; the position actually used
                         // comes from the view and camera conversion below.
-                        GameMediator_UGUI.Instance.board.GetScreenPos(item);
-                        targetItem = items[item];
-                        targetIndex = item;
+                        GameMediator_UGUI.Instance.board.GetScreenPos(cellIndex);
+                        targetItem = items[cellIndex];
+                        targetIndex = cellIndex;
                         var viewCom = targetItem.GetComponent<ViewComponent>(CId.ViewComponent);
                         Vector3 localPos = viewCom.view.GetWorldPosition();
                         // The board is seen through Camera.main while the UI uses the "UICamera",

@@ -276,16 +276,16 @@ public class VictoryView_UGUI : MonoBehaviour
         ensureBtn.SetActive(false);
         retryAndNextBtns.SetActive(false);
         retryOnlyButton.SetActive(false);
-        int maxClearedLevel = ModelInstance.Instance.levelListService.currentLevelIndex;
-        if (LevelType.IsTreasureLevel(maxClearedLevel))
+        int clearedLevel = ModelInstance.Instance.levelListService.currentLevelIndex;
+        if (LevelType.IsTreasureLevel(clearedLevel))
         {
             ensureBtn.SetActive(true);
         }
-        else if (LevelType.IsEventLevel(maxClearedLevel))
+        else if (LevelType.IsEventLevel(clearedLevel))
         {
             ensureBtn.SetActive(true);
         }
-        else if (maxClearedLevel + 1 > ModelInstance.Instance.settings.maxLevel)
+        else if (clearedLevel + 1 > ModelInstance.Instance.settings.maxLevel)
         {
             retryOnlyButton.SetActive(true);
             
