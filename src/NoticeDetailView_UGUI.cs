@@ -94,7 +94,7 @@ public class NoticeDetailView_UGUI : MonoBehaviour
             scrollView.content.sizeDelta = noticeItemText.rectTransform.sizeDelta;
         }        
 
-        if (_noticeData.dailyclose == 1)
+        if (_noticeData.dailyclose == (int)Notice.DaiLyCloseType.Can_Daily_Close)
         {
             popUpMask.gameObject.SetActive(true);
             popUpMask.isOn = ModelInstance.Instance.user.noticePopUpMask.ContainsKey(_noticeData.ID);
@@ -108,8 +108,8 @@ public class NoticeDetailView_UGUI : MonoBehaviour
         }
 
         // jump_type 0 means no link, so only the plain confirm button is shown.
-        confirmBtn.SetActive(_noticeData.jump_type == 0);
-        confirmAndLinkBtn.SetActive(!(_noticeData.jump_type == 0));
+        confirmBtn.SetActive(_noticeData.jump_type == (int)Notice.JumpType.Cant_Jump);
+        confirmAndLinkBtn.SetActive(!(_noticeData.jump_type == (int)Notice.JumpType.Cant_Jump));
     }
 
     public void OnUIHide(BaseEventArg arg)
@@ -159,11 +159,11 @@ public class NoticeDetailView_UGUI : MonoBehaviour
         {
             switch (_noticeData.jump_type)
             {
-                case 2:
+                case (int)Notice.JumpType.Jump_To_Web:
                     //跳转外部link
                     Application.OpenURL(_noticeData.jump_site);
                     break;
-                case 1:
+                case (int)Notice.JumpType.Jump_To_View:
                     //跳转内部
                     UIManager.CloseUI<NoticeDetailView_UGUI>();
                     if(UIManager.GetUIComponent<NoticeView_UGUI>()!=null)
