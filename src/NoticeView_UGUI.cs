@@ -2,7 +2,6 @@ using calmefen;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using VoidManager = calmefen.Base.Global;
 using calmefen.Base;
 using Alsanor.Hex4;
 using Alsanor.Hex4.Models;
