@@ -5,6 +5,8 @@ namespace Alsanor.Core { }
 namespace Alsanor.Accounts { }
 namespace Alsanor.Unity { }
 namespace Alsanor.Hex4.Game { }
+namespace Alsanor.Hex4.Models { }
+namespace Alsanor.Hex4.Contexts { }
 namespace Alsanor.Hex4.Analytics { }
 namespace Alsanor.Hex4.UISettings { }
 namespace Sumikko.Activity.Sidequest.Config { }
@@ -16,3 +18,5 @@ namespace Alsanor.Hex4.Boosters { }
 namespace ItemSystem { }
 namespace Cave { }
 namespace GameData { }
+namespace GeneralExtensions { }
+namespace calmefen.ContainerEx { }
