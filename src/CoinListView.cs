@@ -31,16 +31,16 @@ public class CoinListView : MonoBehaviour
             ListView.AddItem(CreateItem(ListView.Count));
         }
     }
-    void RefshItems(int arg1, GameObject arg2)
+    void RefshItems(int index, GameObject item)
     {
-        SetDate(arg2.GetComponent<CoinItem>(), arg1);
+        SetDate(item.GetComponent<CoinItem>(), index);
     }
-    GameObject CreateItem(int p)
+    GameObject CreateItem(int index)
     {
-        GameObject obj = ListView.PopItemFromCacheOrCreateFromModel();
-        CoinItem set = obj.GetComponent<CoinItem>();
-        SetDate(set, p);
-        return obj;
+        GameObject item = ListView.PopItemFromCacheOrCreateFromModel();
+        CoinItem coinItem = item.GetComponent<CoinItem>();
+        SetDate(coinItem, index);
+        return item;
     }
     void SetDate(CoinItem item_, int indx_)
     {

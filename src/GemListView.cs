@@ -76,16 +76,16 @@ public class GemListView : MonoBehaviour
             ListView.AddItem(CreateItem(ListView.Count));
         }
     }
-    void RefshItems(int arg1, GameObject arg2)
+    void RefshItems(int index, GameObject item)
     {
-        SetDate(arg2.GetComponent<GemItem>(), arg1);
+        SetDate(item.GetComponent<GemItem>(), index);
     }
-    GameObject CreateItem(int p)
+    GameObject CreateItem(int index)
     {
-        GameObject obj = ListView.PopItemFromCacheOrCreateFromModel();
-        GemItem set = obj.GetComponent<GemItem>();
-        SetDate(set, p);
-        return obj;
+        GameObject item = ListView.PopItemFromCacheOrCreateFromModel();
+        GemItem gemItem = item.GetComponent<GemItem>();
+        SetDate(gemItem, index);
+        return item;
     }
     void SetDate(GemItem item_, int indx_)
     {
